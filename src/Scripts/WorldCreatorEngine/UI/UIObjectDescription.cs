@@ -1,0 +1,16 @@
+using System;
+using UnityEngine;
+
+namespace WorldCreatorEngine.UI
+{
+	[Serializable]
+	public class UIObjectsDescription
+	{
+		#region Fields (3) 
+
+		public readonly string[] ToolbarItems;
+		public int SelectedToolbarItemIndex;
+		public Vector2 ScrollPosition;
+		#endregion Fields 
+	}
+}

@@ -1,0 +1,89 @@
+namespace WorldCreatorEngine.Editor
+{
+    using UnityEditor;
+    using UnityEngine;
+    using WorldCreatorEngine.Utilities;
+
+    /// <summary>
+    /// Serves as a window for choosing files.
+    /// </summary>
+    public class WindowImport : EditorWindow
+    {
+        #region Variables
+        /// <summary>
+        /// Represents a list of file types.
+        /// </summary>
+        private string[] fileTypes;
+
+        /// <summary>
+        /// Represents the index of the selected file type.
+        /// </summary>
+        private int fileType;
+
+        /// <summary>
+        /// Represents a list of recource font types.
+        /// </summary>
+        private string[] resourceFontTypes;
+
+        /// <summary>
+        /// Represents the index of the selected recource font type.
+        /// </summary>
+        private int resourceFontType;
+        #endregion
+
+        /// <summary>
+        /// Generate the UI for the Window.
+        /// </summary>
+        public void OnGUI()
+        {
+            EditorGUILayout.BeginVertical();
+            EditorGUILayout.BeginVertical(GUILayout.Height(30));
+            this.fileType = EditorGUILayout.Popup(this.fileType, this.fileTypes);
+
+            if (this.fileType == 2)
+            {
+                this.resourceFontType = EditorGUILayout.Popup(this.resourceFontType, this.resourceFontTypes);
+            }
+
+            EditorGUILayout.EndVertical();
+            EditorGUILayout.Separator();
+
+            var buttonStyle = new GUIStyle("Button") { fontSize = 10 };
+            if (GUILayout.Button("Choose File ...", buttonStyle, GUILayout.Height(20)))
+            {
+                string filePath = EditorUtility.OpenFilePanel("Choose a file to import...", string.Empty, "*.png;*.raw16;*.raw;*.r16;*.r");
+                if (!string.IsNullOrEmpty(filePath))
+                {
+                    float[,] heightMap = null;
+                    switch (this.fileType)
+                    {
+                        case 0: heightMap = HeightmapImporter.ImportImage(filePath); break;
+                        case 1: heightMap = HeightmapImporter.ImportRawByte(filePath); break;
+                        case 2: heightMap = HeightmapImporter.ImportRawUShort(filePath, this.resourceFontType == 1); break;
+                        default: break;
+                    }
+                    var go = new GameObject("WorldCreatorTerrain");
+                    var terrain = go.AddComponent<Terrain>();
+                    terrain.terrainData = new TerrainData();
+
+                    WorldCreator.UnityTerrainWidth = 32.0f / heightMap.GetLength(0) * WorldCreator.Window.UIGeneral.Settings.TerrainRealWidth;
+                    WorldCreator.UnityTerrainHeight = WorldCreator.Window.UIGeneral.Settings.TerrainRealHeight / (float)WorldCreator.Window.UIGeneral.Settings.TerrainRealWidth * WorldCreator.Window.UIGeneral.Settings.TerrainRealWidth;
+                    terrain.terrainData.size = new Vector3(WorldCreator.UnityTerrainWidth, WorldCreator.UnityTerrainHeight, WorldCreator.UnityTerrainWidth);
+                    terrain.terrainData.heightmapResolution = heightMap.GetLength(0);
+                    terrain.terrainData.baseMapResolution = heightMap.GetLength(0);
+
+                    // Set the detail resolution with 8 per patch
+                    terrain.terrainData.SetDetailResolution(heightMap.GetLength(0), 8);
+                    terrain.terrainData.SetHeights(0, 0, heightMap);
+
+                    go.AddComponent<TerrainCollider>().terrainData = terrain.terrainData;
+
+                    AssetDatabase.CreateAsset(terrain.terrainData, "Assets/WorldCreator" + terrain.GetInstanceID() + ".asset");
+                    this.Close();
+                }
+            }
+
+            EditorGUILayout.EndVertical();
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+using UnityEngine;
+
+namespace WorldCreatorEngine.UI
+{
+	[Serializable]
+	public sealed class UIGenerateDescription
+	{
+		#region Fields (6) 
+
+		public RenderTexture HeatmapPreviewTexture;
+		public RenderTexture HeatmapRenderTexture;
+		public Texture2D HeatmapReadTexture;
+
+		public Texture2D TextureTempHeatmap;
+		public int TempTextureIndex;
+		public Color[] TempColorArray;
+		#endregion Fields 
+	}
+}
