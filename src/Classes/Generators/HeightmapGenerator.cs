@@ -215,10 +215,10 @@ namespace WorldCreatorEngine.Generators
 
             var inputTerrain = General.Settings.InputTerrain;
             tex = General.Settings.InputTerrainTexture;
-            if ((inputTerrain != null && General.Settings.InputTerrainType == InputTerrainType.Terrain) || (tex != null && General.Settings.InputTerrainType == InputTerrainType.Texture))
+            if ((inputTerrain != null && General.Settings.InputTerrainType == InputTerrainType.UnityTerrain) || (tex != null && General.Settings.InputTerrainType == InputTerrainType.Texture))
             {
                 EditorUtility.DisplayProgressBar("Generating Terrain", "Preparing Spline Datas", progress);
-                if (General.Settings.InputTerrainType == InputTerrainType.Terrain)
+                if (General.Settings.InputTerrainType == InputTerrainType.UnityTerrain)
                 {
                     inputHeights = inputTerrain.terrainData.GetHeights(0, 0, inputTerrain.terrainData.heightmapWidth - 1, inputTerrain.terrainData.heightmapHeight - 1);
                 }

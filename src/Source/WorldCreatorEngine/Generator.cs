@@ -93,12 +93,12 @@ namespace WorldCreatorEngine
 
     private void GenerateInputBufferMinMaxPyramid()
     {
-      if ((UnityEngine.Object) this.general.Settings.InputTerrain == (UnityEngine.Object) null && this.general.Settings.InputTerrainType == InputTerrainType.HeightmapTerrain || (UnityEngine.Object) this.general.Settings.InputTerrainTexture == (UnityEngine.Object) null && this.general.Settings.InputTerrainType == InputTerrainType.Texture)
+      if ((UnityEngine.Object) this.general.Settings.InputTerrain == (UnityEngine.Object) null && this.general.Settings.InputTerrainType == InputTerrainType.UnityTerrain || (UnityEngine.Object) this.general.Settings.InputTerrainTexture == (UnityEngine.Object) null && this.general.Settings.InputTerrainType == InputTerrainType.Texture)
         return;
       int length = this.taskCombineTerrain.FindKernel("CombineCopyTerrain");
       int x;
       float[,] source;
-      if (this.general.Settings.InputTerrainType == InputTerrainType.HeightmapTerrain)
+      if (this.general.Settings.InputTerrainType == InputTerrainType.UnityTerrain)
       {
         x = this.general.Settings.InputTerrain.terrainData.heightmapResolution - 1;
         source = this.general.Settings.InputTerrain.terrainData.GetHeights(0, 0, x, x);
@@ -150,10 +150,10 @@ namespace WorldCreatorEngine
         this.sourceData = new float[heightmapResolution + 1, heightmapResolution + 1];
         this.minMaxData = new float[heightmapResolution * heightmapResolution];
       }
-      if ((UnityEngine.Object) this.general.Settings.InputTerrain != (UnityEngine.Object) null && this.general.Settings.InputTerrainType == InputTerrainType.HeightmapTerrain || (UnityEngine.Object) this.general.Settings.InputTerrainTexture != (UnityEngine.Object) null && this.general.Settings.InputTerrainType == InputTerrainType.Texture)
+      if ((UnityEngine.Object) this.general.Settings.InputTerrain != (UnityEngine.Object) null && this.general.Settings.InputTerrainType == InputTerrainType.UnityTerrain || (UnityEngine.Object) this.general.Settings.InputTerrainTexture != (UnityEngine.Object) null && this.general.Settings.InputTerrainType == InputTerrainType.Texture)
       {
         int length;
-        if (this.general.Settings.InputTerrainType == InputTerrainType.HeightmapTerrain)
+        if (this.general.Settings.InputTerrainType == InputTerrainType.UnityTerrain)
           length = this.general.Settings.InputTerrain.terrainData.heightmapResolution - 1;
         else
           length = this.general.Settings.InputTerrainTexture.width;
@@ -230,7 +230,7 @@ namespace WorldCreatorEngine
         generatorDescription.StepSize *= 2;
         int index1 = (int) Mathf.Log((float) generatorDescription.StepSize, 2f);
         int threadGroups1 = Mathf.CeilToInt((float) generatorDescription.StepSize / 32f);
-        if ((UnityEngine.Object) this.general.Settings.InputTerrain != (UnityEngine.Object) null && this.general.Settings.InputTerrainType == InputTerrainType.HeightmapTerrain || (UnityEngine.Object) this.general.Settings.InputTerrainTexture != (UnityEngine.Object) null && this.general.Settings.InputTerrainType == InputTerrainType.Texture)
+        if ((UnityEngine.Object) this.general.Settings.InputTerrain != (UnityEngine.Object) null && this.general.Settings.InputTerrainType == InputTerrainType.UnityTerrain || (UnityEngine.Object) this.general.Settings.InputTerrainTexture != (UnityEngine.Object) null && this.general.Settings.InputTerrainType == InputTerrainType.Texture)
         {
           if (index1 <= this.buffersInput.Count)
           {

@@ -34,13 +34,13 @@ namespace WorldCreatorEngine.Utilities
         /// </summary>
         private void GenerateDistributionTextureTemp(int index)
         {
-            if (global::WorldCreator.Window.UIGenerate.Description.TempTextureIndex == index)
+            if (WorldCreator.Window.UIGenerate.Description.TempTextureIndex == index)
             {
                 return;
             }
 
             var terrain = WindowMain.SelectedTerrain.GetComponent<Terrain>();
-            var tempTextureToUse = global::WorldCreator.Window.UIGenerate.Description.TextureTempHeatmap;
+            var tempTextureToUse = WorldCreator.Window.UIGenerate.Description.TextureTempHeatmap;
 
             var map = terrain.terrainData.GetAlphamaps(
                 0,
@@ -48,7 +48,7 @@ namespace WorldCreatorEngine.Utilities
                 terrain.terrainData.alphamapWidth,
                 terrain.terrainData.alphamapHeight);
 
-            var colors = global::WorldCreator.Window.UIGenerate.Description.TempColorArray;
+            var colors = WorldCreator.Window.UIGenerate.Description.TempColorArray;
 
             if (map.GetLength(2) <= index)
             {
@@ -57,14 +57,14 @@ namespace WorldCreatorEngine.Utilities
 
             if (colors == null || colors.Length != terrain.terrainData.alphamapWidth * terrain.terrainData.alphamapHeight)
             {
-                colors = global::WorldCreator.Window.UIGenerate.Description.TempColorArray =
+                colors = WorldCreator.Window.UIGenerate.Description.TempColorArray =
                     new Color[terrain.terrainData.alphamapWidth * terrain.terrainData.alphamapHeight];
             }
 
             if (tempTextureToUse == null || tempTextureToUse.width != terrain.terrainData.alphamapWidth ||
                 tempTextureToUse.height != terrain.terrainData.alphamapHeight)
             {
-                tempTextureToUse = global::WorldCreator.Window.UIGenerate.Description.TextureTempHeatmap =
+                tempTextureToUse = WorldCreator.Window.UIGenerate.Description.TextureTempHeatmap =
                     new Texture2D(
                         terrain.terrainData.alphamapWidth,
                         terrain.terrainData.alphamapHeight,
@@ -84,7 +84,7 @@ namespace WorldCreatorEngine.Utilities
             tempTextureToUse.SetPixels(colors);
             tempTextureToUse.Apply();
 
-            global::WorldCreator.Window.UIGenerate.Description.TempTextureIndex = index;
+            WorldCreator.Window.UIGenerate.Description.TempTextureIndex = index;
         }
 
         /// <summary>
@@ -163,7 +163,7 @@ namespace WorldCreatorEngine.Utilities
                     break;
             }
 
-            if (global::WorldCreator.Window.UIGeneral.Settings.Sun != null)
+            if (WorldCreator.Window.UIGeneral.Settings.Sun != null)
             {
                 desc.FollowSun = treeDesc.FollowSun;
                 desc.SunDirection =
@@ -221,7 +221,7 @@ namespace WorldCreatorEngine.Utilities
                     break;
             }
 
-            if (global::WorldCreator.Window.UIGeneral.Settings.Sun != null)
+            if (WorldCreator.Window.UIGeneral.Settings.Sun != null)
             {
                 desc.FollowSun = detailDesc.FollowSun;
                 desc.SunDirection =
@@ -279,7 +279,7 @@ namespace WorldCreatorEngine.Utilities
                     break;
             }
 
-            if (global::WorldCreator.Window.UIGeneral.Settings.Sun != null)
+            if (WorldCreator.Window.UIGeneral.Settings.Sun != null)
             {
                 desc.FollowSun = detailDesc.FollowSun;
                 desc.SunDirection =
@@ -337,7 +337,7 @@ namespace WorldCreatorEngine.Utilities
                     break;
             }
 
-            if (global::WorldCreator.Window.UIGeneral.Settings.Sun != null)
+            if (WorldCreator.Window.UIGeneral.Settings.Sun != null)
             {
                 desc.FollowSun = detailDesc.FollowSun;
                 desc.SunDirection =
@@ -387,7 +387,7 @@ namespace WorldCreatorEngine.Utilities
             if (description.DistributionTextureEnabled)
             {
                 GenerateDistributionTextureTemp(description.DistributionTextureIndex);
-                heatMaterial.SetTexture("_CustomTexture", global::WorldCreator.Window.UIGenerate.Description.TextureTempHeatmap);
+                heatMaterial.SetTexture("_CustomTexture", WorldCreator.Window.UIGenerate.Description.TextureTempHeatmap);
             }
             else
             {

@@ -6,8 +6,6 @@ using System.Xml;
 using UnityEditor;
 using UnityEngine;
 
-using WorldCreator.Window;
-
 using WorldCreatorEngine.Enumerations;
 using WorldCreatorEngine.Filters;
 using WorldCreatorEngine.Filters.Values;
@@ -22,6 +20,11 @@ namespace WorldCreatorEngine.Utilities
 	/// </summary>
 	public static partial class ProjectHelper
 	{
+		private static UIGeneral UIGeneral { get { return WorldCreator.Window.UIGeneral; } }
+		private static UIGenerate UIGenerate { get { return WorldCreator.Window.UIGenerate; } }
+		private static UITexturing UITexturing { get { return WorldCreator.Window.UITexturing; } }
+		private static UIObjects UIObjects { get { return WorldCreator.Window.UIObjects; } }
+
 		#region Save
 
 		/// <summary>
@@ -1346,6 +1349,124 @@ namespace WorldCreatorEngine.Utilities
         }
 
         /// <summary>
+        /// Loads the general settings from XML
+        /// </summary>
+        /// <param name="document">XMLDocument loaded</param>
+        private static void LoadGeneralSettings(XmlDocument document)
+        {
+            var general = document.SelectSingleNode("/project/general");
+            if(general == null)
+            {
+                UIGeneral.Settings = new UIGeneralSettings();
+                return;
+            }
+
+            var settings = UIGeneral.Settings;
+
+            // project options
+            settings.IsUseGPU                            = GetValue(general.Attributes, "useGpu", false);
+            settings.IsRealtimeTerrainGenerationEnabled  = GetValue(general.Attributes, "realtime", false);
+            settings.IsRandomSeed                        = GetValue(general.Attributes, "randomSeed", false);
+            settings.Seed                                = GetValue(general.Attributes, "seed", 0);
+            settings.ShowInformation                     = GetValue(general.Attributes, "showInformation", false);
+            settings.IsVisualizeHeatmaps                 = GetValue(general.Attributes, "visualizeHeatmaps", false);
+            ColorUtility.TryParseHtmlString("#" + GetValue(general.Attributes, "heatMaterialBasicColor", string.Empty),
+                                            out settings.HeatMaterialBasicColor);
+            ColorUtility.TryParseHtmlString("#" + GetValue(general.Attributes, "heatMaterialHeatColor", string.Empty),
+                                            out settings.HeatMaterialHeatColor);
+
+            // terrain settings
+            settings.HeightmapResolution                 = GetValue(general.Attributes, "heightmapResolution", settings.HeightmapResolution);
+            settings.ControlmapResolution                = GetValue(general.Attributes, "controlmapResolution", settings.ControlmapResolution);
+            settings.DetailmapResolution                 = GetValue(general.Attributes, "detailmapResolution", settings.DetailmapResolution);
+            settings.FixedSizeRatio                      = GetValue(general.Attributes, "fixedSizeRatio", true);
+            settings.TerrainRealWidth                    = GetValue(general.Attributes, "terrainRealWidth", settings.TerrainRealWidth);
+            settings.TerrainRealHeight                   = GetValue(general.Attributes, "terrainRealHeight", settings.TerrainRealHeight);
+            settings.PixelError                          = GetValue(general.Attributes, "pixelError", settings.PixelError);
+            settings.BasemapDistance                     = GetValue(general.Attributes, "basemapDistance", settings.BasemapDistance);
+            settings.CastShadows                         = GetValue(general.Attributes, "castShadows", true);
+            settings.DetailDistance                      = GetValue(general.Attributes, "detailDistance", settings.DetailDistance);
+            settings.DetailDensity                       = GetValue(general.Attributes, "detailDensity", settings.DetailDensity);
+
+            // world settings
+            var sun                                      = FindGameObject(GetValue(general.Attributes, "sunName", string.Empty));
+            settings.Sun                                 = sun == null ? null : sun.GetComponent<Light>();
+            settings.SeaPlane                            = FindGameObject(GetValue(general.Attributes, "seaPlaneName", string.Empty));
+            settings.MeanSeaLevel                        = GetValue(general.Attributes, "meanSeaLevel", 0.0f);
+
+            // material settings
+            settings.MaterialType                        = (MaterialType) GetValue(general.Attributes, "materialType", typeof(MaterialType));
+            settings.MaterialDepthFactor                 = GetValue(general.Attributes, "materialDepthFactor", settings.MaterialDepthFactor);
+            settings.MaterialTessellationDisplacementStrength
+                                                         = GetValue(general.Attributes, "materialTessellationDisplacementStrength", settings.MaterialTessellationDisplacementStrength);
+            settings.MaterialTessellationMaxDistance     = GetValue(general.Attributes, "materialTessellationMaxDistance", settings.MaterialTessellationMaxDistance);
+            settings.MaterialTessellationMinDistance     = GetValue(general.Attributes, "materialTessellationMinDistance", settings.MaterialTessellationMinDistance);
+            settings.MaterialTessellationStrength        = GetValue(general.Attributes, "materialTessellationStrength", settings.MaterialTessellationStrength);
+            settings.CustomMaterial                      = AssetDatabase.LoadAssetAtPath<Material>(GetValue(general.Attributes, "materialCustom", string.Empty));
+            settings.MaterialGradientTexture             = AssetDatabase.LoadAssetAtPath<Texture2D>(GetValue(general.Attributes, "materialGradient", string.Empty));
+
+            // input settings
+            var input = document.SelectSingleNode("/project/general/inputTerrain");
+            if(input != null)
+            {
+                settings.InputTerrainType                = (InputTerrainType) GetValue(input.Attributes, "inputTerrainType", typeof(InputTerrainType));
+                var inputTerrain                         = FindGameObject(GetValue(input.Attributes, "inputTerrain", string.Empty));
+                settings.InputTerrain                    = inputTerrain == null ? null : inputTerrain.GetComponent<Terrain>();
+                settings.InputTerrainTexture             = AssetDatabase.LoadAssetAtPath<Texture2D>(GetValue(input.Attributes, "inputTerrainTexture", string.Empty));
+                settings.InputTerrainOperationType       = (InputTerrainOperationType) GetValue(input.Attributes, "operationType", typeof(InputTerrainOperationType));
+                settings.InputTerrainStrength            = GetValue(input.Attributes, "strength", 1.0f);
+
+                foreach(XmlNode levelStrength in input.SelectNodes("levelStrength"))
+                {
+                    SetFilterValue(settings.InputTerrainLevelStrengths.Find(FilterBase.ByName(GetValue(levelStrength.Attributes, "name", string.Empty))),
+                                   GetValue(levelStrength.Attributes, "value", 1.0f));
+                }
+            }
+
+            // mask settings
+            settings.Masks.Clear();
+            foreach(XmlNode maskNode in document.SelectNodes("/project/general/masks/mask"))
+            {
+                var mask = new Mask(GetValue(maskNode.Attributes, "name", "Default"));
+                mask.IsEnabled                           = GetValue(maskNode.Attributes, "enabled", true);
+                mask.Texture                             = AssetDatabase.LoadAssetAtPath<Texture2D>(GetValue(maskNode.Attributes, "texture", string.Empty));
+                mask.InvertMask                          = GetValue(maskNode.Attributes, "invertMask", false);
+                mask.Weight                              = GetValue(maskNode.Attributes, "weight", 1.0f);
+                mask.HeightMultiplicator                 = GetValue(maskNode.Attributes, "multiplicator", 1.0f);
+
+                foreach(XmlNode filterNode in maskNode.SelectNodes("filter"))
+                {
+                    IFilter filter = new Filters.Basic.FilterBasic();
+                    filter.IsEnabled                     = GetValue(filterNode.Attributes, "enabled", true);
+                    filter.Name                          = GetValue(filterNode.Attributes, "name", filter.Name);
+                    filter.Library                       = GetValue(filterNode.Attributes, "library", filter.Library);
+                    filter.TerrainHeight                 = GetValue(filterNode.Attributes, "heightRange", (FloatRange) null);
+                    filter.MeanSeaLevelType              = (MeanSeaLevelType) GetValue(filterNode.Attributes, "meanSeaLevelType", typeof(MeanSeaLevelType));
+                    filter.CoastOffset                   = GetValue(filterNode.Attributes, "coastOffset", 0.0f);
+                    filter.TerrainHeightSmoothness       = GetValue(filterNode.Attributes, "terrainHeightSmoothness", 0.0f);
+                    filter.TerrainSlope                  = GetValue(filterNode.Attributes, "terrainSlope", new FloatRange(0, 90, 0, 90));
+                    filter.TerrainSlopeSmoothness        = GetValue(filterNode.Attributes, "terrainSlopeSmoothness", 0.0f);
+
+                    foreach(XmlNode valueNode in filterNode.SelectNodes("value"))
+                    {
+                        SetFilterValue(filter.GetFilterValue(GetValue(valueNode.Attributes, "name", string.Empty)),
+                                       GetValue(valueNode.Attributes, "value", 0.0f));
+                    }
+
+                    foreach(XmlNode levelNode in filterNode.SelectNodes("level"))
+                    {
+                        SetFilterValue(filter.GetFilterLevel(GetValue(levelNode.Attributes, "name", string.Empty)),
+                                       GetValue(levelNode.Attributes, "value", 0.0f));
+                    }
+
+                    mask.Filters.Add(filter);
+                }
+
+                settings.Masks.Add(mask);
+            }
+        }
+
+        /// <summary>
         /// Loads the texturing settings from XML
         /// </summary>
         /// <param name="document">XMLDocument loaded</param>
@@ -2015,6 +2136,38 @@ namespace WorldCreatorEngine.Utilities
             }
 
             return 0;
+        }
+
+        /// <summary>
+        /// Returns the game object of the given asset path, or else the scene object of the given name
+        /// </summary>
+        private static GameObject FindGameObject(string nameOrPath)
+        {
+            if(nameOrPath == string.Empty)
+            {
+                return null;
+            }
+
+            return AssetDatabase.LoadAssetAtPath<GameObject>(nameOrPath) ?? GameObject.Find(nameOrPath);
+        }
+
+        /// <summary>
+        /// Sets a filter value (float, int or bool) that was saved as float; a value that is not found is left out
+        /// </summary>
+        private static void SetFilterValue(IFilterValue filterValue, float value)
+        {
+            if(filterValue is IFilterValueFloat)
+            {
+                ((IFilterValueFloat) filterValue).Value = value;
+            }
+            else if(filterValue is IFilterValueInt)
+            {
+                ((IFilterValueInt) filterValue).Value = (int) value;
+            }
+            else if(filterValue is IFilterValueBool)
+            {
+                ((IFilterValueBool) filterValue).Value = value != 0;
+            }
         }
 
         #endregion

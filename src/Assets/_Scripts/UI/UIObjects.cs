@@ -173,7 +173,7 @@ namespace WorldCreatorEngine.UI
 									if (index >= WorldCreator.Window.UITexturing.Settings.TextureDescriptions.Count) {
 										break;
 									}
-									PrepareTextureDistributionButton ();
+									LoadTexturesForReliefTerrainPack ();
 									Texture preview = AssetPreview.GetAssetPreview (WorldCreator.Window.UITexturing.Settings.TextureDescriptions [index].MapDiffuse);
 									if (GUILayout.Button (preview, (index == descriptionDetailMeshes.SelectedDetailMesh.SelectedTextureDistributionIndex) ? UIHelper.StyleButtonSelected : UIHelper.StyleButtonDeSelected, GUILayout.Width (44), GUILayout.Height (44))) {
 										descriptionDetailMeshes.SelectedDetailMesh.SelectedTextureDistributionIndex = index;
@@ -190,7 +190,7 @@ namespace WorldCreatorEngine.UI
 					GUILayout.Label (Labels.LABEL_MASK, GUILayout.MaxWidth (UIHelper.UILabelWidth));
 					descriptionDetailMeshes.SelectedDetailMesh.MaskType = (TextureType)EditorGUILayout.Popup ((int)descriptionDetailMeshes.SelectedDetailMesh.MaskType, Enum.GetNames (typeof(TextureType)));
 					GUILayout.EndHorizontal ();
-					if (descriptionDetailMeshes.SelectedDetailMesh.MaskType != TextureType.NULL) {
+					if (descriptionDetailMeshes.SelectedDetailMesh.MaskType != TextureType.Unused) {
 
 						if (descriptionDetailMeshes.SelectedDetailMesh.MaskType == TextureType.Static) {
 							GUILayout.BeginHorizontal ();
@@ -269,7 +269,7 @@ namespace WorldCreatorEngine.UI
 					GUILayout.Label (Labels.LABEL_MEAN_SEA_LEVEL_TYPE, GUILayout.MaxWidth (UIHelper.UILabelWidth));
 					descriptionDetailMeshes.SelectedDetailMesh.MeanSeaLevelType = (MeanSeaLevelType)(EditorGUILayout.Popup ((int)descriptionDetailMeshes.SelectedDetailMesh.MeanSeaLevelType, Enum.GetNames (typeof(MeanSeaLevelType))));
 					GUILayout.EndHorizontal ();
-					if (descriptionDetailMeshes.SelectedDetailMesh.MeanSeaLevelType != MeanSeaLevelType.NULL
+					if (descriptionDetailMeshes.SelectedDetailMesh.MeanSeaLevelType != MeanSeaLevelType.Unused
 					    && descriptionDetailMeshes.SelectedDetailMesh.MeanSeaLevelType != MeanSeaLevelType.Above
 					    && descriptionDetailMeshes.SelectedDetailMesh.MeanSeaLevelType != MeanSeaLevelType.Below) {
 						GUILayout.BeginHorizontal ();
@@ -414,7 +414,7 @@ namespace WorldCreatorEngine.UI
 				}
 				// Noise
 				if (descriptionDetailMeshes.SelectedDetailMesh.NoiseRenderTextureMask != null && descriptionDetailMeshes.SelectedDetailMesh.NoiseTextureMask != null
-				    && descriptionDetailMeshes.SelectedDetailMesh.MaskType != TextureType.NULL) {
+				    && descriptionDetailMeshes.SelectedDetailMesh.MaskType != TextureType.Unused) {
 					WindowMain.NoiseGenerator.WriteToTexture (descriptionDetailMeshes.SelectedDetailMesh.NoiseRenderTextureMask, descriptionDetailMeshes.SelectedDetailMesh.NoiseTextureMask, descriptionDetailMeshes.SelectedDetailMesh.MaskNoiseScale, descriptionDetailMeshes.SelectedDetailMesh.MaskNoiseSeed, descriptionDetailMeshes.SelectedDetailMesh.MaskNoiseOctaves, descriptionDetailMeshes.SelectedDetailMesh.MaskNoiseDepth);
 				}
 			}

@@ -4,7 +4,6 @@ using UnityEngine;
 using WorldCreatorEngine.Enumerations;
 using WorldCreatorEngine.Filters;
 using WorldCreatorEngine.Filters.Values;
-using WorldCreatorEngine.Generator;
 using WorldCreatorEngine.Settings;
 using WorldCreatorEngine.Masks;
 using WorldCreatorEngine.Utilities;
@@ -16,6 +15,11 @@ namespace WorldCreatorEngine.UI
     [Serializable]
     public sealed class UIGeneral
     {
+        private static class UI
+        {
+            public static GUIStyle StyleThickBox { get { return new GUIStyle("box"); } }
+        }
+
         #region Fields (2) 
 
         [SerializeField]
@@ -326,7 +330,7 @@ namespace WorldCreatorEngine.UI
             }
 
             if (settings.MaterialType == MaterialType.Gradient ||
-                settings.MaterialType == MaterialType.Diffuse ||
+                settings.MaterialType == MaterialType.BuiltInStandard ||
                 settings.MaterialType == MaterialType.BuiltInLegacyDiffuse ||
                 settings.MaterialType == MaterialType.BuiltInLegacySpecular ||
                 settings.MaterialType == MaterialType.Custom)
@@ -365,7 +369,7 @@ namespace WorldCreatorEngine.UI
             EditorGUILayout.EndHorizontal();
 
             GUILayout.BeginHorizontal();
-            if ((int)settings.InputTerrainType == (int)InputTerrainType.Terrain)
+            if ((int)settings.InputTerrainType == (int)InputTerrainType.UnityTerrain)
             {
                 Terrain prevInputTerrain = settings.InputTerrain;
                 GUILayout.Label("Input Terrain", GUILayout.Width(UIHelper.UILabelWidth));
@@ -701,7 +705,7 @@ namespace WorldCreatorEngine.UI
                             Enum.GetNames(typeof(MeanSeaLevelType)));
                         GUILayout.EndHorizontal();
 
-                        if (description.SelectedFilter.MeanSeaLevelType != MeanSeaLevelType.None)
+                        if (description.SelectedFilter.MeanSeaLevelType != MeanSeaLevelType.Unused)
                         {
                             GUILayout.BeginHorizontal();
                             GUILayout.Label("Coast Offset", GUILayout.Width(UIHelper.UILabelWidth));

@@ -262,7 +262,7 @@ namespace WorldCreatorEngine.UI
                                     var currentIndex = i*8 + j;
                                     if (currentIndex < WorldCreator.Window.UITexturing.Settings.TextureDescriptions.Count)
                                     {
-                                        PrepareDistributionPreview();
+                                        LoadTexturesForReliefTerrainPack();
 
                                         Texture textureDistributionPreview = AssetPreview.GetAssetPreview(WorldCreator.Window.UITexturing.Settings.TextureDescriptions[currentIndex].MapDiffuse);
 
@@ -297,7 +297,7 @@ namespace WorldCreatorEngine.UI
                         Enum.GetNames(typeof(TextureType)));
                 GUILayout.EndHorizontal();
 
-                if (descriptionMeshes.SelectedMesh.MaskType != TextureType.None)
+                if (descriptionMeshes.SelectedMesh.MaskType != TextureType.Unused)
                 {
                     if (descriptionMeshes.SelectedMesh.MaskType == TextureType.Static)
                     {
@@ -432,7 +432,7 @@ namespace WorldCreatorEngine.UI
                 GUILayout.EndHorizontal();
 
                 /* Coast Offset */
-                if (descriptionMeshes.SelectedMesh.MeanSeaLevelType != MeanSeaLevelType.None &&
+                if (descriptionMeshes.SelectedMesh.MeanSeaLevelType != MeanSeaLevelType.Unused &&
                     descriptionMeshes.SelectedMesh.MeanSeaLevelType != MeanSeaLevelType.Above &&
                     descriptionMeshes.SelectedMesh.MeanSeaLevelType != MeanSeaLevelType.Below)
                 {
@@ -609,7 +609,7 @@ namespace WorldCreatorEngine.UI
 
                 if (descriptionMeshes.SelectedMesh.NoiseRenderTextureMask != null &&
                     descriptionMeshes.SelectedMesh.NoiseTextureMask != null &&
-                    descriptionMeshes.SelectedMesh.MaskType != TextureType.None)
+                    descriptionMeshes.SelectedMesh.MaskType != TextureType.Unused)
                 {
                     /* Update Noise Preview */
                     WindowMain.NoiseGenerator.WriteToTexture(descriptionMeshes.SelectedMesh.NoiseRenderTextureMask,

@@ -10,7 +10,6 @@ using WorldCreatorEngine.Editor;
 
 namespace WorldCreatorEngine.UI
 {
-    [Serializable]
     public sealed partial class UIObjects
     {
         #region Private Methods
@@ -169,7 +168,7 @@ namespace WorldCreatorEngine.UI
                                 {
                                     int index = i * 8 + j;
                                     if (index >= WorldCreator.Window.UITexturing.Settings.TextureDescriptions.Count) { break; }
-                                    UpdateTextureDistributionPreview();
+                                    LoadTexturesForReliefTerrainPack();
                                     Texture texturePreview = AssetPreview.GetAssetPreview(WorldCreator.Window.UITexturing.Settings.TextureDescriptions[index].MapDiffuse);
                                     if (GUILayout.Button(texturePreview, index == descriptionDetails.SelectedDetail.SelectedTextureDistributionIndex ? UIHelper.StyleButtonSelected : UIHelper.StyleButtonDeSelected, new GUILayoutOption[] { GUILayout.Width(44), GUILayout.Height(44) }))
                                     {
@@ -193,7 +192,7 @@ namespace WorldCreatorEngine.UI
                 GUILayout.Label("Mask Type", new GUILayoutOption[] { GUILayout.MaxWidth(UIHelper.UILabelWidth) });
                 descriptionDetails.SelectedDetail.MaskType = (TextureType)EditorGUILayout.Popup((int)descriptionDetails.SelectedDetail.MaskType, Enum.GetNames(typeof(TextureType)));
                 GUILayout.EndHorizontal();
-                if (descriptionDetails.SelectedDetail.MaskType != TextureType.None)
+                if (descriptionDetails.SelectedDetail.MaskType != TextureType.Unused)
                 {
                     if (descriptionDetails.SelectedDetail.MaskType == TextureType.Static)
                     {
@@ -276,7 +275,7 @@ namespace WorldCreatorEngine.UI
                 GUILayout.Label("Mean Sea Level Type", new GUILayoutOption[] { GUILayout.MaxWidth(UIHelper.UILabelWidth) });
                 descriptionDetails.SelectedDetail.MeanSeaLevelType = (MeanSeaLevelType)EditorGUILayout.Popup((int)descriptionDetails.SelectedDetail.MeanSeaLevelType, Enum.GetNames(typeof(MeanSeaLevelType)));
                 GUILayout.EndHorizontal();
-                if (descriptionDetails.SelectedDetail.MeanSeaLevelType != MeanSeaLevelType.None && descriptionDetails.SelectedDetail.MeanSeaLevelType != MeanSeaLevelType.Above && descriptionDetails.SelectedDetail.MeanSeaLevelType != MeanSeaLevelType.Below)
+                if (descriptionDetails.SelectedDetail.MeanSeaLevelType != MeanSeaLevelType.Unused && descriptionDetails.SelectedDetail.MeanSeaLevelType != MeanSeaLevelType.Above && descriptionDetails.SelectedDetail.MeanSeaLevelType != MeanSeaLevelType.Below)
                 {
                     GUILayout.BeginHorizontal();
                     GUILayout.Label("Mean Sea Level Offset", new GUILayoutOption[] { GUILayout.Width(UIHelper.UILabelWidth) });
@@ -414,7 +413,7 @@ namespace WorldCreatorEngine.UI
                     description.WeightMultiplicator = 1.0f;
                     WindowMain.HeatmapGenerator.Generate(description, WorldCreator.Window.UIGenerate.Description.HeatmapPreviewTexture, false);
                 }
-                if (descriptionDetails.SelectedDetail.NoiseRenderTextureMask != null && descriptionDetails.SelectedDetail.NoiseTextureMask != null && descriptionDetails.SelectedDetail.MaskType != TextureType.None)
+                if (descriptionDetails.SelectedDetail.NoiseRenderTextureMask != null && descriptionDetails.SelectedDetail.NoiseTextureMask != null && descriptionDetails.SelectedDetail.MaskType != TextureType.Unused)
                 {
                     WindowMain.NoiseGenerator.WriteToTexture(descriptionDetails.SelectedDetail.NoiseRenderTextureMask, descriptionDetails.SelectedDetail.NoiseTextureMask, descriptionDetails.SelectedDetail.MaskNoiseScale, descriptionDetails.SelectedDetail.MaskNoiseSeed, descriptionDetails.SelectedDetail.MaskNoiseOctaves, descriptionDetails.SelectedDetail.MaskNoiseDepth);
                 }

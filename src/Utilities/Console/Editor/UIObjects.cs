@@ -157,7 +157,7 @@ namespace WorldCreatorEngine.UI
                                             if (max >= WorldCreator.Window.UITexturing.Settings.TextureDescriptions.Count)
                                                 break;
 
-                                            PrepareTexturePreview();
+                                            LoadTexturesForReliefTerrainPack();
 
                                             Texture texturePreview =
                                                 AssetPreview.GetAssetPreview(
@@ -196,7 +196,7 @@ namespace WorldCreatorEngine.UI
                         GUILayout.EndHorizontal();
 
                         //Mask Texture (Static)
-                        if (descriptionTrees.SelectedTree.MaskType != TextureType.None)
+                        if (descriptionTrees.SelectedTree.MaskType != TextureType.Unused)
                         {
                             if (descriptionTrees.SelectedTree.MaskType == TextureType.Static)
                             {
@@ -302,7 +302,7 @@ namespace WorldCreatorEngine.UI
                     descriptionTrees.SelectedTree.MeanSeaLevelType = (MeanSeaLevelType)EditorGUILayout.Popup((int)descriptionTrees.SelectedTree.MeanSeaLevelType, Enum.GetNames(typeof(MeanSeaLevelType)));
                     GUILayout.EndHorizontal();
 
-                    if (descriptionTrees.SelectedTree.MeanSeaLevelType != MeanSeaLevelType.Off && descriptionTrees.SelectedTree.MeanSeaLevelType != MeanSeaLevelType.Above && descriptionTrees.SelectedTree.MeanSeaLevelType != MeanSeaLevelType.Below)
+                    if (descriptionTrees.SelectedTree.MeanSeaLevelType != MeanSeaLevelType.Unused && descriptionTrees.SelectedTree.MeanSeaLevelType != MeanSeaLevelType.Above && descriptionTrees.SelectedTree.MeanSeaLevelType != MeanSeaLevelType.Below)
                     {
                         GUILayout.BeginHorizontal();
                         GUILayout.Label(WindowMain.MainStrings.UIObjectsFilterMeanSeaLevelOffset, GUILayout.Width(UIHelper.UILabelWidth));
@@ -657,7 +657,7 @@ namespace WorldCreatorEngine.UI
                     heatmapDescription.WeightMultiplicator = 1f;
                     WindowMain.HeatmapGenerator.Generate(heatmapDescription, WorldCreator.Window.UIGenerate.Description.HeatmapPreviewTexture, false);
                 }
-                if (descriptionTrees.SelectedTree.NoiseRenderTextureMask != null && descriptionTrees.SelectedTree.NoiseTextureMask != null && descriptionTrees.SelectedTree.MaskType != TextureType.None)
+                if (descriptionTrees.SelectedTree.NoiseRenderTextureMask != null && descriptionTrees.SelectedTree.NoiseTextureMask != null && descriptionTrees.SelectedTree.MaskType != TextureType.Unused)
                 {
                     WindowMain.NoiseGenerator.WriteToTexture(descriptionTrees.SelectedTree.NoiseRenderTextureMask, descriptionTrees.SelectedTree.NoiseTextureMask, descriptionTrees.SelectedTree.MaskNoiseScale, descriptionTrees.SelectedTree.MaskNoiseSeed, descriptionTrees.SelectedTree.MaskNoiseOctaves, descriptionTrees.SelectedTree.MaskNoiseDepth);
                 }

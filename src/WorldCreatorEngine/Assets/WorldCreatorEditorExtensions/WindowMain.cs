@@ -34,6 +34,10 @@ namespace WorldCreatorEngine.Editor
         [NonSerialized]
         private GUIStyle m_StyleMinimalisticText;
 
+        public static GUIStyle StyleBlock { get { return new GUIStyle("box"); } }
+        public static GUIStyle StyleImage { get { return new GUIStyle("button"); } }
+        public static GUIStyle StyleLabeldBold { get { return new GUIStyle("label") { fontStyle = FontStyle.Bold }; } }
+
         #endregion
 
         #region Territory: Flags
@@ -44,6 +48,8 @@ namespace WorldCreatorEngine.Editor
         #endregion
 
         #region Territory: Shared
+
+        public class MainStrings : Strings { }
 
         public static GameObject SelectedTerrain;
         public static GameObject PreviewTerrain;
@@ -58,8 +64,8 @@ namespace WorldCreatorEngine.Editor
 
         #region Territory: State
 
-        private string m_QueryStatus;
-        private readonly string[] toolbarItemList;
+        private string m_QueryStatus = string.Empty;
+        private readonly string[] toolbarItemList = { "General", "Texturing", "Objects", "About" };
 
         [SerializeField]
         private int selectedToolbarItem;
@@ -311,7 +317,7 @@ namespace WorldCreatorEngine.Editor
                     Generator.Dispose();
                 }
 
-                Generator = new GeneratorTerrain(uiGeneral, uiTexturing, uiObjects);
+                Generator = new HeightmapGenerator(uiGeneral, uiTexturing, uiObjects);
                 Generator.Generate(GeneratorType.Terrain);
 
                 EditorSceneManager.MarkSceneDirty(SceneManager.GetActiveScene());
@@ -346,7 +352,7 @@ namespace WorldCreatorEngine.Editor
                     uiGeneral.Settings.ControlmapResolution = 512;
                     uiGeneral.Settings.DetailmapResolution = 512;
 
-                    Generator = new GeneratorTerrain(uiGeneral, uiTexturing, uiObjects);
+                    Generator = new HeightmapGenerator(uiGeneral, uiTexturing, uiObjects);
                     Generator.Generate(GeneratorType.All);
 
                     EditorSceneManager.MarkSceneDirty(SceneManager.GetActiveScene());
@@ -492,7 +498,7 @@ namespace WorldCreatorEngine.Editor
 
                     if (Generator == null)
                     {
-                        Generator = new GeneratorTerrain(uiGeneral, uiTexturing, uiObjects);
+                        Generator = new HeightmapGenerator(uiGeneral, uiTexturing, uiObjects);
                     }
 
                     if (Generator != null)
@@ -510,7 +516,7 @@ namespace WorldCreatorEngine.Editor
                             Generator.Dispose();
                         }
                         WorldCreator.Window.UIGeneral.Settings.UpdateFilterProcessorType(ProcessorType.GPU);
-                        Generator = new GeneratorTerrainPreview(uiGeneral, uiTexturing, uiObjects);
+                        Generator = new Generator(uiGeneral, uiTexturing, uiObjects);
                         Generator.GeneratePreview();
                     }
 

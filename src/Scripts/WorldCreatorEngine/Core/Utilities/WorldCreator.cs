@@ -32,5 +32,24 @@ namespace WorldCreatorEngine
 		}
 
 		#endregion Constructors 
+
+		public static class Localization
+		{
+			public static class ObjectsGenerator
+			{
+				public const string VegetationTreesProgressTitle = "World Creator - Objects";
+				public const string VegetationTreesProgressDesc = "Placing trees...";
+				public const string VegetationDetailsProgressDesc = "Placing details...";
+				public const string VegetationMeshesProgressDesc = "Placing detail meshes...";
+				public const string VegetationMeshesProgressDesc2 = "Placing meshes...";
+				public const string VegetationSubMeshesProgressDesc = "Placing sub trees...";
+			}
+		}
+
+		public static class Lookup
+		{
+			public const string ProcessTexturingStart = "World Creator - Texturing";
+			public const string ProcessTexturingProgress = "Generating splat maps...";
+		}
 	}
 }

@@ -449,7 +449,7 @@ namespace WorldCreatorEngine.UI
                 this.description.SelectedTexture.MaskType = (TextureType)EditorGUILayout.Popup((int)this.description.SelectedTexture.MaskType, Enum.GetNames(typeof(TextureType)));
                 GUILayout.EndHorizontal();
 
-                if (this.description.SelectedTexture.MaskType != TextureType.None)
+                if (this.description.SelectedTexture.MaskType != TextureType.Unused)
                 {
                     if (this.description.SelectedTexture.MaskType == TextureType.Static)
                     {
@@ -547,7 +547,7 @@ namespace WorldCreatorEngine.UI
                 this.description.SelectedTexture.MeanSeaLevelType = (MeanSeaLevelType)EditorGUILayout.Popup((int)this.description.SelectedTexture.MeanSeaLevelType, Enum.GetNames(typeof(MeanSeaLevelType)));
                 GUILayout.EndHorizontal();
 
-                if (this.description.SelectedTexture.MeanSeaLevelType != MeanSeaLevelType.None &&
+                if (this.description.SelectedTexture.MeanSeaLevelType != MeanSeaLevelType.Unused &&
                     this.description.SelectedTexture.MeanSeaLevelType != MeanSeaLevelType.Above &&
                     this.description.SelectedTexture.MeanSeaLevelType != MeanSeaLevelType.Below)
                 {
@@ -582,7 +582,7 @@ namespace WorldCreatorEngine.UI
                 this.description.SelectedTexture.HeightNoiseType = (TextureType)EditorGUILayout.Popup((int)this.description.SelectedTexture.HeightNoiseType, Enum.GetNames(typeof(TextureType)));
                 GUILayout.EndHorizontal();
 
-                if (this.description.SelectedTexture.HeightNoiseType != TextureType.None)
+                if (this.description.SelectedTexture.HeightNoiseType != TextureType.Unused)
                 {
                     if (this.description.SelectedTexture.HeightNoiseType == TextureType.Static)
                     {
@@ -809,7 +809,7 @@ namespace WorldCreatorEngine.UI
                     false);
                 }
 
-                if (this.description.SelectedTexture.NoiseRenderTextureMask != null && this.description.SelectedTexture.NoiseTextureMask != null && this.description.SelectedTexture.MaskType != TextureType.None)
+                if (this.description.SelectedTexture.NoiseRenderTextureMask != null && this.description.SelectedTexture.NoiseTextureMask != null && this.description.SelectedTexture.MaskType != TextureType.Unused)
                 {
                     WorldCreatorEngine.Editor.WindowMain.NoiseGenerator.WriteToTexture(
                         this.description.SelectedTexture.NoiseRenderTextureMask, 
@@ -820,7 +820,7 @@ namespace WorldCreatorEngine.UI
                         this.description.SelectedTexture.MaskNoiseDepth);
                 }
 
-                if (this.description.SelectedTexture.NoiseRenderTextureHeight != null && this.description.SelectedTexture.NoiseTextureHeight != null && this.description.SelectedTexture.HeightNoiseType != TextureType.None)
+                if (this.description.SelectedTexture.NoiseRenderTextureHeight != null && this.description.SelectedTexture.NoiseTextureHeight != null && this.description.SelectedTexture.HeightNoiseType != TextureType.Unused)
                 {
                     WorldCreatorEngine.Editor.WindowMain.NoiseGenerator.WriteToTexture(
                         this.description.SelectedTexture.NoiseRenderTextureHeight, 

@@ -8,7 +8,6 @@ using WorldCreatorEngine.Generators;
 using WorldCreatorEngine.Settings;
 using WorldCreatorEngine.Utilities;
 using Terrain = UnityEngine.Terrain;
-using Window = WorldCreator.Window;
 #endregion
 
 namespace WorldCreatorEngine.UI
@@ -21,6 +20,8 @@ namespace WorldCreatorEngine.UI
         private UIGenerateDescription description;
         [SerializeField]
         private UIGenerateSettings settings;
+
+        private static WindowMain Window { get { return WorldCreator.Window; } }
         #endregion
 
         #region Constructors
@@ -93,17 +94,17 @@ namespace WorldCreatorEngine.UI
                             if (WindowMain.Generator != null)
                                 WindowMain.Generator.Dispose();
                             if (Window.UIGeneral.Settings.IsUseGPU)
-                                WindowMain.Generator = new GeneratorGpu(Window.UIGeneral, Window.UITexturing, Window.UIObjects);
+                                WindowMain.Generator = new Generator(Window.UIGeneral, Window.UITexturing, Window.UIObjects);
                             else
-                                WindowMain.Generator = new GeneratorCpu(Window.UIGeneral, Window.UITexturing, Window.UIObjects);
+                                WindowMain.Generator = new HeightmapGenerator(Window.UIGeneral, Window.UITexturing, Window.UIObjects);
 
-                            Window.UIGeneral.Settings.UpdateFilterProcessorType(Window.UIGeneral.Settings.IsUseGPU ? ProcessorType.Gpu : ProcessorType.Cpu);
+                            Window.UIGeneral.Settings.UpdateFilterProcessorType(Window.UIGeneral.Settings.IsUseGPU ? ProcessorType.GPU : ProcessorType.CPU);
                             if (Window.UIGeneral.Settings.IsRandomSeed)
                                 Window.UIGeneral.Settings.Seed = MathHelper.Random.Next(0, int.MaxValue);
 
                             GeneratorType generatorType = 0;
-                            if (settings.IsGenerateTerrain) generatorType |= GeneratorType.Heightmap;
-                            if (settings.IsGenerateTexturing) generatorType |= GeneratorType.Texture;
+                            if (settings.IsGenerateTerrain) generatorType |= GeneratorType.Terrain;
+                            if (settings.IsGenerateTexturing) generatorType |= GeneratorType.Texturing;
                             if (settings.IsGenerateTrees) generatorType |= GeneratorType.Trees;
                             if (settings.IsGenerateDetails) generatorType |= GeneratorType.Details;
                             if (settings.IsGenerateDetailMeshes) generatorType |= GeneratorType.DetailMeshes;
@@ -242,17 +243,17 @@ namespace WorldCreatorEngine.UI
                 if (WindowMain.Generator != null)
                     WindowMain.Generator.Dispose();
                 if (Window.UIGeneral.Settings.IsUseGPU)
-                    WindowMain.Generator = new GeneratorGpu(Window.UIGeneral, Window.UITexturing, Window.UIObjects);
+                    WindowMain.Generator = new Generator(Window.UIGeneral, Window.UITexturing, Window.UIObjects);
                 else
-                    WindowMain.Generator = new GeneratorCpu(Window.UIGeneral, Window.UITexturing, Window.UIObjects);
+                    WindowMain.Generator = new HeightmapGenerator(Window.UIGeneral, Window.UITexturing, Window.UIObjects);
 
-                Window.UIGeneral.Settings.UpdateFilterProcessorType(Window.UIGeneral.Settings.IsUseGPU ? ProcessorType.Gpu : ProcessorType.Cpu);
+                Window.UIGeneral.Settings.UpdateFilterProcessorType(Window.UIGeneral.Settings.IsUseGPU ? ProcessorType.GPU : ProcessorType.CPU);
                 if (Window.UIGeneral.Settings.IsRandomSeed)
                     Window.UIGeneral.Settings.Seed = MathHelper.Random.Next(0, int.MaxValue);
 
                 GeneratorType generatorType = 0;
-                if (settings.IsGenerateTerrain) generatorType |= GeneratorType.Heightmap;
-                if (settings.IsGenerateTexturing) generatorType |= GeneratorType.Texture;
+                if (settings.IsGenerateTerrain) generatorType |= GeneratorType.Terrain;
+                if (settings.IsGenerateTexturing) generatorType |= GeneratorType.Texturing;
                 if (settings.IsGenerateTrees) generatorType |= GeneratorType.Trees;
                 if (settings.IsGenerateDetails) generatorType |= GeneratorType.Details;
                 if (settings.IsGenerateDetailMeshes) generatorType |= GeneratorType.DetailMeshes;

@@ -1,10 +1,8 @@
 using System;
 using UnityEngine;
 using UnityEditor;
-using WorldCreator.Window;
 using WorldCreatorEngine.Editor;
 using WorldCreatorEngine.Enumerations;
-using WorldCreatorEngine.TerrainData;
 using WorldCreatorEngine.Utilities;
 
 namespace WorldCreatorEngine.UI
@@ -35,6 +33,9 @@ namespace WorldCreatorEngine.UI
 		private UIObjectsSettingMeshes settingMeshes;
 		[SerializeField]
 		private UIObjectsSettingTrees settingTrees;
+
+		private static UIGeneral UIGeneral { get { return WorldCreator.Window.UIGeneral; } }
+		private static UITexturing UITexturing { get { return WorldCreator.Window.UITexturing; } }
 
 		#endregion Fields
 
@@ -121,19 +122,19 @@ namespace WorldCreatorEngine.UI
 			switch (description.SelectedToolbarItemIndex)
 			{
 				case 0: //Trees
-					UITrees();
+					Trees();
 					break;
 
 				case 1: //Details
-					UIDetails();
+					Generate();
 					break;
 
 				case 2: //Meshes
-					UIMeshes();
+					ShowObjects();
 					break;
 
 				case 3: //Detail meshes
-					UIDetailMeshes();
+					GUIDetailMeshes();
 					break;
 			}
 			EditorGUILayout.EndScrollView();

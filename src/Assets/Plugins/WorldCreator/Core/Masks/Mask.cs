@@ -41,5 +41,10 @@ namespace WorldCreatorEngine.Masks
 			this.IsEnabled = true;
 			this.InvertMask = false;
 		}
+
+		public string[] GetFilterNames()
+		{
+			return this.Filters.ConvertAll(filter => filter.Name).ToArray();
+		}
 	}
 }

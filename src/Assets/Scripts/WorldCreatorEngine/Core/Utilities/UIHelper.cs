@@ -45,7 +45,7 @@ namespace WorldCreatorEngine.Utilities
 		/// <summary>
 		/// Displays a standardized message box.
 		/// </summary>
-		public static void MessageGUI(string text, MessageType type, bool boxed, bool force = false, string information = "")
+		public static void MessageGUI(string text, MessageType type, bool boxed = true, bool force = false, string information = "")
 		{
 			switch (type)
 			{

@@ -1,0 +1,52 @@
+using System;
+using System.IO;
+using UnityEditor;
+using UnityEngine;
+using WorldCreatorEngine.Editor;
+using WorldCreatorEngine.Utilities;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace WorldCreatorEngine.Tests
+{
+    /// <summary>
+    /// What the Unity editor does before a test: a project folder of the test's own, and World Creator opened through
+    /// its menu item and drawn once (the licence prompt: every test begins behind the licence check).
+    /// </summary>
+    public abstract class Editor : IDisposable
+    {
+        protected readonly WindowMain Window;
+        protected readonly string ProjectFolder;
+
+        protected Editor()
+        {
+            ProjectFolder = Path.Combine(Path.GetTempPath(), "WorldCreatorTests-" + Guid.NewGuid().ToString("N"));
+            Application.dataPath = Path.Combine(ProjectFolder, "Assets");
+            Directory.CreateDirectory(Application.dataPath + "/WorldCreator/");
+            Selection.activeGameObject = null;
+            WindowMain.SelectedTerrain = null;
+            Host.OpenMenuItem("Window/World Creator Patched");
+            Window = WorldCreator.Window;
+            Host.OnGUI(Window);
+        }
+
+        /// <summary>
+        /// The window makes its panels as it does when a World Creator object is selected whose project is not saved yet.
+        /// </summary>
+        protected void MakePanels()
+        {
+            var placeholder = new GameObject("Unsaved World Creator object");
+            placeholder.AddComponent<WorldCreatorReference>().Path = Path.Combine(ProjectFolder, "unsaved.xml");
+            Host.Select(placeholder);
+            Host.Select(null);
+            UnityEngine.Object.DestroyImmediate(placeholder);
+        }
+
+        public void Dispose()
+        {
+            Window.Close();
+            Directory.Delete(ProjectFolder, true);
+        }
+    }
+}
