@@ -37,7 +37,7 @@ namespace WorldCreatorEngine.Tests
         protected void MakePanels()
         {
             var placeholder = new GameObject("Unsaved World Creator object");
-            placeholder.AddComponent<WorldCreatorReference>().Path = Path.Combine(ProjectFolder, "unsaved.xml");
+            placeholder.AddComponent<WorldCreatorReference>().Filename = "unsaved.xml";
             Host.Select(placeholder);
             Host.Select(null);
             UnityEngine.Object.DestroyImmediate(placeholder);

@@ -475,12 +475,13 @@ namespace WorldCreatorEngine.Generators
             if (reference == null)
             {
                 WindowMain.SelectedTerrain.AddComponent<WorldCreatorReference>();
-                WindowMain.SelectedTerrain.GetComponent<WorldCreatorReference>().Path = Application.dataPath + "/WorldCreator/" + Resource.ResourceFolder + WindowMain.SelectedTerrain.GetInstanceID() + ".asset";
-                WindowMain.SelectedTerrain.GetComponent<WorldCreatorReference>().Filename = "WorldCreator" + WindowMain.SelectedTerrain.GetInstanceID() + ".asset";
+                WindowMain.SelectedTerrain.GetComponent<WorldCreatorReference>().Path = Application.dataPath + "/WorldCreator/" + Resource.ResourceFolder + "WorldCreator" + WindowMain.SelectedTerrain.GetInstanceID() + ".asset.xml";
+                WindowMain.SelectedTerrain.GetComponent<WorldCreatorReference>().Filename = "WorldCreator/" + Resource.ResourceFolder + "WorldCreator" + WindowMain.SelectedTerrain.GetInstanceID() + ".asset.xml";
             }
             WindowMain.SelectedTerrain.GetComponent<Terrain>().heightmapPixelError = _uiGeneral.Settings.PixelError;
             WindowMain.SelectedTerrain.GetComponent<Terrain>().basemapDistance = _uiGeneral.Settings.BasemapDistance;
 
+            System.IO.Directory.CreateDirectory(Application.dataPath + "/WorldCreator/" + Resource.ResourceFolder);
             ProjectHelper.SaveAsXML(WindowMain.SelectedTerrain.GetComponent<WorldCreatorReference>().Path);
             AssetDatabase.CreateAsset(_terrain.terrainData, "Assets/WorldCreator/" + Resource.ResourceFolder + terrainName + ".asset");
         }

@@ -41,7 +41,7 @@ namespace WorldCreatorEngine.Processors
 		protected ProcessorBaseCPU()
 		{
 			this.threadCount = System.Environment.ProcessorCount > 1 ? System.Environment.ProcessorCount - 1 : 1;
-			this.threadCount -= this.threadCount % 2;
+			this.threadCount = System.Math.Max(1, this.threadCount - this.threadCount % 2);
 			this.waitHandles = new List<WaitHandle>();
 		}
 

@@ -21,6 +21,13 @@ namespace WorldCreatorEngine.Filters.Basic
             100f, 100f, 100f, 98f, 75f, 70f, 50f, 40f, 35f, 27f, 22f, 17f, 13f, 10f, 9f, 7f, 5f, 4f, 4f, 3f
         };
 
+        public FilterBasic()
+        {
+            Name = "Generated Flats";
+            processor = new FilterBasicProcessorCPU();
+            Reset();
+        }
+
         public override void OnEnable()
         {
             Preview = GetEmbeddedImage(Assembly.GetExecutingAssembly(), GetType(), "PreviewBasic.png");
