@@ -13,7 +13,7 @@ namespace WorldCreatorEngine.Editor
         /// <summary>
         /// Represents a list of file types.
         /// </summary>
-        private string[] fileTypes;
+        private string[] fileTypes = { "PNG / JPEG", "RAW 8 bit", "RAW 16 bit" };
 
         /// <summary>
         /// Represents the index of the selected file type.
@@ -23,7 +23,7 @@ namespace WorldCreatorEngine.Editor
         /// <summary>
         /// Represents a list of recource font types.
         /// </summary>
-        private string[] resourceFontTypes;
+        private string[] resourceFontTypes = { "Little Endian", "Big Endian" };
 
         /// <summary>
         /// Represents the index of the selected recource font type.
@@ -66,8 +66,9 @@ namespace WorldCreatorEngine.Editor
                     var terrain = go.AddComponent<Terrain>();
                     terrain.terrainData = new TerrainData();
 
-                    WorldCreator.UnityTerrainWidth = 32.0f / heightMap.GetLength(0) * WorldCreator.Window.UIGeneral.Settings.TerrainRealWidth;
-                    WorldCreator.UnityTerrainHeight = WorldCreator.Window.UIGeneral.Settings.TerrainRealHeight / (float)WorldCreator.Window.UIGeneral.Settings.TerrainRealWidth * WorldCreator.Window.UIGeneral.Settings.TerrainRealWidth;
+                    var settings = WorldCreator.Window.UIGeneral == null ? new UI.UIGeneralSettings() : WorldCreator.Window.UIGeneral.Settings;
+                    WorldCreator.UnityTerrainWidth = 32.0f / heightMap.GetLength(0) * settings.TerrainRealWidth;
+                    WorldCreator.UnityTerrainHeight = settings.TerrainRealHeight / (float)settings.TerrainRealWidth * settings.TerrainRealWidth;
                     terrain.terrainData.size = new Vector3(WorldCreator.UnityTerrainWidth, WorldCreator.UnityTerrainHeight, WorldCreator.UnityTerrainWidth);
                     terrain.terrainData.heightmapResolution = heightMap.GetLength(0);
                     terrain.terrainData.baseMapResolution = heightMap.GetLength(0);
