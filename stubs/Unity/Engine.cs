@@ -49,7 +49,8 @@ namespace UnityEngine
             if (typeof(Texture).IsAssignableFrom(typeof(T))) return LoadTexture(file) as T;
             if (typeof(T) == typeof(Material)) return new Material(Shader.Find(ReadValue(file, "m_Shader"))) { name = name } as T;
             if (typeof(T) == typeof(Shader)) return Shader.Find(ReadValue(file, "Shader")) as T;
-            if (typeof(T) == typeof(ComputeShader)) return new ComputeShader { name = name } as T;
+            if (typeof(T) == typeof(ComputeShader))
+                return new ComputeShader(File.ReadLines(file).Where(l => l.StartsWith("#pragma kernel ")).Select(l => l.Substring(15).Trim())) { name = name } as T;
             if (typeof(T) == typeof(GameObject)) return LoadPrefab(file) as T;
             return null;
         }

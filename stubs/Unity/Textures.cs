@@ -235,18 +235,20 @@ namespace UnityEngine
         public Color GetColor(string name) { object v; return values.TryGetValue(name, out v) ? (Color)v : Color.clear; }
         public Texture GetTexture(string name) { object v; return values.TryGetValue(name, out v) ? v as Texture : null; }
         public bool HasProperty(string name) { return values.ContainsKey(name); }
-        internal object GetValue(string name) { object v; return values.TryGetValue(name, out v) ? v : null; }
+        public object GetValue(string name) { object v; return values.TryGetValue(name, out v) ? v : null; }
     }
 
-    /// <summary>Keeps its kernels and the values set on them; Dispatch computes nothing.</summary>
+    /// <summary>Keeps its kernels (the "#pragma kernel" lines of its file) and the values set on them; Dispatch computes nothing.</summary>
     public class ComputeShader : Object
     {
-        private readonly List<string> kernels = new List<string>();
+        private readonly List<string> kernels;
         private readonly Dictionary<string, object> values = new Dictionary<string, object>();
+
+        internal ComputeShader(IEnumerable<string> kernels) { this.kernels = new List<string>(kernels); }
 
         public int FindKernel(string name)
         {
-            if (!kernels.Contains(name)) kernels.Add(name);
+            if (!kernels.Contains(name)) throw new ArgumentException("Kernel '" + name + "' not found in " + this.name);
             return kernels.IndexOf(name);
         }
 

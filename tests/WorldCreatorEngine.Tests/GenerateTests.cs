@@ -12,7 +12,7 @@ namespace WorldCreatorEngine.Tests
     public class GenerateTests : Editor
     {
         /// <summary>What the Generate button runs, on the window's panels.</summary>
-        private GameObject Generate()
+        internal GameObject Generate()
         {
             WindowMain.SelectedTerrain = null;
             WindowMain.Generator = new HeightmapGenerator(Window.UIGeneral, Window.UITexturing, Window.UIObjects);
@@ -66,6 +66,52 @@ namespace WorldCreatorEngine.Tests
 
             Assert.Equal(first, again);
             Assert.NotEqual(first, other);
+        }
+    
+        [Fact]
+        public void ApplyWithUseGpuRegeneratesTheSelectedTerrainOnTheGpuPath()
+        {
+            MakePanels();
+            Window.UIGeneral.Settings.HeightmapResolution = 64;
+            GameObject terrain = Generate();
+            Window.UIGeneral.Settings.IsUseGPU = true;
+
+            Host.Press("Apply & Live generate [GPU]");
+            Window.UIGenerate.Draw();
+
+            Assert.IsType<WorldCreatorEngine.Generator>(WindowMain.Generator);
+            Assert.Same(terrain, WindowMain.SelectedTerrain);
+            TerrainData data = terrain.GetComponent<Terrain>().terrainData;
+            Assert.NotEqual(string.Empty, AssetDatabase.GetAssetPath(data));
+            Assert.Equal(65, Heights(terrain).GetLength(0));
+        }
+
+        [Fact]
+        public void ThePreviewIsItsOwnObjectAndLeavesAnImportedTerrainAsItWas()
+        {
+            MakePanels();
+            Window.UIGeneral.Settings.HeightmapResolution = 64;
+            Generate();
+            string file = Path.Combine(ProjectFolder, "imported.raw");
+            HeightmapExporter.ExportRawByte(file, new float[33, 33]);
+            var import = EditorWindow.GetWindow(typeof(WindowImport), true, "Import Heightmap");
+            Host.Choose("RAW 8 bit");
+            Host.Press("Choose File ...");
+            Host.FilePath(file);
+            Host.OnGUI(import);
+            GameObject imported = GameObject.Find("WorldCreatorTerrain");
+            Vector3 position = imported.transform.position;
+
+            Window.UIGeneral.Settings.UpdateFilterProcessorType(ProcessorType.GPU);
+            WindowMain.Generator = new WorldCreatorEngine.Generator(Window.UIGeneral, Window.UITexturing, Window.UIObjects);
+            WindowMain.Generator.GeneratePreview();
+
+            Assert.NotSame(imported, WindowMain.PreviewTerrain);
+            Material material = WindowMain.PreviewTerrain.GetComponent<MeshRenderer>().material;
+            Assert.NotNull(material);
+            Assert.IsType<ComputeBuffer>(material.GetValue("_HeightmapBuffer"));
+            Assert.Equal(position, imported.transform.position);
+            Assert.Equal(Vector3.one, imported.transform.localScale);
         }
     }
 }

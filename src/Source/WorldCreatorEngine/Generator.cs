@@ -361,11 +361,11 @@ namespace WorldCreatorEngine
     {
       WorldCreator.UnityTerrainWidth = 32f / (float) heightmapResolution * (float) WorldCreator.Window.UIGeneral.Settings.TerrainRealWidth;
       WorldCreator.UnityTerrainHeight = (float) WorldCreator.Window.UIGeneral.Settings.TerrainRealHeight / (float) WorldCreator.Window.UIGeneral.Settings.TerrainRealWidth * (float) WorldCreator.Window.UIGeneral.Settings.TerrainRealWidth;
-      WindowMain.PreviewTerrain = GameObject.Find("WorldCreatorTerrain");
+      WindowMain.PreviewTerrain = GameObject.Find("WorldCreatorPreview");
       if ((UnityEngine.Object) WindowMain.PreviewTerrain == (UnityEngine.Object) null)
       {
         WindowMain.PreviewTerrain = (GameObject) UnityEngine.Object.Instantiate((UnityEngine.Object) Resources.Load<GameObject>("WorldCreatorPreview"));
-        WindowMain.PreviewTerrain.name = "WorldCreatorTerrain";
+        WindowMain.PreviewTerrain.name = "WorldCreatorPreview";
       }
       WindowMain.PreviewTerrain.transform.localPosition = new Vector3((float) terrainRealWidth, 0.0f, (float) terrainRealWidth) * 0.5f;
       WindowMain.PreviewTerrain.transform.localScale = new Vector3((float) terrainRealWidth, (float) terrainRealWidth, (float) terrainRealWidth);
