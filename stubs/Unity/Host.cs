@@ -25,8 +25,12 @@ namespace UnityEditor
         /// <summary>What was drawn since the last Clear, one line a label, box, message, button or field.</summary>
         public static IReadOnlyList<string> Screen { get { return Lines.ToList(); } }
 
-        /// <summary>Presses the button (or Toolbar/SelectionGrid entry) of this text when it is next drawn.</summary>
-        public static void Press(string text) { Presses.Add(text); }
+        /// <summary>Presses the button (or Toolbar/SelectionGrid entry) of this text when it is next drawn (or its n-th one).</summary>
+        public static void Press(string text, int occurrence = 1)
+        {
+            for (int i = 1; i < occurrence; i++) Presses.Add("\0" + text);
+            Presses.Add(text);
+        }
 
         /// <summary>Chooses the popup entry of this text when a popup that offers it is next drawn.</summary>
         public static void Choose(string entry) { Choices.Add(entry); }
@@ -124,7 +128,7 @@ namespace UnityEditor
         internal static bool Button(string text)
         {
             Lines.Add("[" + text + "]");
-            return Presses.Remove(text);
+            return !Presses.Remove("\0" + text) && Presses.Remove(text);
         }
 
         internal static T Field<T>(string label, T value)

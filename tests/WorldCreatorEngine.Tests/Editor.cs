@@ -43,6 +43,17 @@ namespace WorldCreatorEngine.Tests
             UnityEngine.Object.DestroyImmediate(placeholder);
         }
 
+        /// <summary>A 64 x 64 image file in the project, loaded as the editor loads an asset.</summary>
+        protected static Texture2D TextureAsset(string name, Func<int, int, float> gray)
+        {
+            var texture = new Texture2D(64, 64);
+            for (int y = 0; y < 64; y++)
+                for (int x = 0; x < 64; x++)
+                    texture.SetPixel(x, y, new Color(gray(x, y), gray(x, y), gray(x, y)));
+            File.WriteAllBytes(Application.dataPath + "/" + name + ".png", texture.EncodeToPNG());
+            return AssetDatabase.LoadAssetAtPath<Texture2D>("Assets/" + name + ".png");
+        }
+
         public void Dispose()
         {
             Window.Close();

@@ -374,7 +374,7 @@ namespace WorldCreatorEngine.UI
                 Terrain prevInputTerrain = settings.InputTerrain;
                 GUILayout.Label("Input Terrain", GUILayout.Width(UIHelper.UILabelWidth));
                 settings.InputTerrain = (Terrain)EditorGUILayout.ObjectField(settings.InputTerrain, typeof(Terrain), true);
-                if (settings.InputTerrain != null && prevInputTerrain != settings.InputTerrain && EditorUtility.DisplayDialog("Warning", "Do you want to use this terrain settings for current terrain (all layer operations data such as textures, tree, detail and detail mesh information will be removed)?", "No", "Yes"))
+                if (settings.InputTerrain != null && prevInputTerrain != settings.InputTerrain && EditorUtility.DisplayDialog("Warning", "Do you want to use this terrain settings for current terrain (all layer operations data such as textures, tree, detail and detail mesh information will be removed)?", "Yes", "No"))
                 {
                     WorldCreator.Window.UITexturing.Settings.Clear();
                     WorldCreator.Window.UIObjects.SettingTrees.Clear();
@@ -552,8 +552,8 @@ namespace WorldCreatorEngine.UI
                 if (settings.Masks.Count > 1)
                     if (GUILayout.Button("Clear All") && EditorUtility.DisplayDialog("Clear All",
                         "Do you really want to remove all masks (except the main base mask) from terrain generator? All mask data will erase and also all filters on masks.",
-                        "No",
-                        "Yes"))
+                        "Yes",
+                        "No"))
                     {
                         settings.Masks.RemoveRange(1, settings.Masks.Count - 1);
                         description.SelectedMaskIndex = 0;
@@ -636,7 +636,7 @@ namespace WorldCreatorEngine.UI
                     {
                         description.SelectedFilter.Reset();
                     }
-                    if (GUILayout.Button("Reset All", GUILayout.Width(65)) && EditorUtility.DisplayDialog("Reset All", "Do you really want to reset level intensites and slope/height map smoothness as original for all active filters in this mask?", "No", "Yes"))
+                    if (GUILayout.Button("Reset All", GUILayout.Width(65)) && EditorUtility.DisplayDialog("Reset All", "Do you really want to reset level intensites and slope/height map smoothness as original for all active filters in this mask?", "Yes", "No"))
                     {
                         foreach (IFilter f in description.SelectedMask.Filters)
                         {
@@ -673,7 +673,7 @@ namespace WorldCreatorEngine.UI
                         }
 
                     if (description.SelectedMask.Filters.Count > 1)
-                        if (GUILayout.Button("Clear All") && EditorUtility.DisplayDialog("Clear All", "Do you really want to remove all filters from this mask?", "No", "Yes"))
+                        if (GUILayout.Button("Clear All") && EditorUtility.DisplayDialog("Clear All", "Do you really want to remove all filters from this mask?", "Yes", "No"))
                         {
                             if (description.SelectedMaskIndex != 0)
                             {
@@ -800,7 +800,7 @@ namespace WorldCreatorEngine.UI
                     if (description.IsFilterLevelStrengthFoldout)
                         if (GUILayout.Button("Reset", GUILayout.Width(50)))
                         {
-                            description.SelectedFilter.Reset();
+                            description.SelectedFilter.ResetLevelStrengths();
                         }
                     EditorGUILayout.EndHorizontal();
                     if (description.IsFilterLevelStrengthFoldout)
