@@ -206,10 +206,20 @@ namespace UnityEditor
         public bool isReadable { get; set; } = true;
     }
 
-    /// <summary>Keeps created assets by their "Assets/..." path, and loads images and prefabs from the project's files.</summary>
+    /// <summary>Keeps created assets by their "Assets/..." path in the current project, and loads images and prefabs from the project's files.</summary>
     public static class AssetDatabase
     {
-        private static readonly Dictionary<string, Object> Assets = new Dictionary<string, Object>();
+        private static readonly Dictionary<string, Dictionary<string, Object>> Projects = new Dictionary<string, Dictionary<string, Object>>();
+
+        private static Dictionary<string, Object> Assets
+        {
+            get
+            {
+                Dictionary<string, Object> assets;
+                if (!Projects.TryGetValue(Application.dataPath, out assets)) Projects[Application.dataPath] = assets = new Dictionary<string, Object>();
+                return assets;
+            }
+        }
 
         public static string FullPath(string assetPath)
         {
@@ -219,20 +229,20 @@ namespace UnityEditor
         public static void CreateAsset(Object asset, string path)
         {
             asset.name = Path.GetFileNameWithoutExtension(path);
-            lock (Assets) Assets[path] = asset;
+            lock (Projects) Assets[path] = asset;
         }
 
         public static string GetAssetPath(Object asset)
         {
             if (asset == null) return string.Empty;
-            lock (Assets) return Assets.Where(a => ReferenceEquals(a.Value, asset)).Select(a => a.Key).FirstOrDefault() ?? string.Empty;
+            lock (Projects) return Assets.Where(a => ReferenceEquals(a.Value, asset)).Select(a => a.Key).FirstOrDefault() ?? string.Empty;
         }
 
         public static T LoadAssetAtPath<T>(string assetPath) where T : Object
         {
             if (string.IsNullOrEmpty(assetPath)) return null;
             Object asset;
-            lock (Assets)
+            lock (Projects)
             {
                 if (!Assets.TryGetValue(assetPath, out asset) || asset == null)
                 {
@@ -251,7 +261,7 @@ namespace UnityEditor
         public static bool DeleteAsset(string path)
         {
             bool deleted;
-            lock (Assets) deleted = Assets.Remove(path);
+            lock (Projects) deleted = Assets.Remove(path);
             return FileUtil.DeleteFileOrDirectory(FullPath(path)) || deleted;
         }
 
@@ -260,7 +270,7 @@ namespace UnityEditor
         {
             string[] words = filter.Split(' ').Where(w => w.Length > 0 && !w.StartsWith("t:")).ToArray();
             IEnumerable<string> paths;
-            lock (Assets) paths = Assets.Keys.ToList();
+            lock (Projects) paths = Assets.Keys.ToList();
             if (Directory.Exists(Application.dataPath))
                 paths = paths.Concat(Directory.EnumerateFiles(Application.dataPath, "*", SearchOption.AllDirectories)
                     .Select(f => "Assets" + f.Substring(Application.dataPath.Length).Replace('\\', '/')));

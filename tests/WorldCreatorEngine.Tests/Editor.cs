@@ -54,6 +54,13 @@ namespace WorldCreatorEngine.Tests
             return AssetDatabase.LoadAssetAtPath<Texture2D>("Assets/" + name + ".png");
         }
 
+        /// <summary>A prefab file in the project (Unity's text form), loaded as the editor loads an asset.</summary>
+        protected static GameObject PrefabAsset(string name)
+        {
+            File.WriteAllText(Application.dataPath + "/" + name + ".prefab", "--- !u!1 &100000\nGameObject:\n  m_Name: " + name + "\n");
+            return AssetDatabase.LoadAssetAtPath<GameObject>("Assets/" + name + ".prefab");
+        }
+
         public void Dispose()
         {
             Window.Close();
