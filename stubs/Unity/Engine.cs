@@ -1,6 +1,7 @@
 // A stand-in for Unity (UnityEngine): the application, its resources, the log and the attributes that
 // World Creator uses.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 
@@ -37,9 +38,23 @@ namespace UnityEngine
     /// </summary>
     public static class Resources
     {
+        private static readonly Dictionary<string, Object> Loaded = new Dictionary<string, Object>();
+
         public static string Folder { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
+        /// <summary>The same asset object for the same path and type, as long as it is not unloaded.</summary>
         public static T Load<T>(string path) where T : Object
+        {
+            string key = typeof(T).Name + ":" + path;
+            lock (Loaded)
+            {
+                Object asset;
+                if (!Loaded.TryGetValue(key, out asset)) Loaded[key] = asset = LoadFile<T>(path);
+                return (T)asset;
+            }
+        }
+
+        private static T LoadFile<T>(string path) where T : Object
         {
             string file = FindFile(path, typeof(T));
             if (file == null) return null;
@@ -55,7 +70,11 @@ namespace UnityEngine
             return null;
         }
 
-        public static void UnloadAsset(Object assetToUnload) { }
+        public static void UnloadAsset(Object assetToUnload)
+        {
+            lock (Loaded)
+                foreach (string key in Loaded.Where(l => ReferenceEquals(l.Value, assetToUnload)).Select(l => l.Key).ToList()) Loaded.Remove(key);
+        }
 
         private static string FindFile(string path, Type type)
         {

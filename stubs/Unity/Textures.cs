@@ -102,7 +102,7 @@ namespace UnityEngine
             RenderTexture active = RenderTexture.active;
             for (int j = 0; j < (int)source.height; j++)
                 for (int i = 0; i < (int)source.width; i++)
-                    SetPixel(destX + i, destY + j, active == null ? Color.black : active.Pixels.GetPixel((int)source.x + i, (int)source.y + j));
+                    SetPixel(destX + i, destY + j, active == null ? Color.clear : active.Pixels.GetPixel((int)source.x + i, (int)source.y + j));
         }
 
         public bool LoadImage(byte[] data)
@@ -183,17 +183,18 @@ namespace UnityEngine
         public RenderTextureFormat format { get; private set; }
         public bool enableRandomWrite { get; set; }
 
-        internal Texture2D Pixels { get; private set; }
+        private Texture2D pixels;
+
+        /// <summary>Created when first used, as Unity does.</summary>
+        internal Texture2D Pixels { get { return pixels ?? (pixels = new Texture2D(width, height)); } }
 
         public bool Create()
         {
-            Pixels = new Texture2D(width, height);
+            pixels = Pixels;
             return true;
         }
 
-        public void Release() { Pixels = null; }
-
-        public bool IsCreated() { return Pixels != null; }
+        public void Release() { pixels = null; }
     }
 
     public class Sprite : Object

@@ -421,7 +421,7 @@ namespace WorldCreatorEngine.Utilities
 
             var terrainRealHeight = WorldCreator.Window.UIGeneral.Settings.TerrainRealHeight;
             var terrainRealWidth = WorldCreator.Window.UIGeneral.Settings.TerrainRealWidth;
-            var oneUnitsHeight = terrainRealHeight / (terrainRealWidth / description.HeightMap.width);
+            var oneUnitsHeight = terrainRealHeight / ((float)terrainRealWidth / description.HeightMap.width);
 
             heatMaterial.SetFloat("_TerrainSlopeMin", description.TerrainSlope.MinValue);
             heatMaterial.SetFloat("_TerrainSlopeMax", description.TerrainSlope.MaxValue);
