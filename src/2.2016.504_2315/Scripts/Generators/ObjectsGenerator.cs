@@ -209,7 +209,7 @@ namespace WorldCreatorEngine.Generators
                 prototypes[d].maxHeight = currentDetail.HeightScale.MaxValue;
                 prototypes[d].minWidth = currentDetail.WidthScale.MinValue;
                 prototypes[d].maxWidth = currentDetail.WidthScale.MaxValue;
-                prototypes[d].dryColor = currentDetail.ColorHealthy;
+                prototypes[d].dryColor = currentDetail.ColorDry;
                 prototypes[d].healthyColor = currentDetail.ColorHealthy;
                 prototypes[d].noiseSpread = currentDetail.NoiseSpread;
                 prototypes[d].usePrototypeMesh = false;
@@ -286,7 +286,7 @@ namespace WorldCreatorEngine.Generators
                     prototypes[d].maxHeight = currentDetail.HeightScale.MaxValue;
                     prototypes[d].minWidth = currentDetail.WidthScale.MinValue;
                     prototypes[d].maxWidth = currentDetail.WidthScale.MaxValue;
-                    prototypes[d].dryColor = currentDetail.ColorHealthy;
+                    prototypes[d].dryColor = currentDetail.ColorDry;
                     prototypes[d].healthyColor = currentDetail.ColorHealthy;
                     prototypes[d].noiseSpread = currentDetail.NoiseSpread;
                     prototypes[d].usePrototypeMesh = false;
@@ -306,7 +306,7 @@ namespace WorldCreatorEngine.Generators
                 prototypes[d2].maxHeight = currentDetailMesh.HeightScale.MaxValue;
                 prototypes[d2].minWidth = currentDetailMesh.WidthScale.MinValue;
                 prototypes[d2].maxWidth = currentDetailMesh.WidthScale.MaxValue;
-                prototypes[d2].dryColor = currentDetailMesh.ColorHealthy;
+                prototypes[d2].dryColor = currentDetailMesh.ColorDry;
                 prototypes[d2].healthyColor = currentDetailMesh.ColorHealthy;
                 prototypes[d2].noiseSpread = currentDetailMesh.NoiseSpread;
                 prototypes[d2].usePrototypeMesh = true;

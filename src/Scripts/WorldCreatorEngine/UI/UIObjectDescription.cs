@@ -8,7 +8,7 @@ namespace WorldCreatorEngine.UI
 	{
 		#region Fields (3) 
 
-		public readonly string[] ToolbarItems;
+		public readonly string[] ToolbarItems = { "Trees", "Details", "Meshes", "Detail Meshes" };
 		public int SelectedToolbarItemIndex;
 		public Vector2 ScrollPosition;
 		#endregion Fields 

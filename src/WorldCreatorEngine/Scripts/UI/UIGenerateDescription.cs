@@ -13,7 +13,7 @@ namespace WorldCreatorEngine.UI
 		public Texture2D HeatmapReadTexture;
 
 		public Texture2D TextureTempHeatmap;
-		public int TempTextureIndex;
+		public int TempTextureIndex = -1;
 		public Color[] TempColorArray;
 		#endregion Fields 
 	}
