@@ -33,7 +33,7 @@ namespace WorldCreatorEngine.Editor
         /// <summary>
         /// The types.
         /// </summary>
-        private string[] Types;
+        private string[] Types = { "PNG", "JPEG", "RAW 8 bit", "RAW 16 bit", "OBJ" };
 
         /// <summary>
         /// The type of the image (selected index).
@@ -43,7 +43,7 @@ namespace WorldCreatorEngine.Editor
         /// <summary>
         /// The values for smoothing count
         /// </summary>
-        private string[] SmoothingValues;
+        private string[] SmoothingValues = { "Triangles", "Quads" };
 
         /// <summary>
         /// The smoothing count
@@ -53,7 +53,7 @@ namespace WorldCreatorEngine.Editor
         /// <summary>
         /// The values for mesh complexity
         /// </summary>
-        private string[] ComplexityValues;
+        private string[] ComplexityValues = { "1:1", "1:2", "1:4", "1:8", "1:16" };
 
         /// <summary>
         /// The mesh complexity
@@ -63,7 +63,7 @@ namespace WorldCreatorEngine.Editor
         /// <summary>
         /// The bit dings
         /// </summary>
-        private string[] BitDinges;
+        private string[] BitDinges = { "Little Endian", "Big Endian" };
 
         /// <summary>
         /// The bit dings (selected index)
@@ -73,7 +73,7 @@ namespace WorldCreatorEngine.Editor
         /// <summary>
         /// The extensions
         /// </summary>
-        private string[] Extensions;
+        private string[] Extensions = { "png", "jpg", "raw", "r16", "obj" };
 
         /// <summary>
         /// Draws the window.
