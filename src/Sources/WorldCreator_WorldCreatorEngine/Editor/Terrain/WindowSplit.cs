@@ -48,7 +48,7 @@ namespace WorldCreatorEngine.Editor
 
             divider = EditorGUILayout.IntSlider(divider, 1, 5);
             dividerSquared = (int)Math.Pow(2, divider);
-            EditorGUILayout.LabelField("Splitted into " + dividerSquared + " terrains.");
+            EditorGUILayout.LabelField("Splitted into " + dividerSquared * dividerSquared + " terrains.");
             EditorGUILayout.LabelField(string.Format("After split heightmap resolution: {0}", terrainSource.terrainData.heightmapResolution / dividerSquared + 1));
 
             if (GUILayout.Button("Split"))
