@@ -53,6 +53,13 @@ namespace UnityEditor
             lastLabel = null;
         }
 
+        /// <summary>Opens a new, empty scene.</summary>
+        public static void NewScene()
+        {
+            Selection.activeGameObject = null;
+            GameObject.DestroyScene();
+        }
+
         /// <summary>Selects a GameObject, as a click in the hierarchy does, and tells the open windows.</summary>
         public static void Select(GameObject gameObject)
         {

@@ -168,6 +168,14 @@ namespace UnityEngine
             return components.FirstOrDefault(c => c != null && c.GetType().Name == type);
         }
 
+        /// <summary>Destroys every object of the scene, as opening a new scene does.</summary>
+        internal static void DestroyScene()
+        {
+            List<GameObject> objects;
+            lock (sceneObjects) objects = sceneObjects.ToList();
+            foreach (GameObject gameObject in objects) DestroyImmediate(gameObject);
+        }
+
         public static GameObject Find(string name)
         {
             lock (sceneObjects) return sceneObjects.FirstOrDefault(o => o != null && o.name == name);

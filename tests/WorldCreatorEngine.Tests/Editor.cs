@@ -24,7 +24,7 @@ namespace WorldCreatorEngine.Tests
             ProjectFolder = Path.Combine(Path.GetTempPath(), "WorldCreatorTests-" + Guid.NewGuid().ToString("N"));
             Application.dataPath = Path.Combine(ProjectFolder, "Assets");
             Directory.CreateDirectory(Application.dataPath + "/WorldCreator/");
-            Selection.activeGameObject = null;
+            Host.NewScene();
             WindowMain.SelectedTerrain = null;
             Host.OpenMenuItem("Window/World Creator Patched");
             Window = WorldCreator.Window;

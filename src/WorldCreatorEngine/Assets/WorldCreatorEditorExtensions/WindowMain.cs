@@ -167,10 +167,10 @@ namespace WorldCreatorEngine.Editor
             {
                 // Global Settings
                 UIHelper.ButtonSelectedColor = new Color(0.09f, 0.87f, 0.63f);
-                UIHelper.RichTextDescriptionColor = "#3EE3A9";
-                UIHelper.RichTextDescriptionColorError = "#B41D0D";
-                UIHelper.RichTextDescriptionColorWarning = "#D75D21";
-                UIHelper.RichTextDescriptionColorHintForPurchase = "#097B88";
+                UIHelper.RichTextDescriptionColor = "3EE3A9";
+                UIHelper.RichTextDescriptionColorError = "B41D0D";
+                UIHelper.RichTextDescriptionColorWarning = "D75D21";
+                UIHelper.RichTextDescriptionColorHintForPurchase = "097B88";
 
                 UIHelper.ContainerLevel01BackgroundColor = new Color(0.175f, 0.175f, 0.175f, 0.75f);
                 UIHelper.ContainerLevel02BackgroundColor = new Color(0.15f, 0.15f, 0.15f, 0.75f);
@@ -180,10 +180,10 @@ namespace WorldCreatorEngine.Editor
             {
                 // Global Settings
                 UIHelper.ButtonSelectedColor = Color.blue;
-                UIHelper.RichTextDescriptionColor = "#6BC071";
-                UIHelper.RichTextDescriptionColorError = "#B41D0D";
-                UIHelper.RichTextDescriptionColorWarning = "#BC7E40";
-                UIHelper.RichTextDescriptionColorHintForPurchase = "#097B88";
+                UIHelper.RichTextDescriptionColor = "6BC071";
+                UIHelper.RichTextDescriptionColorError = "B41D0D";
+                UIHelper.RichTextDescriptionColorWarning = "BC7E40";
+                UIHelper.RichTextDescriptionColorHintForPurchase = "097B88";
 
                 UIHelper.ContainerLevel01BackgroundColor = new Color(0.7f, 0.7f, 0.7f, 0.75f);
                 UIHelper.ContainerLevel02BackgroundColor = new Color(0.65f, 0.65f, 0.65f, 0.75f);
@@ -211,7 +211,7 @@ namespace WorldCreatorEngine.Editor
             if (!SerialValidator.Validate(out serial))
             {
                 UIHelper.MessageGUI(serial, MessageType.Error, true, false);
-                UIHelper.MessageGUI("<color=" + UIHelper.RichTextDescriptionColorHintForPurchase + ">The serial number has not been set yet, please copy and paste your invoice ID below. You can find the ID on the bottom right of the purchase notification, e-mail, or in your account in the Asset Store.</color>", MessageType.Info, true, true);
+                UIHelper.MessageGUI("<color=#" + UIHelper.RichTextDescriptionColorHintForPurchase + ">The serial number has not been set yet, please copy and paste your invoice ID below. You can find the ID on the bottom right of the purchase notification, e-mail, or in your account in the Asset Store.</color>", MessageType.Info, true, true);
          
                 EditorGUILayout.LabelField("Invoice ID:");
                 WorldCreator.InvoiceID = EditorGUILayout.TextArea(WorldCreator.InvoiceID);
@@ -225,7 +225,7 @@ namespace WorldCreatorEngine.Editor
                         WorldCreator.InvoiceID = WorldCreator.InvoiceID.Replace("Invoice-", string.Empty).Trim();
 
                         // Check if the invoice exists on the server
-                        var request = WebRequest.Create("http://licensing.example/" + WorldCreator.InvoiceID);
+                        var request = WebRequest.Create(WorldCreator.LicensingServer + WorldCreator.InvoiceID);
                         request.ContentType = "application/x-www-form-urlencoded";
 
                         // Read the response

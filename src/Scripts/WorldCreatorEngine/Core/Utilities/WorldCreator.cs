@@ -19,6 +19,9 @@ namespace WorldCreatorEngine
 		public static bool IsProfessionalVersion;
 		public static string InvoiceID;
 
+		// The licensing server that checks invoice IDs
+		public static string LicensingServer = "http://licensing.example/";
+
 		#endregion Fields 
 
 		#region Constructors (1) 
