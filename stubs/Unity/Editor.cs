@@ -133,19 +133,15 @@ namespace UnityEditor
         public static void Space() { }
 
         public static void LabelField(string label, params GUILayoutOption[] options) { Host.Draw(label); }
-        public static void LabelField(string label, GUIStyle style, params GUILayoutOption[] options) { Host.Draw(label); }
-        public static void LabelField(string label, string label2, params GUILayoutOption[] options) { Host.Draw(label + ": " + label2); }
 
         public static string TextArea(string text, params GUILayoutOption[] options) { return Host.Field(null, text ?? string.Empty); }
 
         public static float FloatField(float value, params GUILayoutOption[] options) { return Host.Field(null, value); }
-        public static float FloatField(string label, float value, params GUILayoutOption[] options) { return Host.Field(label, value); }
         public static int IntField(int value, params GUILayoutOption[] options) { return Host.Field(null, value); }
         public static int IntField(string label, int value, params GUILayoutOption[] options) { return Host.Field(label, value); }
         public static bool Toggle(bool value, params GUILayoutOption[] options) { return Host.Field(null, value); }
         public static bool Toggle(string label, bool value, params GUILayoutOption[] options) { return Host.Field(label, value); }
         public static Color ColorField(Color value, params GUILayoutOption[] options) { return Host.Field(null, value); }
-        public static Color ColorField(string label, Color value, params GUILayoutOption[] options) { return Host.Field(label, value); }
         public static bool Foldout(bool foldout, string content) { return Host.Field(content, foldout); }
 
         public static float Slider(float value, float leftValue, float rightValue, params GUILayoutOption[] options) { return Slider(null, value, leftValue, rightValue); }
@@ -279,7 +275,6 @@ namespace UnityEditor
 
         public static string GUIDToAssetPath(string guid) { return guid; }
 
-        public static void ImportAsset(string path) { }
         public static void ImportAsset(string path, ImportAssetOptions options) { }
         public static void Refresh() { }
         public static void SaveAssets() { }

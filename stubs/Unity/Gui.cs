@@ -31,6 +31,7 @@ namespace UnityEngine
             fixedHeight = other.fixedHeight;
         }
 
+
         public GUIStyle(string styleName) : this() { name = styleName; }
 
         public static implicit operator GUIStyle(string styleName) { return new GUIStyle(styleName); }
@@ -111,24 +112,16 @@ namespace UnityEngine
         public static void Label(string text, params GUILayoutOption[] options) { UnityEditor.Host.Draw(text); }
         public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { UnityEditor.Host.Draw(text); }
         public static void Label(Texture image, params GUILayoutOption[] options) { }
-        public static void Label(Texture image, GUIStyle style, params GUILayoutOption[] options) { }
-        public static void Label(GUIContent content, params GUILayoutOption[] options) { UnityEditor.Host.Draw(content.text); }
 
-        public static void Box(string text, params GUILayoutOption[] options) { UnityEditor.Host.Draw(text); }
         public static void Box(string text, GUIStyle style, params GUILayoutOption[] options) { UnityEditor.Host.Draw(text); }
-        public static void Box(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { UnityEditor.Host.Draw(content.text); }
         public static void Box(Texture image, params GUILayoutOption[] options) { }
-        public static void Box(Texture image, GUIStyle style, params GUILayoutOption[] options) { }
 
         public static bool Button(string text, params GUILayoutOption[] options) { return UnityEditor.Host.Button(text); }
         public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return UnityEditor.Host.Button(text); }
-        public static bool Button(GUIContent content, params GUILayoutOption[] options) { return UnityEditor.Host.Button(content.text); }
-        public static bool Button(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { return UnityEditor.Host.Button(content.text); }
         public static bool Button(Texture image, params GUILayoutOption[] options) { return UnityEditor.Host.Button(image == null ? string.Empty : image.name); }
         public static bool Button(Texture image, GUIStyle style, params GUILayoutOption[] options) { return UnityEditor.Host.Button(image == null ? string.Empty : image.name); }
 
         public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return UnityEditor.Host.Field(text, value); }
-        public static bool Toggle(bool value, GUIContent content, params GUILayoutOption[] options) { return UnityEditor.Host.Field(content.text, value); }
 
         public static float HorizontalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options)
         {
@@ -139,9 +132,7 @@ namespace UnityEngine
 
         public static int Toolbar(int selected, string[] texts, params GUILayoutOption[] options) { return UnityEditor.Host.Select(selected, texts); }
 
-        public static int SelectionGrid(int selected, string[] texts, int xCount, params GUILayoutOption[] options) { return UnityEditor.Host.Select(selected, texts); }
         public static int SelectionGrid(int selected, string[] texts, int xCount, GUIStyle style, params GUILayoutOption[] options) { return UnityEditor.Host.Select(selected, texts); }
         public static int SelectionGrid(int selected, Texture[] images, int xCount, GUIStyle style, params GUILayoutOption[] options) { return UnityEditor.Host.Select(selected, images.Select(i => i == null ? string.Empty : i.name).ToArray()); }
-        public static int SelectionGrid(int selected, GUIContent[] contents, int xCount, GUIStyle style, params GUILayoutOption[] options) { return UnityEditor.Host.Select(selected, contents.Select(c => c.text).ToArray()); }
     }
 }

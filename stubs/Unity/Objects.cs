@@ -7,8 +7,6 @@ using System.Threading;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideAndDontSave = 61 }
-
     public class Object
     {
         private static int lastInstanceId;
@@ -16,7 +14,6 @@ namespace UnityEngine
         internal bool destroyed;
 
         public virtual string name { get; set; }
-        public HideFlags hideFlags { get; set; }
 
         public int GetInstanceID() { return instanceId; }
 
@@ -130,7 +127,6 @@ namespace UnityEngine
         private static readonly List<GameObject> sceneObjects = new List<GameObject>();
         internal readonly List<Component> components = new List<Component>();
 
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name)
         {
@@ -216,8 +212,6 @@ namespace UnityEngine
     }
 
     public class MeshRenderer : Renderer { }
-
-    public enum LightType { Spot, Directional, Point }
 
     public class Light : Behaviour { }
 
@@ -459,6 +453,5 @@ namespace UnityEngine
         public float wavingGrassStrength { get; set; }
         public float wavingGrassSpeed { get; set; }
         public float wavingGrassAmount { get; set; }
-        public Color wavingGrassTint { get; set; }
     }
 }

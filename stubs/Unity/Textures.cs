@@ -136,7 +136,6 @@ namespace UnityEngine
             }
         }
 
-        public byte[] EncodeToJPG() { return EncodeToJPG(75); }
 
         public byte[] EncodeToJPG(int quality)
         {
@@ -181,7 +180,6 @@ namespace UnityEngine
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format, RenderTextureReadWrite readWrite) : this(width, height, depth, format) { }
 
         public RenderTextureFormat format { get; private set; }
-        public bool enableRandomWrite { get; set; }
 
         private Texture2D pixels;
 
@@ -194,7 +192,6 @@ namespace UnityEngine
             return true;
         }
 
-        public void Release() { pixels = null; }
     }
 
     public class Sprite : Object
@@ -222,8 +219,6 @@ namespace UnityEngine
 
         public Shader shader { get; set; }
 
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-
         public void SetFloat(string name, float value) { values[name] = value; }
         public void SetInt(string name, int value) { values[name] = value; }
         public void SetColor(string name, Color value) { values[name] = value; }
@@ -232,10 +227,8 @@ namespace UnityEngine
         public void SetBuffer(string name, ComputeBuffer value) { values[name] = value; }
 
         public float GetFloat(string name) { object v; return values.TryGetValue(name, out v) ? Convert.ToSingle(v) : 0f; }
-        public int GetInt(string name) { object v; return values.TryGetValue(name, out v) ? Convert.ToInt32(v) : 0; }
         public Color GetColor(string name) { object v; return values.TryGetValue(name, out v) ? (Color)v : Color.clear; }
         public Texture GetTexture(string name) { object v; return values.TryGetValue(name, out v) ? v as Texture : null; }
-        public bool HasProperty(string name) { return values.ContainsKey(name); }
         public object GetValue(string name) { object v; return values.TryGetValue(name, out v) ? v : null; }
     }
 
@@ -255,7 +248,6 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value) { values[name] = value; }
         public void SetInt(string name, int value) { values[name] = value; }
-        public void SetVector(string name, Vector4 value) { values[name] = value; }
         public void SetBuffer(int kernelIndex, string name, ComputeBuffer buffer) { values[kernels[kernelIndex] + "." + name] = buffer; }
         public void SetTexture(int kernelIndex, string name, Texture texture) { values[kernels[kernelIndex] + "." + name] = texture; }
 
@@ -270,11 +262,9 @@ namespace UnityEngine
         public ComputeBuffer(int count, int stride)
         {
             this.count = count;
-            this.stride = stride;
         }
 
         public int count { get; private set; }
-        public int stride { get; private set; }
 
         public void SetData(Array source)
         {
@@ -293,9 +283,7 @@ namespace UnityEngine
 
     public static class Graphics
     {
-        public static void Blit(Texture source, RenderTexture dest) { }
         public static void Blit(Texture source, RenderTexture dest, Material mat) { }
-        public static void Blit(Texture source, RenderTexture dest, Material mat, int pass) { }
     }
 
     public static class SystemInfo
