@@ -3,6 +3,8 @@ using System.IO;
 using UnityEditor;
 using UnityEngine;
 using WorldCreatorEngine.Editor;
+using WorldCreatorEngine.Enumerations;
+using WorldCreatorEngine.Generators;
 using WorldCreatorEngine.Utilities;
 using Xunit;
 
@@ -32,15 +34,32 @@ namespace WorldCreatorEngine.Tests
         }
 
         /// <summary>
-        /// The window makes its panels as it does when a World Creator object is selected whose project is not saved yet.
+        /// The window makes its panels as it does when a World Creator object is selected whose project is not saved yet;
+        /// the terrains are small, to keep the tests fast.
         /// </summary>
-        protected void MakePanels()
+        protected void MakePanels(int heightmapResolution = 64)
         {
             var placeholder = new GameObject("Unsaved World Creator object");
             placeholder.AddComponent<WorldCreatorReference>().Filename = "unsaved.xml";
             Host.Select(placeholder);
             Host.Select(null);
             UnityEngine.Object.DestroyImmediate(placeholder);
+            Window.UIGeneral.Settings.HeightmapResolution = heightmapResolution;
+        }
+
+        /// <summary>What the Generate button runs: a new terrain from the window's panels.</summary>
+        protected GameObject GenerateNewTerrain()
+        {
+            WindowMain.SelectedTerrain = null;
+            return Generate(GeneratorType.Terrain);
+        }
+
+        /// <summary>What UIGenerate's Apply runs on the CPU: the selected terrain generated anew.</summary>
+        protected GameObject Generate(GeneratorType type)
+        {
+            WindowMain.Generator = new HeightmapGenerator(Window.UIGeneral, Window.UITexturing, Window.UIObjects);
+            WindowMain.Generator.Generate(type);
+            return WindowMain.SelectedTerrain;
         }
 
         /// <summary>A 64 x 64 image file in the project, loaded as the editor loads an asset.</summary>

@@ -3,8 +3,6 @@ using System.Linq;
 using UnityEditor;
 using UnityEngine;
 using WorldCreatorEngine.Editor;
-using WorldCreatorEngine.Enumerations;
-using WorldCreatorEngine.Generators;
 using WorldCreatorEngine.Utilities;
 using Xunit;
 
@@ -23,9 +21,7 @@ namespace WorldCreatorEngine.Tests
         private void SelectTerrainOfKnownHeights()
         {
             MakePanels();
-            Window.UIGeneral.Settings.HeightmapResolution = 64;
-            WindowMain.Generator = new HeightmapGenerator(Window.UIGeneral, Window.UITexturing, Window.UIObjects);
-            WindowMain.Generator.Generate(GeneratorType.Terrain);
+            GenerateNewTerrain();
             for (int z = 0; z < 65; z++)
                 for (int x = 0; x < 65; x++)
                     heights[z, x] = (x + 2f * z) / 192f;

@@ -1,8 +1,6 @@
 using System.Linq;
 using UnityEditor;
 using UnityEngine;
-using WorldCreatorEngine.Editor;
-using WorldCreatorEngine.Generators;
 using Xunit;
 
 namespace WorldCreatorEngine.Tests
@@ -13,16 +11,12 @@ namespace WorldCreatorEngine.Tests
         public GeneralTabTests()
         {
             MakePanels();
-            Window.UIGeneral.Settings.HeightmapResolution = 64;
             GenerateHeights();
         }
 
         private float[,] GenerateHeights()
         {
-            WindowMain.SelectedTerrain = null;
-            WindowMain.Generator = new HeightmapGenerator(Window.UIGeneral, Window.UITexturing, Window.UIObjects);
-            WindowMain.Generator.Generate(Enumerations.GeneratorType.Terrain);
-            return WindowMain.SelectedTerrain.GetComponent<Terrain>().terrainData.GetHeights(0, 0, 65, 65);
+            return GenerateNewTerrain().GetComponent<Terrain>().terrainData.GetHeights(0, 0, 65, 65);
         }
 
         private static float Mean(float[,] heights, int fromX, int toX)

@@ -3,7 +3,6 @@ using UnityEditor;
 using UnityEngine;
 using WorldCreatorEngine.Editor;
 using WorldCreatorEngine.Enumerations;
-using WorldCreatorEngine.Generators;
 using WorldCreatorEngine.Utilities;
 using Xunit;
 
@@ -11,15 +10,6 @@ namespace WorldCreatorEngine.Tests
 {
     public class GenerateTests : Editor
     {
-        /// <summary>What the Generate button runs, on the window's panels.</summary>
-        internal GameObject Generate()
-        {
-            WindowMain.SelectedTerrain = null;
-            WindowMain.Generator = new HeightmapGenerator(Window.UIGeneral, Window.UITexturing, Window.UIObjects);
-            WindowMain.Generator.Generate(GeneratorType.Terrain);
-            return WindowMain.SelectedTerrain;
-        }
-
         private static float[,] Heights(GameObject terrain)
         {
             TerrainData data = terrain.GetComponent<Terrain>().terrainData;
@@ -30,9 +20,8 @@ namespace WorldCreatorEngine.Tests
         public void GenerateMakesATerrainWithItsAssetProjectFileAndHeights()
         {
             MakePanels();
-            Window.UIGeneral.Settings.HeightmapResolution = 64;
 
-            GameObject terrain = Generate();
+            GameObject terrain = GenerateNewTerrain();
 
             var reference = terrain.GetComponent<WorldCreatorReference>();
             Assert.True(File.Exists(reference.Path));
@@ -57,12 +46,11 @@ namespace WorldCreatorEngine.Tests
         public void TheSameSeedGivesTheSameHeightsAndAnotherSeedOthers()
         {
             MakePanels();
-            Window.UIGeneral.Settings.HeightmapResolution = 64;
             Window.UIGeneral.Settings.Seed = 7;
-            float[,] first = Heights(Generate());
-            float[,] again = Heights(Generate());
+            float[,] first = Heights(GenerateNewTerrain());
+            float[,] again = Heights(GenerateNewTerrain());
             Window.UIGeneral.Settings.Seed = 8;
-            float[,] other = Heights(Generate());
+            float[,] other = Heights(GenerateNewTerrain());
 
             Assert.Equal(first, again);
             Assert.NotEqual(first, other);
@@ -72,8 +60,7 @@ namespace WorldCreatorEngine.Tests
         public void ApplyWithUseGpuRegeneratesTheSelectedTerrainOnTheGpuPath()
         {
             MakePanels();
-            Window.UIGeneral.Settings.HeightmapResolution = 64;
-            GameObject terrain = Generate();
+            GameObject terrain = GenerateNewTerrain();
             Window.UIGeneral.Settings.IsUseGPU = true;
 
             Host.Press("Apply & Live generate [GPU]");
@@ -90,8 +77,7 @@ namespace WorldCreatorEngine.Tests
         public void ThePreviewIsItsOwnObjectAndLeavesAnImportedTerrainAsItWas()
         {
             MakePanels();
-            Window.UIGeneral.Settings.HeightmapResolution = 64;
-            Generate();
+            GenerateNewTerrain();
             string file = Path.Combine(ProjectFolder, "imported.raw");
             HeightmapExporter.ExportRawByte(file, new float[33, 33]);
             var import = EditorWindow.GetWindow(typeof(WindowImport), true, "Import Heightmap");

@@ -1,7 +1,6 @@
 using System;
 using UnityEditor;
 using UnityEngine;
-using WorldCreatorEngine.Editor;
 using WorldCreatorEngine.Enumerations;
 using WorldCreatorEngine.Generators;
 using WorldCreatorEngine.Settings;
@@ -18,15 +17,7 @@ namespace WorldCreatorEngine.Tests
         public ObjectsTabTests()
         {
             MakePanels();
-            Window.UIGeneral.Settings.HeightmapResolution = 64;
-            terrain = Generate(GeneratorType.Terrain);
-        }
-
-        private GameObject Generate(GeneratorType type)
-        {
-            WindowMain.Generator = new HeightmapGenerator(Window.UIGeneral, Window.UITexturing, Window.UIObjects);
-            WindowMain.Generator.Generate(type);
-            return WindowMain.SelectedTerrain;
+            terrain = GenerateNewTerrain();
         }
 
         private void EditSubTab(string tab, string addField, Func<string, UnityEngine.Object> asset, Func<int> count, string clear)

@@ -1,11 +1,9 @@
 using System.IO;
 using UnityEditor;
 using UnityEngine;
-using WorldCreatorEngine.Editor;
 using WorldCreatorEngine.Enumerations;
 using WorldCreatorEngine.Filters.Basic;
 using WorldCreatorEngine.Filters.Values;
-using WorldCreatorEngine.Generators;
 using WorldCreatorEngine.Masks;
 using WorldCreatorEngine.Settings;
 using WorldCreatorEngine.Utilities;
@@ -16,14 +14,6 @@ namespace WorldCreatorEngine.Tests
     /// <summary>Projects: SaveAs, Open/Import and the save and load on selection.</summary>
     public class ProjectTests : Editor
     {
-        private GameObject GenerateTerrain()
-        {
-            WindowMain.SelectedTerrain = null;
-            WindowMain.Generator = new HeightmapGenerator(Window.UIGeneral, Window.UITexturing, Window.UIObjects);
-            WindowMain.Generator.Generate(GeneratorType.Terrain);
-            return WindowMain.SelectedTerrain;
-        }
-
         /// <summary>Every panel of the window filled with settings other than the defaults.</summary>
         private void FillProject()
         {
@@ -67,8 +57,7 @@ namespace WorldCreatorEngine.Tests
         public void EverySettingSurvivesASaveAndALoad()
         {
             MakePanels();
-            Window.UIGeneral.Settings.HeightmapResolution = 64;
-            GameObject terrain = GenerateTerrain();
+            GameObject terrain = GenerateNewTerrain();
             FillProject();
             string saved = Saved();
 
@@ -84,11 +73,10 @@ namespace WorldCreatorEngine.Tests
         public void EachSelectedTerrainGetsItsOwnSettingsBack()
         {
             MakePanels();
-            Window.UIGeneral.Settings.HeightmapResolution = 64;
             Window.UIGeneral.Settings.Seed = 1;
-            GameObject a = GenerateTerrain();
+            GameObject a = GenerateNewTerrain();
             Window.UIGeneral.Settings.Seed = 2;
-            GameObject b = GenerateTerrain();
+            GameObject b = GenerateNewTerrain();
 
             Host.Select(a);
             Assert.Equal(1, Window.UIGeneral.Settings.Seed);
@@ -112,7 +100,7 @@ namespace WorldCreatorEngine.Tests
             // What Open/Import runs on the fresh panels
             ProjectHelper.LoadFromXML(path);
             Window.UIGeneral.Settings.HeightmapResolution = 512;
-            GameObject terrain = GenerateTerrain();
+            GameObject terrain = GenerateNewTerrain();
 
             Assert.Equal(99, Window.UIGeneral.Settings.Seed);
             Assert.Equal(513, terrain.GetComponent<Terrain>().terrainData.heightmapResolution);

@@ -1,8 +1,6 @@
 using UnityEditor;
 using UnityEngine;
 using WorldCreatorEngine.Editor;
-using WorldCreatorEngine.Enumerations;
-using WorldCreatorEngine.Generators;
 using Xunit;
 
 namespace WorldCreatorEngine.Tests
@@ -13,13 +11,10 @@ namespace WorldCreatorEngine.Tests
         [Fact]
         public void SplittingInTwoPerAxisMakesFourTerrainsWithTheirShares()
         {
-            MakePanels();
-            Window.UIGeneral.Settings.HeightmapResolution = 256;
+            MakePanels(256);
             Window.UIGeneral.Settings.ControlmapResolution = 64;
             Window.UIGeneral.Settings.DetailmapResolution = 64;
-            WindowMain.Generator = new HeightmapGenerator(Window.UIGeneral, Window.UITexturing, Window.UIObjects);
-            WindowMain.Generator.Generate(GeneratorType.Terrain);
-            GameObject source = WindowMain.SelectedTerrain;
+            GameObject source = GenerateNewTerrain();
             source.transform.position = new Vector3(100, 0, 200);
             TerrainData data = source.GetComponent<Terrain>().terrainData;
             var heights = new float[257, 257];

@@ -2,7 +2,6 @@ using System.Linq;
 using UnityEditor;
 using UnityEngine;
 using WorldCreatorEngine.Editor;
-using WorldCreatorEngine.Generators;
 using WorldCreatorEngine.Utilities;
 using Xunit;
 
@@ -16,10 +15,7 @@ namespace WorldCreatorEngine.Tests
         public TexturingTabTests()
         {
             MakePanels();
-            Window.UIGeneral.Settings.HeightmapResolution = 64;
-            WindowMain.Generator = new HeightmapGenerator(Window.UIGeneral, Window.UITexturing, Window.UIObjects);
-            WindowMain.Generator.Generate(Enumerations.GeneratorType.Terrain);
-            terrain = WindowMain.SelectedTerrain;
+            terrain = GenerateNewTerrain();
         }
 
         private void AddTexture(string name)

@@ -4,8 +4,6 @@ using System.Text.RegularExpressions;
 using UnityEditor;
 using UnityEngine;
 using WorldCreatorEngine.Editor;
-using WorldCreatorEngine.Enumerations;
-using WorldCreatorEngine.Generators;
 using WorldCreatorEngine.Security;
 using WorldCreatorEngine.Utilities;
 using Xunit;
@@ -92,14 +90,8 @@ namespace WorldCreatorEngine.Tests
         public void WhileTheLockIsOnASelectionChangeNeitherSavesNorLoads()
         {
             MakePanels();
-            Window.UIGeneral.Settings.HeightmapResolution = 64;
-            WindowMain.Generator = new HeightmapGenerator(Window.UIGeneral, Window.UITexturing, Window.UIObjects);
-            WindowMain.Generator.Generate(GeneratorType.Terrain);
-            GameObject a = WindowMain.SelectedTerrain;
-            WindowMain.SelectedTerrain = null;
-            WindowMain.Generator = new HeightmapGenerator(Window.UIGeneral, Window.UITexturing, Window.UIObjects);
-            WindowMain.Generator.Generate(GeneratorType.Terrain);
-            GameObject b = WindowMain.SelectedTerrain;
+            GameObject a = GenerateNewTerrain();
+            GameObject b = GenerateNewTerrain();
             Host.Select(a);
             string saved = File.ReadAllText(a.GetComponent<WorldCreatorReference>().Path);
             var panel = Window.UIGeneral;
