@@ -6,6 +6,7 @@ namespace WorldCreatorEngine.Editor
     using UnityEngine;
     using WorldCreatorEngine.Enumerations;
     using WorldCreatorEngine.Filters;
+    using WorldCreatorEngine.Filters.Basic;
     using WorldCreatorEngine.Masks;
     using WorldCreatorEngine.Utilities;
 
@@ -28,7 +29,7 @@ namespace WorldCreatorEngine.Editor
         /// <summary>
         /// Represents a list of available filters.
         /// </summary>
-        private readonly List<IFilter> filters = new List<IFilter>();
+        private readonly List<IFilter> filters = new List<IFilter> { new FilterBasic() };
         #endregion
 
         /// <summary>

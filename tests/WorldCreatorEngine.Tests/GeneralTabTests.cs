@@ -91,6 +91,30 @@ namespace WorldCreatorEngine.Tests
         }
 
         [Fact]
+        public void AddFilterListsTheFilterAndUsingItAddsItToTheNewMask()
+        {
+            Host.Press("New Mask");
+            Window.UIGeneral.Draw();
+            Host.Press("Add Filter");
+            Window.UIGeneral.Draw();
+            var windowFilters = EditorWindow.GetWindow<WorldCreatorEngine.Editor.WindowFilters>();
+            Assert.Equal(new[] { "Type: Standard", "GPUPowered: Yes", "MultiThreaded: Yes", "[Use Filter: Generated Flats]" },
+                Host.OnGUI(windowFilters).Where(line => !line.StartsWith("<color=")));
+            Assert.Contains(Host.Screen, line => line.Contains("Name: Generated Flats") && line.StartsWith("<color=#"));
+            Assert.Contains(Host.Screen, line => line.Contains("Library: Basic<"));
+
+            Host.Press("Use Filter: Generated Flats");
+            Host.OnGUI(windowFilters);
+            var reopened = EditorWindow.GetWindow<WorldCreatorEngine.Editor.WindowFilters>();
+            Assert.NotSame(windowFilters, reopened);
+            reopened.Close();
+            Host.Clear();
+            Window.UIGeneral.Draw();
+            Assert.Equal("Generated Flats", Window.UIGeneral.Settings.Masks[1].Filters.Single().Name);
+            Assert.Contains("[Generated Flats]", Host.Screen);
+        }
+
+        [Fact]
         public void AnInputTextureAddedRaisesTheHeightsWhereItIsBright()
         {
             float[,] before = GenerateHeights();

@@ -24,6 +24,7 @@ namespace WorldCreatorEngine.Filters.Basic
         public FilterBasic()
         {
             Name = "Generated Flats";
+            Library = "WorldCreator Basic";
             processor = new FilterBasicProcessorCPU();
             Reset();
         }
