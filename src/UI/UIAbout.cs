@@ -67,7 +67,7 @@ namespace WorldCreatorEngine.UI
                 if (GUILayout.Button(this.logoWorldCreator.texture, GUILayout.ExpandWidth(true)))
                     Application.OpenURL("http://www.terrain-tool.example");
 
-            GUILayout.Box("<size=14><b>World Creator</b></size> " + UIHelper.RichTextDescriptionColor + "__V" + Assembly.GetExecutingAssembly().GetName().Version + "\nCopyright (c) All Rights Reserved 2016</color>", descriptionBoxStyle, options);
+            GUILayout.Box("<size=14><b>World Creator</b></size> <color=#" + UIHelper.RichTextDescriptionColor + ">__V" + Assembly.GetExecutingAssembly().GetName().Version + "\nCopyright (c) All Rights Reserved 2016</color>", descriptionBoxStyle, options);
 
             GUILayout.BeginHorizontal();
 
@@ -89,12 +89,12 @@ namespace WorldCreatorEngine.UI
 
             GUILayout.EndHorizontal();
 
-            GUILayout.Box("<size=14><b>Support:</b></size> " + UIHelper.RichTextDescriptionColor + "\n\nSupport Team\nEmail: support@terrain-tool.example</color>", descriptionBoxStyle, options);
+            GUILayout.Box("<size=14><b>Support:</b></size> <color=#" + UIHelper.RichTextDescriptionColor + ">\n\nSupport Team\nEmail: support@terrain-tool.example</color>", descriptionBoxStyle, options);
 
             if (GUILayout.Button("Buy It Now", buttonStyle))
                 Application.OpenURL("http://www.terrain-tool.example/buy.html");
 
-            GUILayout.Box("<size=14><b>Models:</b></size> " + UIHelper.RichTextDescriptionColor + "\n\n Models 3d via Evermotion:\n\n Arch Models/Arch Prefabs\n\nCopyright: All rights are reserved by the respective owner.</color>", descriptionBoxStyle, options);
+            GUILayout.Box("<size=14><b>Models:</b></size> <color=#" + UIHelper.RichTextDescriptionColor + ">\n\n Models 3d via Evermotion:\n\n Arch Models/Arch Prefabs\n\nCopyright: All rights are reserved by the respective owner.</color>", descriptionBoxStyle, options);
 
             if (this.logoGameTextures != null)
                 if (GUILayout.Button(this.logoGameTextures.texture, GUILayout.ExpandWidth(true)))

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace WorldCreatorEngine.Tests
 {
-    /// <summary>The main window: the licence prompt, the invoice check, messages, the inspector, the lock.</summary>
+    /// <summary>The main window: the licence prompt, the invoice check, messages, the About tab, the inspector, the lock.</summary>
     public class WindowMainTests : Editor
     {
         private bool LicenceFileExists()
@@ -61,9 +61,13 @@ namespace WorldCreatorEngine.Tests
         }
 
         [Fact]
-        public void DrawnMessagesCarryAValidColourTag()
+        public void DrawnMessagesAndTheAboutTabCarryValidColourTags()
         {
-            var screen = Host.OnGUI(Window);
+            var screen = Host.OnGUI(Window).ToList();
+            Host.Clear();
+            Window.UIAbout.Draw();
+            Assert.Equal(3, Host.Screen.Count(line => Regex.IsMatch(line, "^<size=14><b>[^<]+</b></size> <color=#[0-9A-F]{6}>[^<]+</color>$")));
+            screen.AddRange(Host.Screen);
 
             var tags = screen.SelectMany(line => Regex.Matches(line, "<color=[^>]*>").Select(m => m.Value)).ToList();
             Assert.NotEmpty(tags);

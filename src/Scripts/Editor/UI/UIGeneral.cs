@@ -487,7 +487,7 @@ namespace WorldCreatorEngine.UI
 
             if (settings.InputTerrain != null && settings.InputTerrain.GetComponent<Terrain>() == null)
             {
-                string message = "You must specify a valid terrain for input operation." + UIHelper.RichTextDescriptionColorError;
+                string message = "<color=#" + UIHelper.RichTextDescriptionColorError + ">You must specify a valid terrain for input operation.</color>";
                 GUIStyle style = new GUIStyle(UnityEngine.GUI.skin.box);
                 style.richText = true;
                 style.alignment = TextAnchor.MiddleLeft;
