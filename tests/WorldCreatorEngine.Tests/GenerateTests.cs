@@ -63,13 +63,16 @@ namespace WorldCreatorEngine.Tests
             GameObject terrain = GenerateNewTerrain();
             Window.UIGeneral.Settings.IsUseGPU = true;
 
-            Host.Press("Apply & Live generate [GPU]");
-            Window.UIGenerate.Draw();
+            for (int apply = 0; apply < 2; apply++)
+            {
+                Host.Press("Apply & Live generate [GPU]");
+                Window.UIGenerate.Draw();
+            }
 
             Assert.IsType<WorldCreatorEngine.Generator>(WindowMain.Generator);
             Assert.Same(terrain, WindowMain.SelectedTerrain);
             TerrainData data = terrain.GetComponent<Terrain>().terrainData;
-            Assert.NotEqual(string.Empty, AssetDatabase.GetAssetPath(data));
+            Assert.Equal("Assets/" + terrain.GetComponent<WorldCreatorReference>().Filename.Replace(".xml", string.Empty), AssetDatabase.GetAssetPath(data));
             Assert.Equal(65, Heights(terrain).GetLength(0));
         }
 

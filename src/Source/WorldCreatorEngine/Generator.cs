@@ -414,7 +414,7 @@ namespace WorldCreatorEngine
       this.terrain.heightmapPixelError = this.general.Settings.PixelError;
       this.terrain.basemapDistance = this.general.Settings.BasemapDistance;
       ProjectHelper.SaveAsXML(WindowMain.SelectedTerrain.GetComponent<WorldCreatorReference>().Path);
-      AssetDatabase.CreateAsset((UnityEngine.Object) this.terrain.terrainData, "Assets/WorldCreator/" + str + "_TerrainData.asset");
+      AssetDatabase.CreateAsset((UnityEngine.Object) this.terrain.terrainData, "Assets/" + WindowMain.SelectedTerrain.GetComponent<WorldCreatorReference>().Filename.Replace(".xml", string.Empty));
     }
 
     private void SetShaderBuffers()
