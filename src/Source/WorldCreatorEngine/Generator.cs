@@ -378,18 +378,15 @@ namespace WorldCreatorEngine
     {
       WorldCreator.UnityTerrainWidth = 32f / (float) heightmapResolution * (float) WorldCreator.Window.UIGeneral.Settings.TerrainRealWidth;
       WorldCreator.UnityTerrainHeight = (float) WorldCreator.Window.UIGeneral.Settings.TerrainRealHeight / (float) WorldCreator.Window.UIGeneral.Settings.TerrainRealWidth * (float) WorldCreator.Window.UIGeneral.Settings.TerrainRealWidth;
-      string str;
       if ((UnityEngine.Object) WindowMain.SelectedTerrain != (UnityEngine.Object) null)
       {
         this.terrain = WindowMain.SelectedTerrain.GetComponent<Terrain>();
-        str = WindowMain.SelectedTerrain.GetComponent<Terrain>().terrainData.name;
       }
       else
       {
         WindowMain.SelectedTerrain = new GameObject("WorldCreatorTerrain");
         WindowMain.SelectedTerrain.AddComponent<TerrainCollider>();
         this.terrain = WindowMain.SelectedTerrain.AddComponent<Terrain>();
-        str = "Terrain_" + (object) WindowMain.SelectedTerrain.GetInstanceID();
       }
       this.terrain.materialType = Terrain.MaterialType.BuiltInLegacyDiffuse;
       this.terrain.heightmapPixelError = 1f;
