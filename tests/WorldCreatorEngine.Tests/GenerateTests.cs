@@ -3,6 +3,7 @@ using UnityEditor;
 using UnityEngine;
 using WorldCreatorEngine.Editor;
 using WorldCreatorEngine.Enumerations;
+using WorldCreatorEngine.Generators;
 using WorldCreatorEngine.Utilities;
 using Xunit;
 
@@ -40,6 +41,19 @@ namespace WorldCreatorEngine.Tests
             Assert.InRange(min, 0f, 1f);
             Assert.InRange(max, 0f, 1f);
             Assert.True(max - min > 0.1f);
+        }
+
+        [Fact]
+        public void ATerrainWhoseDataIsMissingIsRegeneratedByItsGeneratorWhereItsReferenceNamesTheAsset()
+        {
+            MakePanels();
+            GameObject terrain = GenerateNewTerrain();
+            terrain.GetComponent<Terrain>().terrainData = null;
+
+            WindowMain.Generator.Generate(GeneratorType.All);
+
+            string filename = terrain.GetComponent<WorldCreatorReference>().Filename;
+            Assert.Equal("Assets/" + filename.Replace(".xml", string.Empty), AssetDatabase.GetAssetPath(terrain.GetComponent<Terrain>().terrainData));
         }
 
         [Fact]
@@ -101,6 +115,74 @@ namespace WorldCreatorEngine.Tests
             Assert.IsType<ComputeBuffer>(material.GetValue("_HeightmapBuffer"));
             Assert.Equal(position, imported.transform.position);
             Assert.Equal(Vector3.one, imported.transform.localScale);
+        }
+
+        private static Texture2D Gradient(int width, int height)
+        {
+            var texture = new Texture2D(width, height);
+            for (int y = 0; y < height; y++)
+                for (int x = 0; x < width; x++)
+                    texture.SetPixel(x, y, new Color((float)x / width, (float)y / height, 0));
+            return texture;
+        }
+
+        [Fact]
+        public void InputTexturesOfAnySizeBlendInAndAGeneratorThatGeneratesAgainMatchesANewOne()
+        {
+            MakePanels();
+            Window.UIGeneral.Settings.InputTerrainType = InputTerrainType.Texture;
+            Window.UIGeneral.Settings.InputTerrainTexture = Gradient(128, 128);
+            GameObject terrain = GenerateNewTerrain();
+            IGenerator generator = WindowMain.Generator;
+
+            Window.UIGeneral.Settings.InputTerrainTexture = Gradient(12, 5);
+            generator.Generate(GeneratorType.Terrain);
+            float[,] again = Heights(terrain);
+            Generate(GeneratorType.Terrain);
+
+            Assert.Equal(Heights(terrain), again);
+        }
+
+        [Fact]
+        public void TexturesAndObjectsWithNoTerrainSelectedMakeNoTerrain()
+        {
+            MakePanels();
+            Window.UIGeneral.Settings.UpdateFilterProcessorType(ProcessorType.CPU);
+            Assert.Null(Generate(GeneratorType.Texturing | GeneratorType.Trees));
+            new WorldCreatorEngine.Generator(Window.UIGeneral, Window.UITexturing, Window.UIObjects).Generate(GeneratorType.Texturing | GeneratorType.Trees);
+            Assert.Null(WindowMain.SelectedTerrain);
+        }
+
+        [Fact]
+        public void TheGpuGeneratorPreviewsAndStoresANewTerrainAndAppliesWhatItsBufferHolds()
+        {
+            MakePanels();
+            Window.UIGeneral.Settings.UpdateFilterProcessorType(ProcessorType.GPU);
+            var generator = new WorldCreatorEngine.Generator(Window.UIGeneral, Window.UITexturing, Window.UIObjects);
+            WindowMain.Generator = generator;
+            generator.GeneratePreview();
+            float half = Window.UIGeneral.Settings.TerrainRealWidth * 0.5f;
+            Assert.Equal(new Vector3(half, 0, half), WindowMain.PreviewTerrain.transform.position);
+
+            generator.Generate(GeneratorType.Terrain);
+            GameObject terrain = WindowMain.SelectedTerrain;
+            var reference = terrain.GetComponent<WorldCreatorReference>();
+            Assert.Equal(Application.dataPath + "/" + reference.Filename, reference.Path);
+            Assert.True(File.Exists(reference.Path));
+            string asset = AssetDatabase.GetAssetPath(terrain.GetComponent<Terrain>().terrainData);
+            Assert.Equal("Assets/" + reference.Filename.Replace(".xml", string.Empty), asset);
+            Assert.EndsWith(".asset", asset);
+
+            generator.GeneratePreview();
+            var buffer = (ComputeBuffer)WindowMain.PreviewTerrain.GetComponent<MeshRenderer>().material.GetValue("_HeightmapBuffer");
+            var ramp = new float[64 * 64];
+            for (int i = 0; i < ramp.Length; i++)
+                ramp[i] = i / (float)ramp.Length;
+            buffer.SetData(ramp);
+            generator.Generate(GeneratorType.Terrain);
+            float[,] heights = Heights(terrain);
+            Assert.Equal(ramp[63 * 64 + 5], heights[63, 5]);
+            Assert.Equal(ramp[63 * 64 + 63], heights[64, 64]);
         }
     }
 }

@@ -95,5 +95,22 @@ namespace WorldCreatorEngine.Tests
             Assert.Equal(0.6f, heat.GetFloat("_HeightRangeMax"));
             Assert.Equal(20f, heat.GetFloat("_TerrainSlopeMin"));
         }
+
+        [Fact]
+        public void DetailsFinerThanTheControlMapAndAMeshWithNoPrefabGenerate()
+        {
+            var objects = Window.UIObjects;
+            Window.UIGeneral.Settings.ControlmapResolution = 32;
+            Window.UIGeneral.Settings.DetailmapResolution = 128;
+            objects.SettingDetails.Details.Add(new DetailDescription { Texture = TextureAsset("grass", (x, y) => 1) });
+            objects.SettingDetailMeshes.DetailMeshes.Add(new DetailMeshDescription { Prefab = PrefabAsset("stone") });
+            objects.SettingMeshes.Meshes.Add(new MeshDescription());
+
+            Generate(GeneratorType.Terrain | GeneratorType.Details | GeneratorType.DetailMeshes | GeneratorType.Meshes);
+
+            TerrainData data = terrain.GetComponent<Terrain>().terrainData;
+            Assert.Equal(128, data.detailWidth);
+            Assert.Equal(2, data.detailPrototypes.Length);
+        }
     }
 }

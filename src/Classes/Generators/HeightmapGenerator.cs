@@ -106,6 +106,7 @@ namespace WorldCreatorEngine.Generators
             float max = float.MinValue;
             float min = float.MaxValue;
 
+            _hms.Clear();
             while (i < Mathf.Max(source.GetLength(1), source.GetLength(0)))
             {
                 i *= 2;
@@ -119,8 +120,8 @@ namespace WorldCreatorEngine.Generators
                 int sampleWidth = (int)(stepX);
                 int sampleHeight = (int)(stepY);
 
-                int iStepX = (int)(1f / stepX);
-                int iStepY = (int)(1f / stepY);
+                float iStepX = 1f / stepX;
+                float iStepY = 1f / stepY;
 
                 int dx = i;
                 int dy = i;
@@ -441,7 +442,7 @@ namespace WorldCreatorEngine.Generators
                 }
                 else
                 {
-                    terrainName = WindowMain.SelectedTerrain.GetComponent<WorldCreatorReference>().Filename.Replace(".asset", string.Empty);
+                    terrainName = System.IO.Path.GetFileName(WindowMain.SelectedTerrain.GetComponent<WorldCreatorReference>().Filename).Replace(".asset.xml", string.Empty);
                 }
             }
             else
@@ -534,7 +535,10 @@ namespace WorldCreatorEngine.Generators
             //Generate a heightmap
             if ((type & GeneratorType.Terrain) != 0)
                 GenerateHeightmap();
-                
+
+            if (WindowMain.SelectedTerrain == null)
+                return;
+
             _terrain = WindowMain.SelectedTerrain.GetComponent<Terrain>();
             GenerateHeightmapTexture();
 
@@ -570,7 +574,7 @@ namespace WorldCreatorEngine.Generators
         public void GenerateHeightmapTexture()
         {
             IProcessDescription pd = PrepareGenerationCPU();
-            _heightmap = _terrain.terrainData.GetHeights(0, 0, _uiGeneral.Settings.HeightmapResolution, _uiGeneral.Settings.HeightmapResolution);
+            _heightmap = _terrain.terrainData.GetHeights(0, 0, _uiGeneral.Settings.HeightmapResolution + 1, _uiGeneral.Settings.HeightmapResolution + 1);
 
             if (_heightmapTexture != null)
             {

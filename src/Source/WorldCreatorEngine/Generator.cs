@@ -405,8 +405,8 @@ namespace WorldCreatorEngine
       if ((UnityEngine.Object) WindowMain.SelectedTerrain.GetComponent<WorldCreatorReference>() == (UnityEngine.Object) null)
       {
         WindowMain.SelectedTerrain.AddComponent<WorldCreatorReference>();
-        WindowMain.SelectedTerrain.GetComponent<WorldCreatorReference>().Path = Application.dataPath + "WorldCreator/" + (object) WindowMain.SelectedTerrain.GetInstanceID() + ".xml";
-        WindowMain.SelectedTerrain.GetComponent<WorldCreatorReference>().Filename = "Terrain_" + (object) WindowMain.SelectedTerrain.GetInstanceID() + ".xml";
+        WindowMain.SelectedTerrain.GetComponent<WorldCreatorReference>().Path = Application.dataPath + "/WorldCreator/Terrain_" + (object) WindowMain.SelectedTerrain.GetInstanceID() + ".asset.xml";
+        WindowMain.SelectedTerrain.GetComponent<WorldCreatorReference>().Filename = "WorldCreator/Terrain_" + (object) WindowMain.SelectedTerrain.GetInstanceID() + ".asset.xml";
       }
       this.terrain.heightmapPixelError = this.general.Settings.PixelError;
       this.terrain.basemapDistance = this.general.Settings.BasemapDistance;
@@ -457,6 +457,8 @@ namespace WorldCreatorEngine
         this.ApplyHeightmapData();
         EditorUtility.DisplayProgressBar("Terrain generation is running", "Applying heightmap", 1f);
       }
+      if ((UnityEngine.Object) WindowMain.SelectedTerrain == (UnityEngine.Object) null)
+        return;
       this.terrain = WindowMain.SelectedTerrain.GetComponent<Terrain>();
       this.UpdateHeightmapTexture();
       if ((generatorType & GeneratorType.Texturing) != GeneratorType.None && this.texturing.Settings.TextureDescriptions.Count != 0)
@@ -487,7 +489,7 @@ namespace WorldCreatorEngine
       this.GenerateMinMaxPyramid(this.general.Settings.HeightmapResolution);
       this.SetShaderBuffers();
       Vector3 vector3 = new Vector3(WindowMain.PreviewTerrain.transform.localScale.x, 0.0f, WindowMain.PreviewTerrain.transform.localScale.z) * 0.5f;
-      WindowMain.PreviewTerrain.transform.position = WindowMain.SelectedTerrain.transform.position + vector3;
+      WindowMain.PreviewTerrain.transform.position = ((UnityEngine.Object) WindowMain.SelectedTerrain != (UnityEngine.Object) null ? WindowMain.SelectedTerrain.transform.position : Vector3.zero) + vector3;
     }
 
     public void ApplyMaterialValues()
@@ -498,7 +500,7 @@ namespace WorldCreatorEngine
     public void UpdateHeightmapTexture()
     {
       IProcessDescription description = this.GenerateComputeBuffers(this.general.Settings.HeightmapResolution, this.general.Settings.Seed);
-      this.sourceData = this.terrain.terrainData.GetHeights(0, 0, this.general.Settings.HeightmapResolution, this.general.Settings.HeightmapResolution);
+      this.sourceData = this.terrain.terrainData.GetHeights(0, 0, this.general.Settings.HeightmapResolution + 1, this.general.Settings.HeightmapResolution + 1);
       if ((UnityEngine.Object) this.heightmap != (UnityEngine.Object) null && this.heightmap.width != description.Resolution)
         this.heightmap = (Texture2D) null;
       if ((UnityEngine.Object) this.heightmap == (UnityEngine.Object) null)

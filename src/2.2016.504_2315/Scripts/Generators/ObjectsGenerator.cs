@@ -237,10 +237,10 @@ namespace WorldCreatorEngine.Generators
                 for (int zDensity = 0; zDensity < terrain.terrainData.detailHeight; zDensity++)
                 {
                     EditorUtility.DisplayProgressBar(WorldCreator.Localization.ObjectsGenerator.VegetationTreesProgressTitle, WorldCreator.Localization.ObjectsGenerator.VegetationDetailsProgressDesc, (float)(d * (terrain.terrainData.detailHeight) + zDensity) / (float)(uiObjects.SettingDetails.Details.Count * (terrain.terrainData.detailHeight)));
-                    zHeatmap = (int)Mathf.Round((float)zDensity / (float)terrain.terrainData.detailHeight * dest.height);
+                    zHeatmap = (int)Mathf.Floor((float)zDensity / (float)terrain.terrainData.detailHeight * dest.height);
                     for (int xDensity = 0; xDensity < terrain.terrainData.detailWidth; xDensity++)
                     {
-                        xHeatmap = (int)Mathf.Round((float)xDensity / (float)terrain.terrainData.detailWidth * dest.width);
+                        xHeatmap = (int)Mathf.Floor((float)xDensity / (float)terrain.terrainData.detailWidth * dest.width);
                         densityMask = cols[xHeatmap * dest.width + zHeatmap].r;
                         int density = (int)((detail.Occurence * 14f) * densityMask);
                         detailmap[xDensity, zDensity] = density;
@@ -338,10 +338,10 @@ namespace WorldCreatorEngine.Generators
                 for (int zDensity = 0; zDensity < terrain.terrainData.detailHeight; zDensity++)
                 {
                     EditorUtility.DisplayProgressBar(WorldCreator.Localization.ObjectsGenerator.VegetationTreesProgressTitle, WorldCreator.Localization.ObjectsGenerator.VegetationMeshesProgressDesc, (float)(d3 * (terrain.terrainData.detailHeight) + zDensity) / (float)(totalSteps));
-                    int zHeatmap = (int)Mathf.Round((float)zDensity / (float)terrain.terrainData.detailHeight * dest.height);
+                    int zHeatmap = (int)Mathf.Floor((float)zDensity / (float)terrain.terrainData.detailHeight * dest.height);
                     for (int xDensity = 0; xDensity < terrain.terrainData.detailWidth; xDensity++)
                     {
-                        int xHeatmap = (int)Mathf.Round((float)xDensity / (float)terrain.terrainData.detailWidth * dest.width);
+                        int xHeatmap = (int)Mathf.Floor((float)xDensity / (float)terrain.terrainData.detailWidth * dest.width);
 
                         float densityMask = cols[xHeatmap * dest.width + zHeatmap].r;
                         int density = (int)((detail.Occurence) * densityMask);
@@ -402,7 +402,7 @@ namespace WorldCreatorEngine.Generators
             for (int s = 0; s < uiObjects.SettingMeshes.Meshes.Count; s++)
             {
                 currentMesh = uiObjects.SettingMeshes.Meshes[s];
-                if (currentMesh.IsEnabled)
+                if (currentMesh.IsEnabled && currentMesh.Prefab != null)
                 {
 
                     _heatmapGenerator.Generate(_heatmapGenerator.CreateDescription(currentMesh), WorldCreator.Window.UIGenerate.Description.HeatmapRenderTexture, true);
@@ -488,7 +488,7 @@ namespace WorldCreatorEngine.Generators
 
             for (int sm = 0; sm < treeDescription.SubMeshes.Count; sm++)
             {
-                EditorUtility.DisplayProgressBar(WorldCreator.Localization.ObjectsGenerator.VegetationTreesProgressTitle, WorldCreator.Localization.ObjectsGenerator.VegetationSubMeshesProgressDesc, sm);
+                EditorUtility.DisplayProgressBar(WorldCreator.Localization.ObjectsGenerator.VegetationTreesProgressTitle, WorldCreator.Localization.ObjectsGenerator.VegetationSubMeshesProgressDesc, (float)sm / treeDescription.SubMeshes.Count);
                 float count = UnityEngine.Random.Range(treeDescription.SubMeshes[sm].Count.MinValue, treeDescription.SubMeshes[sm].Count.MaxValue);
                 currentSubMesh = treeDescription.SubMeshes[sm];
                 if (!currentSubMesh.IsEnabled)

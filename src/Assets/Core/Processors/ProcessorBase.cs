@@ -111,6 +111,8 @@ namespace WorldCreatorEngine.Processors
 					}
 
 					WaitHandle.WaitAll(this.waitHandles.ToArray());
+					foreach (var handle in this.waitHandles)
+						handle.Close();
 					this.EndProcessing(desc);
 				}
 				else

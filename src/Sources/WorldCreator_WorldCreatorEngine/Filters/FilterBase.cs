@@ -267,15 +267,17 @@ namespace WorldCreatorEngine.Filters
 
         protected Texture2D GetEmbeddedImage(Assembly assembly, Type type, string name)
         {
-            var stream = assembly.GetManifestResourceStream(type.Namespace + ".Resources." + name);
-            if (stream != null)
+            using (var stream = assembly.GetManifestResourceStream(type.Namespace + ".Resources." + name))
             {
-                Texture2D tempTexture = new Texture2D(2, 2);
-                var streamArray = new byte[stream.Length];
-                stream.Read(streamArray, 0, (int)stream.Length);
-                tempTexture.LoadImage(streamArray);
+                if (stream != null)
+                {
+                    Texture2D tempTexture = new Texture2D(2, 2);
+                    var streamArray = new byte[stream.Length];
+                    stream.Read(streamArray, 0, (int)stream.Length);
+                    tempTexture.LoadImage(streamArray);
 
-                return tempTexture;
+                    return tempTexture;
+                }
             }
 
             return null;

@@ -38,6 +38,8 @@ namespace WorldCreatorEngine.Generators
 
 			if (WorldCreator.Window.UIGenerate.Description.HeatmapRenderTexture == null || WorldCreator.Window.UIGenerate.Description.HeatmapRenderTexture.width != WorldCreator.Window.UIGeneral.Settings.ControlmapResolution)
 			{
+				UnityEngine.Object.DestroyImmediate(WorldCreator.Window.UIGenerate.Description.HeatmapRenderTexture);
+				UnityEngine.Object.DestroyImmediate(WorldCreator.Window.UIGenerate.Description.HeatmapReadTexture);
 				WorldCreator.Window.UIGenerate.Description.HeatmapRenderTexture = new RenderTexture(WorldCreator.Window.UIGeneral.Settings.ControlmapResolution, WorldCreator.Window.UIGeneral.Settings.ControlmapResolution, 0, RenderTextureFormat.ARGBFloat, RenderTextureReadWrite.Linear);
 				WorldCreator.Window.UIGenerate.Description.HeatmapReadTexture = new Texture2D(WorldCreator.Window.UIGeneral.Settings.ControlmapResolution, WorldCreator.Window.UIGeneral.Settings.ControlmapResolution, TextureFormat.RGBAFloat, false, true);
 			}
@@ -48,6 +50,7 @@ namespace WorldCreatorEngine.Generators
 			{
 				Splats = new float[terrainData.alphamapWidth, terrainData.alphamapHeight, terrainData.alphamapLayers];
 			}
+			Array.Clear(Splats, 0, Splats.Length);
 
 			Texture2D readTexture = WorldCreator.Window.UIGenerate.Description.HeatmapReadTexture;
 
