@@ -76,6 +76,10 @@ namespace WorldCreatorEngine.Tests
             Assert.Equal(Color.green, data.detailPrototypes[0].healthyColor);
             Assert.Equal("stone", data.detailPrototypes[1].prototype.name);
             Assert.Equal(Color.gray, data.detailPrototypes[1].dryColor);
+
+            Host.Press("Delete", 3);
+            Window.UIGenerate.Draw();
+            Assert.Equal("grass", Assert.Single(data.detailPrototypes).prototypeTexture.name);
         }
 
         [Fact]

@@ -150,6 +150,8 @@ namespace WorldCreatorEngine.UI
 						}
 						GUILayout.EndHorizontal ();
 					} else {
+						GUILayout.EndVertical ();
+						GUILayout.EndVertical ();
 						return;
 					}
 					GUILayout.EndVertical ();
@@ -217,6 +219,8 @@ namespace WorldCreatorEngine.UI
 								descriptionDetailMeshes.SelectedDetailMesh.NoiseTextureMask = new Texture2D (descriptionDetailMeshes.SelectedDetailMesh.MaskNoisemapResolution, descriptionDetailMeshes.SelectedDetailMesh.MaskNoisemapResolution, TextureFormat.ARGB32, false);
 							}
 							if (descriptionDetailMeshes.SelectedDetailMesh.NoiseRenderTextureMask.width != descriptionDetailMeshes.SelectedDetailMesh.MaskNoisemapResolution) {
+								UnityEngine.Object.DestroyImmediate (descriptionDetailMeshes.SelectedDetailMesh.NoiseRenderTextureMask);
+								UnityEngine.Object.DestroyImmediate (descriptionDetailMeshes.SelectedDetailMesh.NoiseTextureMask);
 								descriptionDetailMeshes.SelectedDetailMesh.NoiseRenderTextureMask = new RenderTexture (descriptionDetailMeshes.SelectedDetailMesh.MaskNoisemapResolution, descriptionDetailMeshes.SelectedDetailMesh.MaskNoisemapResolution, 0);
 								descriptionDetailMeshes.SelectedDetailMesh.NoiseTextureMask = new Texture2D (descriptionDetailMeshes.SelectedDetailMesh.MaskNoisemapResolution, descriptionDetailMeshes.SelectedDetailMesh.MaskNoisemapResolution, TextureFormat.ARGB32, false);
 							}

@@ -517,7 +517,7 @@ namespace WorldCreatorEngine.UI
                     description.MaskNames, 1, iconGridStyle, GUILayout.ExpandWidth(true));
 
 
-                if (description.SelectedMaskIndex > settings.Masks.Count)
+                if (description.SelectedMaskIndex >= settings.Masks.Count)
                     description.SelectedMaskIndex = 0;
 
 

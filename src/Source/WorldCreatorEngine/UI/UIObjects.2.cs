@@ -350,6 +350,8 @@ namespace WorldCreatorEngine.UI
                         if (descriptionMeshes.SelectedMesh.NoiseRenderTextureMask.width !=
                             descriptionMeshes.SelectedMesh.MaskNoisemapResolution)
                         {
+                            UnityEngine.Object.DestroyImmediate(descriptionMeshes.SelectedMesh.NoiseRenderTextureMask);
+                            UnityEngine.Object.DestroyImmediate(descriptionMeshes.SelectedMesh.NoiseTextureMask);
                             descriptionMeshes.SelectedMesh.NoiseRenderTextureMask = new RenderTexture(
                                 descriptionMeshes.SelectedMesh.MaskNoisemapResolution,
                                 descriptionMeshes.SelectedMesh.MaskNoisemapResolution, 0);

@@ -95,7 +95,7 @@ namespace WorldCreatorEngine.UI
                 GUILayout.Label("Texture", new GUILayoutOption[] { GUILayout.Width(UIHelper.UILabelWidth) });
                 descriptionDetails.SelectedDetail.Texture = (Texture)EditorGUILayout.ObjectField(descriptionDetails.SelectedDetail.Texture, typeof(Texture), false);
                 EditorGUILayout.EndHorizontal();
-                if (descriptionDetails.SelectedDetail.Texture == null) { return; }
+                if (descriptionDetails.SelectedDetail.Texture == null) { GUILayout.EndVertical(); GUILayout.EndVertical(); return; }
                 GUILayout.BeginHorizontal();
                 GUILayout.Label("Billboard", new GUILayoutOption[] { GUILayout.Width(UIHelper.UILabelWidth) });
                 descriptionDetails.SelectedDetail.Billboard = EditorGUILayout.Toggle(descriptionDetails.SelectedDetail.Billboard);
@@ -225,6 +225,8 @@ namespace WorldCreatorEngine.UI
                         }
                         if (descriptionDetails.SelectedDetail.NoiseRenderTextureMask.width != descriptionDetails.SelectedDetail.MaskNoisemapResolution)
                         {
+                            UnityEngine.Object.DestroyImmediate(descriptionDetails.SelectedDetail.NoiseRenderTextureMask);
+                            UnityEngine.Object.DestroyImmediate(descriptionDetails.SelectedDetail.NoiseTextureMask);
                             descriptionDetails.SelectedDetail.NoiseRenderTextureMask = new RenderTexture(descriptionDetails.SelectedDetail.MaskNoisemapResolution, descriptionDetails.SelectedDetail.MaskNoisemapResolution, 0);
                             descriptionDetails.SelectedDetail.NoiseTextureMask = new Texture2D(descriptionDetails.SelectedDetail.MaskNoisemapResolution, descriptionDetails.SelectedDetail.MaskNoisemapResolution, TextureFormat.ARGB32, false);
                         }

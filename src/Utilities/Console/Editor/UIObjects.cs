@@ -230,6 +230,8 @@ namespace WorldCreatorEngine.UI
                                 if (descriptionTrees.SelectedTree.NoiseRenderTextureMask.width !=
                                     descriptionTrees.SelectedTree.MaskNoisemapResolution)
                                 {
+                                    UnityEngine.Object.DestroyImmediate(descriptionTrees.SelectedTree.NoiseRenderTextureMask);
+                                    UnityEngine.Object.DestroyImmediate(descriptionTrees.SelectedTree.NoiseTextureMask);
                                     descriptionTrees.SelectedTree.NoiseRenderTextureMask = new RenderTexture(descriptionTrees.SelectedTree.MaskNoisemapResolution, descriptionTrees.SelectedTree.MaskNoisemapResolution, 0);
                                     descriptionTrees.SelectedTree.NoiseTextureMask = new Texture2D(descriptionTrees.SelectedTree.MaskNoisemapResolution, descriptionTrees.SelectedTree.MaskNoisemapResolution, TextureFormat.ARGB32, false);
                                 }
@@ -486,9 +488,9 @@ namespace WorldCreatorEngine.UI
                         GUILayout.BeginVertical(WindowMain.StyleBlock);
                         {
                             descriptionTrees.SelectedSubMeshIndex = GUILayout.SelectionGrid(descriptionTrees.SelectedSubMeshIndex, descriptionTrees.TexturePreviewsSubMesh, (int)(Math.Floor((WorldCreator.Window.position.width - 5) / (UIHelper.UIPreviewDimensionSmall + 6))), WindowMain.StyleImage, GUILayout.ExpandWidth(true));
-                            if (descriptionTrees.SelectedSubMeshIndex != descriptionTrees.SelectedIndexPrevious)
+                            if (descriptionTrees.SelectedSubMeshIndex != descriptionTrees.SelectedSubMeshIndexPrevious)
                                 EditorGUI.FocusTextInControl(WindowMain.MainStrings.UIObjectsAdd);
-                            descriptionTrees.SelectedIndexPrevious = descriptionTrees.SelectedSubMeshIndex;
+                            descriptionTrees.SelectedSubMeshIndexPrevious = descriptionTrees.SelectedSubMeshIndex;
                         }
                         GUILayout.EndVertical();
 

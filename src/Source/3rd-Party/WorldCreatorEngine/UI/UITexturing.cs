@@ -485,6 +485,8 @@ namespace WorldCreatorEngine.UI
 
                         if (this.description.SelectedTexture.NoiseRenderTextureMask.width != this.description.SelectedTexture.MaskNoisemapResolution)
                         {
+                            UnityEngine.Object.DestroyImmediate(this.description.SelectedTexture.NoiseRenderTextureMask);
+                            UnityEngine.Object.DestroyImmediate(this.description.SelectedTexture.NoiseTextureMask);
                             this.description.SelectedTexture.NoiseRenderTextureMask = new RenderTexture(this.description.SelectedTexture.MaskNoisemapResolution, this.description.SelectedTexture.MaskNoisemapResolution, 0);
                             this.description.SelectedTexture.NoiseTextureMask = new Texture2D(this.description.SelectedTexture.MaskNoisemapResolution, this.description.SelectedTexture.MaskNoisemapResolution, TextureFormat.ARGB32, false);
                         }
@@ -618,6 +620,8 @@ namespace WorldCreatorEngine.UI
 
                         if (this.description.SelectedTexture.NoiseRenderTextureHeight.width != this.description.SelectedTexture.HeightNoisemapResolution)
                         {
+                            UnityEngine.Object.DestroyImmediate(this.description.SelectedTexture.NoiseRenderTextureHeight);
+                            UnityEngine.Object.DestroyImmediate(this.description.SelectedTexture.NoiseTextureHeight);
                             this.description.SelectedTexture.NoiseRenderTextureHeight = new RenderTexture(this.description.SelectedTexture.HeightNoisemapResolution, this.description.SelectedTexture.HeightNoisemapResolution, 0);
                             this.description.SelectedTexture.NoiseTextureHeight = new Texture2D(this.description.SelectedTexture.HeightNoisemapResolution, this.description.SelectedTexture.HeightNoisemapResolution, TextureFormat.ARGB32, false);
                         }
@@ -922,6 +926,7 @@ namespace WorldCreatorEngine.UI
             }
 
             byte[] bytes = tex2.EncodeToPNG();
+            UnityEngine.Object.DestroyImmediate(tex2);
             FileStream stream = File.Create(path);
             EditorUtility.DisplayProgressBar("Processing", "Compiling alphamap preview", 0f);
             stream.Write(bytes, 0, bytes.Length);

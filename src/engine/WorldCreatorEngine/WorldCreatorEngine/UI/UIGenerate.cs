@@ -195,7 +195,7 @@ namespace WorldCreatorEngine.UI
                                 "Deleted detail-meshes",
                                 "Detail-meshes are deleted from the heightmap asset.", "Thanks!", "Cancel"))
                             {
-                                WindowMain.SelectedTerrain.GetComponent<Terrain>().terrainData.detailPrototypes = new DetailPrototype[0];
+                                WindowMain.SelectedTerrain.GetComponent<Terrain>().terrainData.detailPrototypes = Array.FindAll(WindowMain.SelectedTerrain.GetComponent<Terrain>().terrainData.detailPrototypes, prototype => !prototype.usePrototypeMesh);
                             }
                         }
                     }
@@ -311,6 +311,8 @@ namespace WorldCreatorEngine.UI
 
                 if (description.NoiseRenderTextureMask.width != description.MaskNoisemapResolution)
                 {
+                    UnityEngine.Object.DestroyImmediate(description.NoiseRenderTextureMask);
+                    UnityEngine.Object.DestroyImmediate(description.NoiseTextureMask);
                     description.NoiseRenderTextureMask = new RenderTexture(description.MaskNoisemapResolution, description.MaskNoisemapResolution, 0);
                     description.NoiseTextureMask = new Texture2D(description.MaskNoisemapResolution, description.MaskNoisemapResolution, TextureFormat.ARGB32, false);
                 }
@@ -323,6 +325,8 @@ namespace WorldCreatorEngine.UI
 
                 if (description.NoiseRenderTextureHeight.width != description.HeightNoisemapResolution)
                 {
+                    UnityEngine.Object.DestroyImmediate(description.NoiseRenderTextureHeight);
+                    UnityEngine.Object.DestroyImmediate(description.NoiseTextureHeight);
                     description.NoiseRenderTextureHeight = new RenderTexture(description.HeightNoisemapResolution, description.HeightNoisemapResolution, 0);
                     description.NoiseTextureHeight = new Texture2D(description.HeightNoisemapResolution, description.HeightNoisemapResolution, TextureFormat.ARGB32, false);
                 }
@@ -356,6 +360,8 @@ namespace WorldCreatorEngine.UI
 
                 if (description.NoiseRenderTextureMask.width != description.MaskNoisemapResolution)
                 {
+                    UnityEngine.Object.DestroyImmediate(description.NoiseRenderTextureMask);
+                    UnityEngine.Object.DestroyImmediate(description.NoiseTextureMask);
                     description.NoiseRenderTextureMask = new RenderTexture(description.MaskNoisemapResolution, description.MaskNoisemapResolution, 0);
                     description.NoiseTextureMask = new Texture2D(description.MaskNoisemapResolution, description.MaskNoisemapResolution, TextureFormat.ARGB32, false);
                 }
@@ -380,6 +386,8 @@ namespace WorldCreatorEngine.UI
 
                 if (description.NoiseRenderTextureMask.width != description.MaskNoisemapResolution)
                 {
+                    UnityEngine.Object.DestroyImmediate(description.NoiseRenderTextureMask);
+                    UnityEngine.Object.DestroyImmediate(description.NoiseTextureMask);
                     description.NoiseRenderTextureMask = new RenderTexture(description.MaskNoisemapResolution, description.MaskNoisemapResolution, 0);
                     description.NoiseTextureMask = new Texture2D(description.MaskNoisemapResolution, description.MaskNoisemapResolution, TextureFormat.ARGB32, false);
                 }
@@ -404,6 +412,8 @@ namespace WorldCreatorEngine.UI
 
                 if (description.NoiseRenderTextureMask.width != description.MaskNoisemapResolution)
                 {
+                    UnityEngine.Object.DestroyImmediate(description.NoiseRenderTextureMask);
+                    UnityEngine.Object.DestroyImmediate(description.NoiseTextureMask);
                     description.NoiseRenderTextureMask = new RenderTexture(description.MaskNoisemapResolution, description.MaskNoisemapResolution, 0);
                     description.NoiseTextureMask = new Texture2D(description.MaskNoisemapResolution, description.MaskNoisemapResolution, TextureFormat.ARGB32, false);
                 }
@@ -428,6 +438,8 @@ namespace WorldCreatorEngine.UI
 
                 if (description.NoiseRenderTextureMask.width != description.MaskNoisemapResolution)
                 {
+                    UnityEngine.Object.DestroyImmediate(description.NoiseRenderTextureMask);
+                    UnityEngine.Object.DestroyImmediate(description.NoiseTextureMask);
                     description.NoiseRenderTextureMask = new RenderTexture(description.MaskNoisemapResolution, description.MaskNoisemapResolution, 0);
                     description.NoiseTextureMask = new Texture2D(description.MaskNoisemapResolution, description.MaskNoisemapResolution, TextureFormat.ARGB32, false);
                 }
