@@ -27,6 +27,7 @@ namespace WorldCreatorEngine.Utilities
             }
 
             var guids = AssetDatabase.FindAssets(searchName + " t:gameObject");
+            guids = Array.FindAll(guids, guid => Path.GetFileNameWithoutExtension(AssetDatabase.GUIDToAssetPath(guid)) == searchName);
             if (guids.Length > 0)
             {
                 gameObject = AssetDatabase.LoadAssetAtPath<GameObject>(AssetDatabase.GUIDToAssetPath(guids[0]));
@@ -63,6 +64,7 @@ namespace WorldCreatorEngine.Utilities
             }
 
             var guids = AssetDatabase.FindAssets(searchName + " t:texture");
+            guids = Array.FindAll(guids, guid => Path.GetFileNameWithoutExtension(AssetDatabase.GUIDToAssetPath(guid)) == searchName);
             if (guids.Length > 0)
             {
                 texture = AssetDatabase.LoadAssetAtPath<Texture>(AssetDatabase.GUIDToAssetPath(guids[0]));
@@ -99,6 +101,7 @@ namespace WorldCreatorEngine.Utilities
             }
 
             var guids = AssetDatabase.FindAssets(searchName + " t:texture2D");
+            guids = Array.FindAll(guids, guid => Path.GetFileNameWithoutExtension(AssetDatabase.GUIDToAssetPath(guid)) == searchName);
             if (guids.Length > 0)
             {
                 texture2D = AssetDatabase.LoadAssetAtPath<Texture2D>(AssetDatabase.GUIDToAssetPath(guids[0]));
@@ -135,6 +138,7 @@ namespace WorldCreatorEngine.Utilities
             }
 
             var guids = AssetDatabase.FindAssets(searchName + " t:material");
+            guids = Array.FindAll(guids, guid => Path.GetFileNameWithoutExtension(AssetDatabase.GUIDToAssetPath(guid)) == searchName);
             if (guids.Length > 0)
             {
                 material = AssetDatabase.LoadAssetAtPath<Material>(AssetDatabase.GUIDToAssetPath(guids[0]));
@@ -163,11 +167,11 @@ namespace WorldCreatorEngine.Utilities
 
             foreach (var assembly in assemblies)
             {
-                var types = assembly.GetTypes();
+                var types = GetLoadableTypes(assembly);
 
                 foreach (var type in types)
                 {
-                    if (type.Name == name)
+                    if (type != null && type.Name == name)
                     {
                         return true;
                     }
@@ -175,6 +179,21 @@ namespace WorldCreatorEngine.Utilities
             }
 
             return false;
+        }
+
+        /// <summary>
+        /// The types of an assembly that can be loaded (those whose dependencies can't be resolved are null)
+        /// </summary>
+        private static Type[] GetLoadableTypes(System.Reflection.Assembly assembly)
+        {
+            try
+            {
+                return assembly.GetTypes();
+            }
+            catch (System.Reflection.ReflectionTypeLoadException exception)
+            {
+                return exception.Types;
+            }
         }
 
         /// <summary>
@@ -186,11 +205,11 @@ namespace WorldCreatorEngine.Utilities
 
             foreach (var assembly in assemblies)
             {
-                var types = assembly.GetTypes();
+                var types = GetLoadableTypes(assembly);
 
                 foreach (var type in types)
                 {
-                    if (type.Name == name)
+                    if (type != null && type.Name == name)
                     {
                         return type;
                     }

@@ -12,11 +12,11 @@ namespace WorldCreatorEngine.Utilities
         /// <summary>
         /// The maximum value of the range
         /// </summary>
-        [SerializeField] private readonly float max;
+        [SerializeField] private float max;
         /// <summary>
         /// The minimum value of the range
         /// </summary>
-        [SerializeField] private readonly float min;
+        [SerializeField] private float min;
         /// <summary>
         /// The maximum value
         /// </summary>

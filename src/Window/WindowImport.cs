@@ -51,7 +51,7 @@ namespace WorldCreatorEngine.Editor
             var buttonStyle = new GUIStyle("Button") { fontSize = 10 };
             if (GUILayout.Button("Choose File ...", buttonStyle, GUILayout.Height(20)))
             {
-                string filePath = EditorUtility.OpenFilePanel("Choose a file to import...", string.Empty, "*.png;*.raw16;*.raw;*.r16;*.r");
+                string filePath = EditorUtility.OpenFilePanel("Choose a file to import...", string.Empty, "png,jpg,jpeg,raw16,raw,r16,r");
                 if (!string.IsNullOrEmpty(filePath))
                 {
                     float[,] heightMap = null;

@@ -73,6 +73,12 @@ namespace WorldCreatorEngine.Tests
                             Assert.Equal(heights[startZ + z, startX + x], tile[z, x], 1e-4f);
                 }
             }
+
+            Host.Type("Horizontal Files", 3);
+            Export(Path.Combine(ProjectFolder, "strips.raw"), "RAW 8 bit");
+            byte[] lastStrip = File.ReadAllBytes(Path.Combine(ProjectFolder, "strips_0_0.raw"));
+            Assert.Equal(23 * 65, lastStrip.Length);
+            Assert.Equal((byte)(heights[64, 64] * 255), lastStrip[lastStrip.Length - 1]);
         }
 
         [Fact]

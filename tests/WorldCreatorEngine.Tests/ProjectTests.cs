@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using UnityEditor;
 using UnityEngine;
@@ -67,6 +68,35 @@ namespace WorldCreatorEngine.Tests
             Assert.Equal(2, Window.UIGeneral.Settings.Masks.Count);
             Assert.Equal("Assets/bush.prefab", AssetDatabase.GetAssetPath(Window.UIObjects.SettingTrees.Trees[0].SubMeshes[0].Prefab));
             Assert.Equal(saved, Saved());
+        }
+
+        [Fact]
+        public void AProjectSavedUnderADecimalCommaLoadsItsFractionsAndNoAssetThatOnlyResemblesAMissingOne()
+        {
+            MakePanels();
+            GameObject terrain = GenerateNewTerrain();
+            ((IFilterValueFloat)Window.UIGeneral.Settings.InputTerrainLevelStrengths[2]).Value = 0.25f;
+            Window.UIObjects.SettingTrees.Trees.Add(new TreeDescription { Prefab = PrefabAsset("pine") });
+            Window.UIObjects.SettingTrees.Trees.Add(new TreeDescription { Density = 7 });
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Host.Select(null);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+            AssetDatabase.DeleteAsset("Assets/pine.prefab");
+            PrefabAsset("pinetree");
+
+            Host.Select(terrain);
+
+            Assert.Equal(0.25f, Window.UIGeneral.Settings.InputTerrainLevelStrengths[2].AsFloat());
+            TreeDescription tree = Assert.Single(Window.UIObjects.SettingTrees.Trees);
+            Assert.Equal(7, tree.Density);
+            Assert.Null(tree.Prefab);
         }
 
         [Fact]

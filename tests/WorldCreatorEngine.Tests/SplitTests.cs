@@ -60,5 +60,27 @@ namespace WorldCreatorEngine.Tests
             }
             Assert.Equal(new Vector3(0.5f, 0, 0.5f), GameObject.Find(source.name + "_1_0").GetComponent<Terrain>().terrainData.treeInstances[0].position);
         }
+
+        [Fact]
+        public void PartsUnderTheEnginesSmallestResolutionAreFilledWholly()
+        {
+            MakePanels(32);
+            GameObject source = GenerateNewTerrain();
+            var heights = new float[33, 33];
+            for (int z = 0; z < 33; z++)
+                for (int x = 0; x < 33; x++)
+                    heights[z, x] = (x + 2f * z) / 96f;
+            source.GetComponent<Terrain>().terrainData.SetHeights(0, 0, heights);
+
+            Host.Press("Split");
+            Host.OnGUI(EditorWindow.GetWindow(typeof(WindowSplit), true, "Split Terrain"));
+
+            TerrainData part = GameObject.Find(source.name + "_1_1").GetComponent<Terrain>().terrainData;
+            Assert.Equal(33, part.heightmapResolution);
+            float[,] partHeights = part.GetHeights(0, 0, 33, 33);
+            Assert.Equal(heights[16, 16], partHeights[0, 0]);
+            Assert.Equal(heights[24, 20], partHeights[16, 8]);
+            Assert.Equal(heights[32, 32], partHeights[32, 32]);
+        }
     }
 }

@@ -37,6 +37,7 @@ namespace WorldCreatorEngine.Utilities
             {
                 bytes = texture.EncodeToJPG(90);
             }
+            UnityEngine.Object.DestroyImmediate(texture);
             
             FileStream filestream = File.Create(path);
             filestream.Write(bytes, 0, bytes.Length);

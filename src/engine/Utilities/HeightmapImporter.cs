@@ -96,6 +96,7 @@ namespace WorldCreatorEngine.Utilities
             {
                 FixHeightmap(data, texture.width - 1, texture.height - 1);
             }
+            UnityEngine.Object.DestroyImmediate(texture);
 
             return data;
         }

@@ -330,7 +330,7 @@ namespace WorldCreatorEngine.Utilities
                 inputLevelStrength.Attributes.Append(attribute);
                 
                 attribute = document.CreateAttribute("value");
-                attribute.Value = levelStrength.AsFloat().ToString();
+                attribute.Value = levelStrength.AsFloat().ToString(CultureInfo.InvariantCulture);
                 inputLevelStrength.Attributes.Append(attribute);
                 input.AppendChild(inputLevelStrength);
             }
@@ -1634,7 +1634,7 @@ namespace WorldCreatorEngine.Utilities
 
                 stringValue                          = GetValue(treesList[i].Attributes, "prefab", string.Empty);
                 treeDescription.Prefab               = AssetDatabase.LoadAssetAtPath<GameObject>(stringValue);
-                if(treeDescription.Prefab == null)
+                if(treeDescription.Prefab == null && stringValue != string.Empty)
                 {
                     AssetHelper.FindGameObjectInAssets(stringValue, out treeDescription.Prefab);
                     if(treeDescription.Prefab == null)
@@ -1706,7 +1706,7 @@ namespace WorldCreatorEngine.Utilities
 
                         stringValue                  = GetValue(subMeshesList[j].Attributes, "prefab", string.Empty);
                         subMeshDescription.Prefab    = AssetDatabase.LoadAssetAtPath<GameObject>(stringValue);
-                        if(subMeshDescription.Prefab == null)
+                        if(subMeshDescription.Prefab == null && stringValue != string.Empty)
                         {
                             AssetHelper.FindGameObjectInAssets(stringValue, out subMeshDescription.Prefab);
                             if(subMeshDescription.Prefab == null)
@@ -1761,7 +1761,7 @@ namespace WorldCreatorEngine.Utilities
 
                 stringValue                          = GetValue(detailList[i].Attributes, "texture", string.Empty);
                 detailDescription.Texture            = AssetDatabase.LoadAssetAtPath<Texture>(stringValue);
-                if(detailDescription.Texture == null)
+                if(detailDescription.Texture == null && stringValue != string.Empty)
                 {
                     AssetHelper.FindTextureInAssets(stringValue, out detailDescription.Texture);
                     if(detailDescription.Texture == null)
@@ -1850,7 +1850,7 @@ namespace WorldCreatorEngine.Utilities
 
                 stringValue                          = GetValue(detailMeshList[i].Attributes, "prefab", string.Empty);
                 detailMeshDescription.Prefab         = AssetDatabase.LoadAssetAtPath<GameObject>(stringValue);
-                if(detailMeshDescription.Prefab == null)
+                if(detailMeshDescription.Prefab == null && stringValue != string.Empty)
                 {
                     AssetHelper.FindGameObjectInAssets(stringValue, out detailMeshDescription.Prefab);
                     if(detailMeshDescription.Prefab == null)
@@ -1947,7 +1947,7 @@ namespace WorldCreatorEngine.Utilities
 
                 stringValue                          = GetValue(meshList[i].Attributes, "prefab", string.Empty);
                 meshDescription.Prefab               = AssetDatabase.LoadAssetAtPath<GameObject>(stringValue);
-                if(meshDescription.Prefab == null)
+                if(meshDescription.Prefab == null && stringValue != string.Empty)
                 {
                     AssetHelper.FindGameObjectInAssets(stringValue, out meshDescription.Prefab);
                     if(meshDescription.Prefab == null)

@@ -443,6 +443,8 @@ namespace WorldCreatorEngine.Editor
                 {
                     if (WorldCreator.Window.UIGenerate.Description.HeatmapPreviewTexture == null || WorldCreator.Window.UIGenerate.Description.HeatmapPreviewTexture.width != WorldCreator.Window.UIGeneral.Settings.ControlmapResolution)
                     {
+                        UnityEngine.Object.DestroyImmediate(WorldCreator.Window.UIGenerate.Description.HeatmapPreviewTexture);
+                        UnityEngine.Object.DestroyImmediate(WorldCreator.Window.UIGenerate.Description.HeatmapReadTexture);
                         WorldCreator.Window.UIGenerate.Description.HeatmapPreviewTexture = new RenderTexture(WorldCreator.Window.UIGeneral.Settings.ControlmapResolution, WorldCreator.Window.UIGeneral.Settings.ControlmapResolution, 0, RenderTextureFormat.ARGBFloat, RenderTextureReadWrite.Linear);
                         WorldCreator.Window.UIGenerate.Description.HeatmapReadTexture = new Texture2D(WorldCreator.Window.UIGeneral.Settings.ControlmapResolution, WorldCreator.Window.UIGeneral.Settings.ControlmapResolution, TextureFormat.RGBAFloat, false, true);
                     }

@@ -64,17 +64,18 @@ namespace WorldCreatorEngine.Utilities
 
 		protected Texture2D GetEmbeddedImage(Assembly assembly, System.Type type, string name)
 		{
-			var loadedImage = assembly.GetManifestResourceStream(type.Namespace + ".Resources.Icons." + name);
-
-			if (loadedImage != null)
+			using (var loadedImage = assembly.GetManifestResourceStream(type.Namespace + ".Resources.Icons." + name))
 			{
-				var texture = new Texture2D(2, 2);
+				if (loadedImage != null)
+				{
+					var texture = new Texture2D(2, 2);
 
-				var buffer = new byte[loadedImage.Length];
-				loadedImage.Read(buffer, 0, (int)loadedImage.Length);
+					var buffer = new byte[loadedImage.Length];
+					loadedImage.Read(buffer, 0, (int)loadedImage.Length);
 
-				texture.LoadImage(buffer);
-				return texture;
+					texture.LoadImage(buffer);
+					return texture;
+				}
 			}
 
 			return null;

@@ -126,16 +126,18 @@ namespace WorldCreatorEngine.Editor
                     float[,] heightsSource = terrainSource.terrainData.GetHeights(0, 0, terrainSource.terrainData.heightmapResolution, terrainSource.terrainData.heightmapResolution);
 
                     // set heights
-                    float[,] destinationHeights = new float[terrainSource.terrainData.heightmapResolution / dividerSquared + 1, terrainSource.terrainData.heightmapResolution / dividerSquared + 1];
+                    // the engine may raise the resolution: each source height then fills a block of destinationScale heights per axis
+                    float[,] destinationHeights = new float[terrainDest.terrainData.heightmapResolution, terrainDest.terrainData.heightmapResolution];
                     int destinationHightMapResolution = terrainSource.terrainData.heightmapResolution / dividerSquared;
+                    int destinationScale = (terrainDest.terrainData.heightmapResolution - 1) / destinationHightMapResolution;
 
-                    for (int i = 0; i < destinationHightMapResolution + 1; i++)
+                    for (int i = 0; i < terrainDest.terrainData.heightmapResolution; i++)
                     {
-                        EditorUtility.DisplayProgressBar("WorldCreator Split Terrain", "Height Map", (float)i / (float)destinationHightMapResolution);
+                        EditorUtility.DisplayProgressBar("WorldCreator Split Terrain", "Height Map", (float)i / (float)(terrainDest.terrainData.heightmapResolution - 1));
 
-                        for (int j = 0; j < destinationHightMapResolution + 1; j++)
+                        for (int j = 0; j < terrainDest.terrainData.heightmapResolution; j++)
                         {
-                            destinationHeights[i, j] = heightsSource[dividerZ * destinationHightMapResolution + i, dividerX * destinationHightMapResolution + j];
+                            destinationHeights[i, j] = heightsSource[dividerZ * destinationHightMapResolution + i / destinationScale, dividerX * destinationHightMapResolution + j / destinationScale];
                         }
                     }
                     EditorUtility.ClearProgressBar();
@@ -153,7 +155,7 @@ namespace WorldCreatorEngine.Editor
                     {
                         for (int j = 0; j < destinationAlphaMapResolution; j++)
                         {
-                            EditorUtility.DisplayProgressBar("WorldCreator Split Terrain", "Splat Maps", (float)j / (float)destinationHightMapResolution);
+                            EditorUtility.DisplayProgressBar("WorldCreator Split Terrain", "Splat Maps", (float)j / (float)destinationAlphaMapResolution);
 
                             for (int k = 0; k < destinationAlphaMapResolution; k++)
                             {

@@ -267,28 +267,32 @@ namespace WorldCreatorEngine.Editor
                     int startX = ver * (horizontalStreamingWidth - 1);
                     int startY = hor * (verticalStreamingWidth - 1);
 
+                    // The last tiles take the rest of the heightmap
+                    int tileHeight = ver == HorizontalCount - 1 ? heights.GetLength(0) - startX : horizontalStreamingWidth;
+                    int tileWidth = hor == VerticalCount - 1 ? heights.GetLength(1) - startY : verticalStreamingWidth;
+
                     // Export
                     switch (ImageType)
                     {
                         case 0:
 
                             // Export the heightmap
-                            HeightmapExporter.ExportImage(fullPath, heights, ImageFormat.PNG, verticalStreamingWidth, horizontalStreamingWidth, startY, startX);
+                            HeightmapExporter.ExportImage(fullPath, heights, ImageFormat.PNG, tileWidth, tileHeight, startY, startX);
                             break;
                         case 1:
 
                             // Export the heightmap
-                            HeightmapExporter.ExportImage(fullPath, heights, ImageFormat.JPEG, verticalStreamingWidth, horizontalStreamingWidth, startY, startX);
+                            HeightmapExporter.ExportImage(fullPath, heights, ImageFormat.JPEG, tileWidth, tileHeight, startY, startX);
                             break;
                         case 2:
 
                             // Export the heightmap
-                            HeightmapExporter.ExportRawByte(fullPath, heights, verticalStreamingWidth, horizontalStreamingWidth, startY, startX);
+                            HeightmapExporter.ExportRawByte(fullPath, heights, tileWidth, tileHeight, startY, startX);
                             break;
                         case 3:
 
                             // Export the heightmap
-                            HeightmapExporter.ExportRawUShort(fullPath, heights, BitDingsCount == 1, verticalStreamingWidth, horizontalStreamingWidth, startY, startX);
+                            HeightmapExporter.ExportRawUShort(fullPath, heights, BitDingsCount == 1, tileWidth, tileHeight, startY, startX);
                             break;
                     }
                 }
@@ -396,6 +400,7 @@ namespace WorldCreatorEngine.Editor
 
             // Write mesh
             StreamWriter writer = new StreamWriter(fullPath);
+            System.Globalization.CultureInfo culture = Thread.CurrentThread.CurrentCulture;
 
             // Export mesh
             try
@@ -471,6 +476,7 @@ namespace WorldCreatorEngine.Editor
 
             // Close writer
             writer.Close();
+            Thread.CurrentThread.CurrentCulture = culture;
 
             // Empty progress
             EditorUtility.DisplayProgressBar(p.cu(-390125289), p.cu(-390125334), 1f);
