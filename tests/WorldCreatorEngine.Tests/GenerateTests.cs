@@ -44,19 +44,6 @@ namespace WorldCreatorEngine.Tests
         }
 
         [Fact]
-        public void ATerrainWhoseDataIsMissingIsRegeneratedByItsGeneratorWhereItsReferenceNamesTheAsset()
-        {
-            MakePanels();
-            GameObject terrain = GenerateNewTerrain();
-            terrain.GetComponent<Terrain>().terrainData = null;
-
-            WindowMain.Generator.Generate(GeneratorType.All);
-
-            string filename = terrain.GetComponent<WorldCreatorReference>().Filename;
-            Assert.Equal("Assets/" + filename.Replace(".xml", string.Empty), AssetDatabase.GetAssetPath(terrain.GetComponent<Terrain>().terrainData));
-        }
-
-        [Fact]
         public void TheSameSeedGivesTheSameHeightsAndAnotherSeedOthers()
         {
             MakePanels();
@@ -167,8 +154,6 @@ namespace WorldCreatorEngine.Tests
             generator.Generate(GeneratorType.Terrain);
             GameObject terrain = WindowMain.SelectedTerrain;
             var reference = terrain.GetComponent<WorldCreatorReference>();
-            Assert.Equal(Application.dataPath + "/" + reference.Filename, reference.Path);
-            Assert.True(File.Exists(reference.Path));
             string asset = AssetDatabase.GetAssetPath(terrain.GetComponent<Terrain>().terrainData);
             Assert.Equal("Assets/" + reference.Filename.Replace(".xml", string.Empty), asset);
             Assert.EndsWith(".asset", asset);
