@@ -93,37 +93,37 @@ namespace WorldCreatorEngine
 
     private void GenerateInputBufferMinMaxPyramid()
     {
-      if ((UnityEngine.Object) this.general.Settings.InputTerrain == (UnityEngine.Object) null && this.general.Settings.InputTerrainType == InputTerrainType.UnityTerrain || (UnityEngine.Object) this.general.Settings.InputTerrainTexture == (UnityEngine.Object) null && this.general.Settings.InputTerrainType == InputTerrainType.Texture)
+      if (this.general.Settings.InputTerrain == null && this.general.Settings.InputTerrainType == InputTerrainType.UnityTerrain || this.general.Settings.InputTerrainTexture == null && this.general.Settings.InputTerrainType == InputTerrainType.Texture)
         return;
-      int length = this.taskCombineTerrain.FindKernel("CombineCopyTerrain");
-      int x;
+      int kernel = this.taskCombineTerrain.FindKernel("CombineCopyTerrain");
+      int inputResolution;
       float[,] source;
       if (this.general.Settings.InputTerrainType == InputTerrainType.UnityTerrain)
       {
-        x = this.general.Settings.InputTerrain.terrainData.heightmapResolution - 1;
-        source = this.general.Settings.InputTerrain.terrainData.GetHeights(0, 0, x, x);
+        inputResolution = this.general.Settings.InputTerrain.terrainData.heightmapResolution - 1;
+        source = this.general.Settings.InputTerrain.terrainData.GetHeights(0, 0, inputResolution, inputResolution);
       }
       else
       {
-        x = this.general.Settings.InputTerrainTexture.width;
+        inputResolution = this.general.Settings.InputTerrainTexture.width;
         Color[] pixels = this.general.Settings.InputTerrainTexture.GetPixels();
-        source = new float[x, x];
-        for (int index1 = 0; index1 < x; ++index1)
+        source = new float[inputResolution, inputResolution];
+        for (int row = 0; row < inputResolution; ++row)
         {
-          for (int index2 = 0; index2 < x; ++index2)
-            source[index1, index2] = pixels[index1 * x + index2].grayscale;
+          for (int column = 0; column < inputResolution; ++column)
+            source[row, column] = pixels[row * inputResolution + column].grayscale;
         }
       }
-      this.buffersInput[this.buffersInput.Count - 1].SetData((Array) source);
+      this.buffersInput[this.buffersInput.Count - 1].SetData(source);
       for (int index = this.buffersInput.Count - 2; index >= 0; --index)
       {
-        int num = (int) Mathf.Pow(2f, (float) (index + 2));
-        int threadGroups = Mathf.CeilToInt((float) num / 32f / 2f);
-        this.taskCombineTerrain.SetBuffer(length, "Buffer", this.buffersInput[index]);
-        this.taskCombineTerrain.SetBuffer(length, "InputBuffer", this.buffersInput[index + 1]);
-        this.taskCombineTerrain.SetInt("Resolution", num);
-        this.taskCombineTerrain.SetInt("Step", num / 2);
-        this.taskCombineTerrain.Dispatch(length, threadGroups, threadGroups, 1);
+        int levelResolution = (int) Mathf.Pow(2f, index + 2);
+        int threadGroups = Mathf.CeilToInt(levelResolution / 32f / 2f);
+        this.taskCombineTerrain.SetBuffer(kernel, "Buffer", this.buffersInput[index]);
+        this.taskCombineTerrain.SetBuffer(kernel, "InputBuffer", this.buffersInput[index + 1]);
+        this.taskCombineTerrain.SetInt("Resolution", levelResolution);
+        this.taskCombineTerrain.SetInt("Step", levelResolution / 2);
+        this.taskCombineTerrain.Dispatch(kernel, threadGroups, threadGroups, 1);
       }
     }
 
@@ -150,28 +150,28 @@ namespace WorldCreatorEngine
         this.sourceData = new float[heightmapResolution + 1, heightmapResolution + 1];
         this.minMaxData = new float[heightmapResolution * heightmapResolution];
       }
-      if ((UnityEngine.Object) this.general.Settings.InputTerrain != (UnityEngine.Object) null && this.general.Settings.InputTerrainType == InputTerrainType.UnityTerrain || (UnityEngine.Object) this.general.Settings.InputTerrainTexture != (UnityEngine.Object) null && this.general.Settings.InputTerrainType == InputTerrainType.Texture)
+      if (this.general.Settings.InputTerrain != null && this.general.Settings.InputTerrainType == InputTerrainType.UnityTerrain || this.general.Settings.InputTerrainTexture != null && this.general.Settings.InputTerrainType == InputTerrainType.Texture)
       {
-        int length;
+        int inputResolution;
         if (this.general.Settings.InputTerrainType == InputTerrainType.UnityTerrain)
-          length = this.general.Settings.InputTerrain.terrainData.heightmapResolution - 1;
+          inputResolution = this.general.Settings.InputTerrain.terrainData.heightmapResolution - 1;
         else
-          length = this.general.Settings.InputTerrainTexture.width;
-        int num = (int) Mathf.Log((float) length, 2f);
-        int count = num - this.buffersInput.Count;
-        for (int index = 0; index < num && index < count; ++index)
+          inputResolution = this.general.Settings.InputTerrainTexture.width;
+        int levelCount = (int) Mathf.Log(inputResolution, 2f);
+        int newLevelCount = levelCount - this.buffersInput.Count;
+        for (int index = 0; index < levelCount && index < newLevelCount; ++index)
         {
-          int num2 = (int) Mathf.Pow(2f, (float) (index + 1));
-          this.buffersInput.Add(new ComputeBuffer(num2 * num2, 4));
+          int levelResolution = (int) Mathf.Pow(2f, index + 1);
+          this.buffersInput.Add(new ComputeBuffer(levelResolution * levelResolution, 4));
         }
-        int num3 = this.buffersInput.Count - num;
-        for (int index = 0; index < num3; ++index)
+        int surplusCount = this.buffersInput.Count - levelCount;
+        for (int index = 0; index < surplusCount; ++index)
         {
           this.buffersInput[this.buffersInput.Count - 1].Release();
           this.buffersInput.RemoveAt(this.buffersInput.Count - 1);
         }
       }
-      return (IProcessDescription) new ProcessDescriptionGPU()
+      return new ProcessDescriptionGPU()
       {
         Source = this.buffer,
         Tmp = this.bufferTmp,
@@ -186,14 +186,14 @@ namespace WorldCreatorEngine
     {
       if (masks.Count == 0)
         return;
-      float val2 = 0.0f;
-      int num1 = 0;
+      float progress = 0.0f;
+      int stepCount = 0;
       int resolution = 1;
       while (resolution < generatorDescription.Resolution)
       {
-        ++num1;
+        ++stepCount;
         resolution *= 2;
-        int index = (int) Mathf.Log((float) resolution, 2f);
+        int level = (int) Mathf.Log(resolution, 2f);
         for (int indexMask = 0; indexMask < this.general.Settings.Masks.Count; ++indexMask)
         {
           Mask mask = this.general.Settings.Masks[indexMask];
@@ -204,119 +204,119 @@ namespace WorldCreatorEngine
               IFilter filter = mask.Filters[indexFilter];
               if (indexMask != 0 || indexFilter != 0)
               {
-                if (filter.IsEnabled && filter.Levels[index - 1].AsFloat() > float.Epsilon)
-                  ++num1;
+                if (filter.IsEnabled && filter.Levels[level - 1].AsFloat() > float.Epsilon)
+                  ++stepCount;
               }
             }
           }
         }
       }
-      float num2 = (1f - val2) / (float) num1;
+      float progressStep = (1f - progress) / stepCount;
       generatorDescription.StepSize = 1;
       generatorDescription.CurrentWidth = WorldCreator.Window.UIGeneral.Settings.TerrainRealWidth;
       generatorDescription.CurrentHeight = WorldCreator.Window.UIGeneral.Settings.TerrainRealHeight;
       this.taskTexture.SetBuffer(this.kernelMinMaxUp, "MinMax", this.minMaxBuffer);
       this.taskTexture.Dispatch(this.kernelMinMaxUp, 1, 1, 1);
-      IFilter filter1 = masks[0].Filters[0];
+      IFilter baseFilter = masks[0].Filters[0];
       while (generatorDescription.StepSize < generatorDescription.Resolution)
       {
-        generatorDescription.Filter = filter1;
+        generatorDescription.Filter = baseFilter;
         if (!WorldCreator.Window.UIGeneral.Settings.IsRealtimeTerrainGenerationEnabled)
         {
-          EditorUtility.DisplayProgressBar("Terrain generation is running", "Base: Running filter on step size " + (object) generatorDescription.StepSize, val2);
-          val2 += num2;
+          EditorUtility.DisplayProgressBar("Terrain generation is running", "Base: Running filter on step size " + generatorDescription.StepSize, progress);
+          progress += progressStep;
         }
-        filter1.Process(generatorDescription);
+        baseFilter.Process(generatorDescription);
         generatorDescription.StepSize *= 2;
-        int index1 = (int) Mathf.Log((float) generatorDescription.StepSize, 2f);
-        int threadGroups1 = Mathf.CeilToInt((float) generatorDescription.StepSize / 32f);
-        if ((UnityEngine.Object) this.general.Settings.InputTerrain != (UnityEngine.Object) null && this.general.Settings.InputTerrainType == InputTerrainType.UnityTerrain || (UnityEngine.Object) this.general.Settings.InputTerrainTexture != (UnityEngine.Object) null && this.general.Settings.InputTerrainType == InputTerrainType.Texture)
+        int level = (int) Mathf.Log(generatorDescription.StepSize, 2f);
+        int threadGroups = Mathf.CeilToInt(generatorDescription.StepSize / 32f);
+        if (this.general.Settings.InputTerrain != null && this.general.Settings.InputTerrainType == InputTerrainType.UnityTerrain || this.general.Settings.InputTerrainTexture != null && this.general.Settings.InputTerrainType == InputTerrainType.Texture)
         {
-          if (index1 <= this.buffersInput.Count)
+          if (level <= this.buffersInput.Count)
           {
             int kernel = this.taskApplyInputTerrainKernels[(int) this.general.Settings.InputTerrainOperationType];
             this.taskCombineTerrain.SetBuffer(kernel, "Buffer", this.buffer);
             this.taskCombineTerrain.SetBuffer(kernel, "BufferTmp", this.bufferTmp);
-            this.taskCombineTerrain.SetBuffer(kernel, "InputBuffer", this.buffersInput[index1 - 1]);
+            this.taskCombineTerrain.SetBuffer(kernel, "InputBuffer", this.buffersInput[level - 1]);
             this.taskCombineTerrain.SetInt("Step", generatorDescription.StepSize);
             this.taskCombineTerrain.SetInt("Resolution", generatorDescription.Resolution);
-            this.taskCombineTerrain.SetFloat("InputCombineFactor", this.general.Settings.InputTerrainStrength * this.general.Settings.InputTerrainLevelStrengths[index1 - 1].AsFloat());
-            this.taskCombineTerrain.Dispatch(kernel, threadGroups1, threadGroups1, 1);
+            this.taskCombineTerrain.SetFloat("InputCombineFactor", this.general.Settings.InputTerrainStrength * this.general.Settings.InputTerrainLevelStrengths[level - 1].AsFloat());
+            this.taskCombineTerrain.Dispatch(kernel, threadGroups, threadGroups, 1);
           }
         }
-        for (int index2 = 0; index2 < masks.Count; ++index2)
+        for (int indexMask = 0; indexMask < masks.Count; ++indexMask)
         {
-          Mask mask = masks[index2];
+          Mask mask = masks[indexMask];
           if (mask.IsEnabled)
           {
-            for (int index3 = index2 == 0 ? 1 : 0; index3 < masks[index2].Filters.Count; ++index3)
+            for (int indexFilter = indexMask == 0 ? 1 : 0; indexFilter < masks[indexMask].Filters.Count; ++indexFilter)
             {
-              IFilter filter2 = masks[index2].Filters[index3];
-              if (!(filter2.Levels[index1 - 1].AsFloat() <= float.Epsilon))
+              IFilter filter = masks[indexMask].Filters[indexFilter];
+              if (!(filter.Levels[level - 1].AsFloat() <= float.Epsilon))
               {
-                generatorDescription.Filter = filter2;
-                if (filter2 != null && filter2.IsEnabled)
+                generatorDescription.Filter = filter;
+                if (filter != null && filter.IsEnabled)
                 {
                   if (!WorldCreator.Window.UIGeneral.Settings.IsRealtimeTerrainGenerationEnabled)
                   {
-                    EditorUtility.DisplayProgressBar("Terrain generation is running", "Base: Running filter on step size " + (object) generatorDescription.StepSize, val2);
-                    val2 += num2;
+                    EditorUtility.DisplayProgressBar("Terrain generation is running", "Base: Running filter on step size " + generatorDescription.StepSize, progress);
+                    progress += progressStep;
                   }
-                  filter2.Process(generatorDescription);
+                  filter.Process(generatorDescription);
                 }
               }
             }
-            if (index2 == 0)
+            if (indexMask == 0)
             {
-              if ((UnityEngine.Object) mask.Texture != (UnityEngine.Object) null)
+              if (mask.Texture != null)
               {
-                int num3 = this.taskWeldTexture.FindKernel("WeldTextureSet");
-                this.taskWeldTexture.SetTexture(num3, "Texture", (Texture) mask.Texture);
-                this.taskWeldTexture.SetBuffer(num3, "Buffer", this.buffer);
+                int kernel = this.taskWeldTexture.FindKernel("WeldTextureSet");
+                this.taskWeldTexture.SetTexture(kernel, "Texture", mask.Texture);
+                this.taskWeldTexture.SetBuffer(kernel, "Buffer", this.buffer);
                 this.taskWeldTexture.SetFloat("Weight", mask.Weight);
                 this.taskWeldTexture.SetFloat("Strength", mask.HeightMultiplicator);
                 this.taskWeldTexture.SetInt("Invert", mask.InvertMask ? 1 : 0);
                 this.taskWeldTexture.SetInt("Step", generatorDescription.StepSize);
                 this.taskWeldTexture.SetInt("Resolution", generatorDescription.Resolution);
-                this.taskWeldTexture.Dispatch(num3, threadGroups1, threadGroups1, 1);
+                this.taskWeldTexture.Dispatch(kernel, threadGroups, threadGroups, 1);
               }
               if (masks.Count > 1)
               {
-                int num3 = this.taskWeldTexture.FindKernel("WeldTextureSetOutput");
-                this.taskWeldTexture.SetBuffer(num3, "Input", this.inputBuffer);
-                this.taskWeldTexture.SetBuffer(num3, "Buffer", this.buffer);
+                int kernel = this.taskWeldTexture.FindKernel("WeldTextureSetOutput");
+                this.taskWeldTexture.SetBuffer(kernel, "Input", this.inputBuffer);
+                this.taskWeldTexture.SetBuffer(kernel, "Buffer", this.buffer);
                 this.taskWeldTexture.SetFloat("Weight", mask.Weight);
                 this.taskWeldTexture.SetFloat("Strength", mask.HeightMultiplicator);
                 this.taskWeldTexture.SetInt("Invert", mask.InvertMask ? 1 : 0);
                 this.taskWeldTexture.SetInt("Step", generatorDescription.StepSize);
                 this.taskWeldTexture.SetInt("Resolution", generatorDescription.Resolution);
-                this.taskWeldTexture.Dispatch(num3, threadGroups1, threadGroups1, 1);
+                this.taskWeldTexture.Dispatch(kernel, threadGroups, threadGroups, 1);
               }
             }
-            else if ((UnityEngine.Object) mask.Texture == (UnityEngine.Object) null)
+            else if (mask.Texture == null)
             {
-              int num3 = this.taskWeldTexture.FindKernel("WeldVoidTextureAdd");
-              this.taskWeldTexture.SetBuffer(num3, "Input", this.inputBuffer);
-              this.taskWeldTexture.SetBuffer(num3, "Buffer", this.buffer);
+              int kernel = this.taskWeldTexture.FindKernel("WeldVoidTextureAdd");
+              this.taskWeldTexture.SetBuffer(kernel, "Input", this.inputBuffer);
+              this.taskWeldTexture.SetBuffer(kernel, "Buffer", this.buffer);
               this.taskWeldTexture.SetInt("Step", generatorDescription.StepSize);
               this.taskWeldTexture.SetInt("Resolution", generatorDescription.Resolution);
               this.taskWeldTexture.SetInt("Invert", mask.InvertMask ? 1 : 0);
               this.taskWeldTexture.SetFloat("Weight", mask.Weight);
               this.taskWeldTexture.SetFloat("Strength", mask.HeightMultiplicator);
-              this.taskWeldTexture.Dispatch(num3, threadGroups1, threadGroups1, 1);
+              this.taskWeldTexture.Dispatch(kernel, threadGroups, threadGroups, 1);
             }
             else
             {
-              int num3 = this.taskWeldTexture.FindKernel("WeldTextureAdd");
-              this.taskWeldTexture.SetTexture(num3, "Texture", (Texture) mask.Texture);
-              this.taskWeldTexture.SetBuffer(num3, "Input", this.inputBuffer);
-              this.taskWeldTexture.SetBuffer(num3, "Buffer", this.buffer);
+              int kernel = this.taskWeldTexture.FindKernel("WeldTextureAdd");
+              this.taskWeldTexture.SetTexture(kernel, "Texture", mask.Texture);
+              this.taskWeldTexture.SetBuffer(kernel, "Input", this.inputBuffer);
+              this.taskWeldTexture.SetBuffer(kernel, "Buffer", this.buffer);
               this.taskWeldTexture.SetInt("Step", generatorDescription.StepSize);
               this.taskWeldTexture.SetInt("Resolution", generatorDescription.Resolution);
               this.taskWeldTexture.SetInt("Invert", mask.InvertMask ? 1 : 0);
               this.taskWeldTexture.SetFloat("Weight", mask.Weight);
               this.taskWeldTexture.SetFloat("Strength", mask.HeightMultiplicator);
-              this.taskWeldTexture.Dispatch(num3, threadGroups1, threadGroups1, 1);
+              this.taskWeldTexture.Dispatch(kernel, threadGroups, threadGroups, 1);
             }
           }
         }
@@ -326,9 +326,9 @@ namespace WorldCreatorEngine
         this.taskTexture.SetBuffer(this.kernelSplattingCopy, "MinMax", this.minMaxBuffer);
         this.taskTexture.SetInt("Step", generatorDescription.StepSize);
         this.taskTexture.SetInt("Resolution", generatorDescription.Resolution);
-        int threadGroups2 = Mathf.CeilToInt((float) stepSize / 32f);
-        this.taskTexture.Dispatch(this.kernelSplattingCopy, threadGroups2, threadGroups2, 1);
-        int index4 = 0;
+        int copyThreadGroups = Mathf.CeilToInt(stepSize / 32f);
+        this.taskTexture.Dispatch(this.kernelSplattingCopy, copyThreadGroups, copyThreadGroups, 1);
+        int minMaxBufferToggle = 0;
         while (stepSize > 1)
         {
           stepSize >>= 1;
@@ -336,10 +336,10 @@ namespace WorldCreatorEngine
           this.taskTexture.SetBuffer(this.kernelSplattingEdge, "MinMax", this.minMaxBuffer);
           this.taskTexture.SetInt("Step", stepSize);
           this.taskTexture.SetInt("Resolution", generatorDescription.Resolution);
-          this.taskTexture.SetInt("TerrainMinMaxBufferToggle", index4);
-          int threadGroups3 = Mathf.CeilToInt((float) stepSize / 32f);
-          this.taskTexture.Dispatch(this.kernelSplattingEdge, threadGroups3, threadGroups3, 1);
-          index4 = index4 == 0 ? 1 : 0;
+          this.taskTexture.SetInt("TerrainMinMaxBufferToggle", minMaxBufferToggle);
+          int edgeThreadGroups = Mathf.CeilToInt(stepSize / 32f);
+          this.taskTexture.Dispatch(this.kernelSplattingEdge, edgeThreadGroups, edgeThreadGroups, 1);
+          minMaxBufferToggle = minMaxBufferToggle == 0 ? 1 : 0;
         }
         this.taskTexture.SetInt("Resolution", generatorDescription.Resolution);
         this.taskTexture.SetBuffer(this.kernelMinMaxDown, "Buffer", this.bufferTmp);
@@ -353,32 +353,32 @@ namespace WorldCreatorEngine
       this.taskTexture.SetBuffer(this.kernelSplattingFace, "Buffer", this.buffer);
       this.taskTexture.SetBuffer(this.kernelSplattingFace, "MinMax", this.minMaxBuffer);
       this.taskTexture.SetInt("Resolution", resolution);
-      int threadGroups = Mathf.CeilToInt((float) resolution / 32f);
+      int threadGroups = Mathf.CeilToInt(resolution / 32f);
       this.taskTexture.Dispatch(this.kernelSplattingFace, threadGroups, threadGroups, 1);
     }
 
     private void CreatePreviewTerrain(int heightmapResolution, int terrainRealWidth)
     {
-      WorldCreator.UnityTerrainWidth = 32f / (float) heightmapResolution * (float) WorldCreator.Window.UIGeneral.Settings.TerrainRealWidth;
-      WorldCreator.UnityTerrainHeight = (float) WorldCreator.Window.UIGeneral.Settings.TerrainRealHeight / (float) WorldCreator.Window.UIGeneral.Settings.TerrainRealWidth * (float) WorldCreator.Window.UIGeneral.Settings.TerrainRealWidth;
+      WorldCreator.UnityTerrainWidth = 32f / heightmapResolution * WorldCreator.Window.UIGeneral.Settings.TerrainRealWidth;
+      WorldCreator.UnityTerrainHeight = (float) WorldCreator.Window.UIGeneral.Settings.TerrainRealHeight / WorldCreator.Window.UIGeneral.Settings.TerrainRealWidth * WorldCreator.Window.UIGeneral.Settings.TerrainRealWidth;
       WindowMain.PreviewTerrain = GameObject.Find("WorldCreatorPreview");
-      if ((UnityEngine.Object) WindowMain.PreviewTerrain == (UnityEngine.Object) null)
+      if (WindowMain.PreviewTerrain == null)
       {
-        WindowMain.PreviewTerrain = (GameObject) UnityEngine.Object.Instantiate((UnityEngine.Object) Resources.Load<GameObject>("WorldCreatorPreview"));
+        WindowMain.PreviewTerrain = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("WorldCreatorPreview"));
         WindowMain.PreviewTerrain.name = "WorldCreatorPreview";
       }
-      WindowMain.PreviewTerrain.transform.localPosition = new Vector3((float) terrainRealWidth, 0.0f, (float) terrainRealWidth) * 0.5f;
-      WindowMain.PreviewTerrain.transform.localScale = new Vector3((float) terrainRealWidth, (float) terrainRealWidth, (float) terrainRealWidth);
+      WindowMain.PreviewTerrain.transform.localPosition = new Vector3(terrainRealWidth, 0.0f, terrainRealWidth) * 0.5f;
+      WindowMain.PreviewTerrain.transform.localScale = new Vector3(terrainRealWidth, terrainRealWidth, terrainRealWidth);
       WindowMain.PreviewTerrain.GetComponent<MeshRenderer>().material = this.heightMapMaterial;
-      this.heightMapMaterial.SetFloat("_HeightMultiplicator", WorldCreator.UnityTerrainHeight / (float) terrainRealWidth);
+      this.heightMapMaterial.SetFloat("_HeightMultiplicator", WorldCreator.UnityTerrainHeight / terrainRealWidth);
       this.heightMapMaterial.SetBuffer("_HeightmapBuffer", this.buffer);
     }
 
     private void SetupUnityTerrain(int heightmapResolution, int terrainRealWidth)
     {
-      WorldCreator.UnityTerrainWidth = 32f / (float) heightmapResolution * (float) WorldCreator.Window.UIGeneral.Settings.TerrainRealWidth;
-      WorldCreator.UnityTerrainHeight = (float) WorldCreator.Window.UIGeneral.Settings.TerrainRealHeight / (float) WorldCreator.Window.UIGeneral.Settings.TerrainRealWidth * (float) WorldCreator.Window.UIGeneral.Settings.TerrainRealWidth;
-      if ((UnityEngine.Object) WindowMain.SelectedTerrain != (UnityEngine.Object) null)
+      WorldCreator.UnityTerrainWidth = 32f / heightmapResolution * WorldCreator.Window.UIGeneral.Settings.TerrainRealWidth;
+      WorldCreator.UnityTerrainHeight = (float) WorldCreator.Window.UIGeneral.Settings.TerrainRealHeight / WorldCreator.Window.UIGeneral.Settings.TerrainRealWidth * WorldCreator.Window.UIGeneral.Settings.TerrainRealWidth;
+      if (WindowMain.SelectedTerrain != null)
       {
         this.terrain = WindowMain.SelectedTerrain.GetComponent<Terrain>();
       }
@@ -402,32 +402,32 @@ namespace WorldCreatorEngine
       WindowMain.SelectedTerrain.GetComponent<TerrainCollider>().terrainData = terrainData;
       WindowMain.SelectedTerrain.GetComponent<Terrain>().terrainData = terrainData;
       TexturingGenerator.ResetMaterial();
-      if ((UnityEngine.Object) WindowMain.SelectedTerrain.GetComponent<WorldCreatorReference>() == (UnityEngine.Object) null)
+      if (WindowMain.SelectedTerrain.GetComponent<WorldCreatorReference>() == null)
       {
         WindowMain.SelectedTerrain.AddComponent<WorldCreatorReference>();
-        WindowMain.SelectedTerrain.GetComponent<WorldCreatorReference>().Path = Application.dataPath + "/WorldCreator/Terrain_" + (object) WindowMain.SelectedTerrain.GetInstanceID() + ".asset.xml";
-        WindowMain.SelectedTerrain.GetComponent<WorldCreatorReference>().Filename = "WorldCreator/Terrain_" + (object) WindowMain.SelectedTerrain.GetInstanceID() + ".asset.xml";
+        WindowMain.SelectedTerrain.GetComponent<WorldCreatorReference>().Path = Application.dataPath + "/WorldCreator/Terrain_" + WindowMain.SelectedTerrain.GetInstanceID() + ".asset.xml";
+        WindowMain.SelectedTerrain.GetComponent<WorldCreatorReference>().Filename = "WorldCreator/Terrain_" + WindowMain.SelectedTerrain.GetInstanceID() + ".asset.xml";
       }
       this.terrain.heightmapPixelError = this.general.Settings.PixelError;
       this.terrain.basemapDistance = this.general.Settings.BasemapDistance;
       ProjectHelper.SaveAsXML(WindowMain.SelectedTerrain.GetComponent<WorldCreatorReference>().Path);
-      AssetDatabase.CreateAsset((UnityEngine.Object) this.terrain.terrainData, "Assets/" + WindowMain.SelectedTerrain.GetComponent<WorldCreatorReference>().Filename.Replace(".xml", string.Empty));
+      AssetDatabase.CreateAsset(this.terrain.terrainData, "Assets/" + WindowMain.SelectedTerrain.GetComponent<WorldCreatorReference>().Filename.Replace(".xml", string.Empty));
     }
 
     private void SetShaderBuffers()
     {
       this.heightMapMaterial.SetBuffer("_HeightmapBuffer", this.buffer);
-      this.heightMapMaterial.SetFloat("_TerrainRezolution", (float) this.general.Settings.HeightmapResolution);
+      this.heightMapMaterial.SetFloat("_TerrainRezolution", this.general.Settings.HeightmapResolution);
     }
 
     private void ApplyHeightmapData()
     {
-      this.buffer.GetData((Array) this.minMaxData);
+      this.buffer.GetData(this.minMaxData);
       int length = this.sourceData.GetLength(0);
-      for (int index1 = 0; index1 < length - 1; ++index1)
+      for (int row = 0; row < length - 1; ++row)
       {
-        for (int index2 = 0; index2 < length - 1; ++index2)
-          this.sourceData[index1, index2] = this.minMaxData[index1 * (length - 1) + index2];
+        for (int column = 0; column < length - 1; ++column)
+          this.sourceData[row, column] = this.minMaxData[row * (length - 1) + column];
       }
       for (int index = 0; index < length; ++index)
         this.sourceData[index, length - 1] = this.sourceData[index, length - 2];
@@ -438,10 +438,10 @@ namespace WorldCreatorEngine
 
     public void Generate(GeneratorType generatorType)
     {
-      if ((UnityEngine.Object) WindowMain.SelectedTerrain != (UnityEngine.Object) null)
+      if (WindowMain.SelectedTerrain != null)
         WindowMain.SelectedTerrain.GetComponent<Terrain>().enabled = true;
-      WorldCreator.UnityTerrainWidth = 32f / (float) this.general.Settings.HeightmapResolution * (float) WorldCreator.Window.UIGeneral.Settings.TerrainRealWidth;
-      WorldCreator.UnityTerrainHeight = (float) WorldCreator.Window.UIGeneral.Settings.TerrainRealHeight / (float) WorldCreator.Window.UIGeneral.Settings.TerrainRealWidth * (float) WorldCreator.Window.UIGeneral.Settings.TerrainRealWidth;
+      WorldCreator.UnityTerrainWidth = 32f / this.general.Settings.HeightmapResolution * WorldCreator.Window.UIGeneral.Settings.TerrainRealWidth;
+      WorldCreator.UnityTerrainHeight = (float) WorldCreator.Window.UIGeneral.Settings.TerrainRealHeight / WorldCreator.Window.UIGeneral.Settings.TerrainRealWidth * WorldCreator.Window.UIGeneral.Settings.TerrainRealWidth;
       if ((generatorType & GeneratorType.Terrain) != GeneratorType.None)
       {
         IProcessDescription generatorDescription = this.GenerateComputeBuffers(this.general.Settings.HeightmapResolution, this.general.Settings.Seed);
@@ -457,7 +457,7 @@ namespace WorldCreatorEngine
         this.ApplyHeightmapData();
         EditorUtility.DisplayProgressBar("Terrain generation is running", "Applying heightmap", 1f);
       }
-      if ((UnityEngine.Object) WindowMain.SelectedTerrain == (UnityEngine.Object) null)
+      if (WindowMain.SelectedTerrain == null)
         return;
       this.terrain = WindowMain.SelectedTerrain.GetComponent<Terrain>();
       this.UpdateHeightmapTexture();
@@ -480,7 +480,7 @@ namespace WorldCreatorEngine
 
     public void GeneratePreview()
     {
-      if ((UnityEngine.Object) WindowMain.SelectedTerrain != (UnityEngine.Object) null)
+      if (WindowMain.SelectedTerrain != null)
         WindowMain.SelectedTerrain.GetComponent<Terrain>().enabled = false;
       IProcessDescription description = this.GenerateComputeBuffers(this.general.Settings.HeightmapResolution, this.general.Settings.Seed);
       this.GenerateInputBufferMinMaxPyramid();
@@ -488,8 +488,8 @@ namespace WorldCreatorEngine
       this.GenerateDataSplatting(this.general.Settings.Masks, description);
       this.GenerateMinMaxPyramid(this.general.Settings.HeightmapResolution);
       this.SetShaderBuffers();
-      Vector3 vector3 = new Vector3(WindowMain.PreviewTerrain.transform.localScale.x, 0.0f, WindowMain.PreviewTerrain.transform.localScale.z) * 0.5f;
-      WindowMain.PreviewTerrain.transform.position = ((UnityEngine.Object) WindowMain.SelectedTerrain != (UnityEngine.Object) null ? WindowMain.SelectedTerrain.transform.position : Vector3.zero) + vector3;
+      Vector3 halfSize = new Vector3(WindowMain.PreviewTerrain.transform.localScale.x, 0.0f, WindowMain.PreviewTerrain.transform.localScale.z) * 0.5f;
+      WindowMain.PreviewTerrain.transform.position = (WindowMain.SelectedTerrain != null ? WindowMain.SelectedTerrain.transform.position : Vector3.zero) + halfSize;
     }
 
     public void ApplyMaterialValues()
@@ -501,17 +501,17 @@ namespace WorldCreatorEngine
     {
       IProcessDescription description = this.GenerateComputeBuffers(this.general.Settings.HeightmapResolution, this.general.Settings.Seed);
       this.sourceData = this.terrain.terrainData.GetHeights(0, 0, this.general.Settings.HeightmapResolution + 1, this.general.Settings.HeightmapResolution + 1);
-      if ((UnityEngine.Object) this.heightmap != (UnityEngine.Object) null && this.heightmap.width != description.Resolution)
-        this.heightmap = (Texture2D) null;
-      if ((UnityEngine.Object) this.heightmap == (UnityEngine.Object) null)
+      if (this.heightmap != null && this.heightmap.width != description.Resolution)
+        this.heightmap = null;
+      if (this.heightmap == null)
         this.heightmap = new Texture2D(description.Resolution, description.Resolution, TextureFormat.RFloat, false, true);
       this.heightmap.filterMode = FilterMode.Trilinear;
       this.heightmap.wrapMode = TextureWrapMode.Clamp;
       Color[] pixels = new Color[description.Resolution * description.Resolution];
-      for (int index1 = 0; index1 < description.Resolution; ++index1)
+      for (int row = 0; row < description.Resolution; ++row)
       {
-        for (int index2 = 0; index2 < description.Resolution; ++index2)
-          pixels[index1 * description.Resolution + index2] = new Color(this.sourceData[index1, index2], 0.0f, 0.0f);
+        for (int column = 0; column < description.Resolution; ++column)
+          pixels[row * description.Resolution + column] = new Color(this.sourceData[row, column], 0.0f, 0.0f);
       }
       this.heightmap.SetPixels(pixels);
       this.heightmap.Apply();
@@ -528,27 +528,27 @@ namespace WorldCreatorEngine
       if (this.inputBuffer != null)
       {
         this.inputBuffer.Release();
-        this.inputBuffer = (ComputeBuffer) null;
+        this.inputBuffer = null;
       }
       if (this.minMaxBuffer != null)
       {
         this.minMaxBuffer.Release();
-        this.minMaxBuffer = (ComputeBuffer) null;
+        this.minMaxBuffer = null;
       }
       if (this.buffer != null)
       {
         this.buffer.Release();
-        this.buffer = (ComputeBuffer) null;
+        this.buffer = null;
       }
       if (this.bufferTmp != null)
       {
         this.bufferTmp.Release();
-        this.bufferTmp = (ComputeBuffer) null;
+        this.bufferTmp = null;
       }
-      if (!((UnityEngine.Object) WindowMain.PreviewTerrain != (UnityEngine.Object) null))
+      if (WindowMain.PreviewTerrain == null)
         return;
-      UnityEngine.Object.DestroyImmediate((UnityEngine.Object) WindowMain.PreviewTerrain);
-      WindowMain.PreviewTerrain = (GameObject) null;
+      UnityEngine.Object.DestroyImmediate(WindowMain.PreviewTerrain);
+      WindowMain.PreviewTerrain = null;
     }
   }
 }
