@@ -14,31 +14,31 @@ namespace WorldCreatorEngine.Filters.Basic
         private float strengthQuot;
         private int firstNonZero;
 
-        private readonly byte[][] otherWorkerBuffers;
-        private readonly float[][] otherWorkerBuffers2;
+        private readonly byte[][] workerRandomSigns;
+        private readonly float[][] workerRandomValues;
 
         private readonly int[] operations = new int[] { 1, -1 };
 
         public FilterBasicProcessorCPU()
         {
-            otherWorkerBuffers2 = new float[threadCount][];
-            otherWorkerBuffers = new byte[threadCount][];
+            workerRandomValues = new float[threadCount][];
+            workerRandomSigns = new byte[threadCount][];
 
             for (var i = 0; i < threadCount; i++)
             {
-                otherWorkerBuffers2[i] = new float[(maxStep + 1) * 2];
-                otherWorkerBuffers[i] = new byte[(maxStep + 1) * 2];
+                workerRandomValues[i] = new float[(maxStep + 1) * 2];
+                workerRandomSigns[i] = new byte[(maxStep + 1) * 2];
             }
         }
 
         protected override void BeginProcessing(ProcessDescriptionCPU description)
         {
             var strengthIndex = (int)Mathf.Log(description.StepSize, 2);
-            var strengt = ((IFilterValueFloat)description.Filter.Levels[strengthIndex]).Value;
+            var levelStrength = ((IFilterValueFloat)description.Filter.Levels[strengthIndex]).Value;
             var percentage = description.Filter.GetFilterValue("Transform %").AsFloat();
 
-            strengthQuot = (strengt / 100f) * (percentage / 100f) / 1.5f;
-            strength = (strengt / 100f);
+            strengthQuot = (levelStrength / 100f) * (percentage / 100f) / 1.5f;
+            strength = (levelStrength / 100f);
 
             firstNonZero = 1;
             foreach (IFilterValueFloat floatValue in description.Filter.Levels)
@@ -58,19 +58,19 @@ namespace WorldCreatorEngine.Filters.Basic
             int xOrig;
             int corner;
             int maxIndex;
-            float diagTemp;
-            float prevDiagTemp;
-            int diagI;
-            float curI;
-            int prevDiagI;
+            float center;
+            float rowNeighbour;
+            int neighbourRow;
+            float columnNeighbour;
+            int neighbourColumn;
 
             var stepSize = description.StepSize;
-            var sci = otherWorkerBuffers2[workerIndex];
+            var randomValues = workerRandomValues[workerIndex];
 
-            float minValue, val, c, max;
-            int row, op, opType;
+            float minValue, interpolated, diagonalNeighbour, max;
+            int row, column;
 
-            var opType2 = otherWorkerBuffers[workerIndex];
+            var randomSigns = workerRandomSigns[workerIndex];
 
             for (var y = start; y < end; y++)
             {
@@ -79,7 +79,7 @@ namespace WorldCreatorEngine.Filters.Basic
                     var u = z / 4 * 2 + z % 2;
                     var v = (z - (z / 4 * 4)) / 2 + y * 2;
 
-                    description.ValueGenerator.GetValue(u, v, out sci[z], out opType2[z]);
+                    description.ValueGenerator.GetValue(u, v, out randomValues[z], out randomSigns[z]);
                 }
 
                 xOrig = y * 2;
@@ -88,74 +88,74 @@ namespace WorldCreatorEngine.Filters.Basic
                 {
                     for (x = 0; x < stepSize; x++)
                     {
-                        var column = x * 2;
+                        column = x * 2;
 
                         for (corner = 0; corner < 4; corner++)
                         {
-                            diagTemp = description.Tmp[y, x];
+                            center = description.Tmp[y, x];
 
                             maxIndex = stepSize - 1;
 
                             x = Mathf.Clamp(x, 0, maxIndex);
                             y = Mathf.Clamp(y, 0, maxIndex);
 
-                            var start2 = (corner / 2 == 0) ? -1 : 1;
-                            var start3 = (corner % 2 == 0) ? -1 : 1;
+                            var rowDirection = (corner / 2 == 0) ? -1 : 1;
+                            var columnDirection = (corner % 2 == 0) ? -1 : 1;
 
-                            diagI = Mathf.Clamp(y + start2, 0, maxIndex);
-                            prevDiagI = Mathf.Clamp(x + start3, 0, maxIndex);
+                            neighbourRow = Mathf.Clamp(y + rowDirection, 0, maxIndex);
+                            neighbourColumn = Mathf.Clamp(x + columnDirection, 0, maxIndex);
 
-                            prevDiagTemp = description.Tmp[diagI, x];
-                            curI = description.Tmp[y, prevDiagI];
-                            c = description.Tmp[diagI, prevDiagI];
+                            rowNeighbour = description.Tmp[neighbourRow, x];
+                            columnNeighbour = description.Tmp[y, neighbourColumn];
+                            diagonalNeighbour = description.Tmp[neighbourRow, neighbourColumn];
 
-                            MathHelper.Sort(diagTemp, prevDiagTemp, out minValue, out max);
+                            MathHelper.Sort(center, rowNeighbour, out minValue, out max);
 
-                            if (curI > max)
+                            if (columnNeighbour > max)
                             {
-                                max = curI;
+                                max = columnNeighbour;
                             }
-                            else if (curI < minValue)
+                            else if (columnNeighbour < minValue)
                             {
-                                minValue = curI;
-                            }
-
-                            if (c > max)
-                            {
-                                max = c;
-                            }
-                            else if (c < minValue)
-                            {
-                                minValue = c;
+                                minValue = columnNeighbour;
                             }
 
-                            val = (9.0f * diagTemp + 3.0f * prevDiagTemp + 3.0f * curI + c) / 16.0f;
+                            if (diagonalNeighbour > max)
+                            {
+                                max = diagonalNeighbour;
+                            }
+                            else if (diagonalNeighbour < minValue)
+                            {
+                                minValue = diagonalNeighbour;
+                            }
 
-                            var y3 = max - minValue;
+                            interpolated = (9.0f * center + 3.0f * rowNeighbour + 3.0f * columnNeighbour + diagonalNeighbour) / 16.0f;
+
+                            var range = max - minValue;
 
                             row = x * 4 + corner;
 
-                            if (max - val < y3 / 2)
+                            if (max - interpolated < range / 2)
                             {
-                                description.Source[xOrig + corner / 2, column + corner % 2] = (val + (sci[row] * (max - val) * strengthQuot * operations[opType2[row]]));
+                                description.Source[xOrig + corner / 2, column + corner % 2] = (interpolated + (randomValues[row] * (max - interpolated) * strengthQuot * operations[randomSigns[row]]));
                             }
                             else
                             {
-                                description.Source[xOrig + corner / 2, column + corner % 2] = val + (sci[row] * (val - minValue) * strengthQuot * operations[opType2[row]]);
+                                description.Source[xOrig + corner / 2, column + corner % 2] = interpolated + (randomValues[row] * (interpolated - minValue) * strengthQuot * operations[randomSigns[row]]);
                             }
                         }
                     }
                 }
                 else
                 {
-                    for (opType = 0; opType < stepSize; opType++)
+                    for (x = 0; x < stepSize; x++)
                     {
-                        op = opType * 2;
+                        column = x * 2;
 
-                        description.Source[xOrig, op] = strength * sci[opType * 4];
-                        description.Source[xOrig, op + 1] = strength * sci[opType * 4 + 1];
-                        description.Source[xOrig + 1, op] = strength * sci[opType * 4 + 2];
-                        description.Source[xOrig + 1, op + 1] = strength * sci[opType * 4 + 3];
+                        description.Source[xOrig, column] = strength * randomValues[x * 4];
+                        description.Source[xOrig, column + 1] = strength * randomValues[x * 4 + 1];
+                        description.Source[xOrig + 1, column] = strength * randomValues[x * 4 + 2];
+                        description.Source[xOrig + 1, column + 1] = strength * randomValues[x * 4 + 3];
                     }
                 }
             }

@@ -23,11 +23,11 @@ namespace WorldCreatorEngine.Filters.Basic
         protected override void BeginProcessing(ProcessDescriptionGPU description)
         {
             var strengthIndex = (int)Mathf.Log(description.StepSize, 2);
-            var strengt = ((IFilterValueFloat)description.Filter.Levels[strengthIndex]).Value;
+            var levelStrength = ((IFilterValueFloat)description.Filter.Levels[strengthIndex]).Value;
             var percentage = description.Filter.GetFilterValue("Transform %").AsFloat();
 
-            strengthQuot = (strengt / 100f) * (percentage / 100f) / 1.5f;
-            strength = (strengt / 100f);
+            strengthQuot = (levelStrength / 100f) * (percentage / 100f) / 1.5f;
+            strength = (levelStrength / 100f);
 
             firstNonZero = 1;
             foreach (IFilterValueFloat floatValue in description.Filter.Levels)
