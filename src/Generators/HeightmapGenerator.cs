@@ -254,10 +254,10 @@ namespace WorldCreatorEngine.Generators
                         continue;
                     for (k = 0; k < mask.Filters.Count; k++)
                     {
-                        var unsortedFilter = mask.Filters[k];
+                        var filter = mask.Filters[k];
                         if ((i == 0) && (k == 0))
                             continue;
-                        if (!unsortedFilter.IsEnabled || unsortedFilter.Levels[lv - 1].AsFloat() <= float.Epsilon)
+                        if (!filter.IsEnabled || filter.Levels[lv - 1].AsFloat() <= float.Epsilon)
                             continue;
 
                         cnt++;
@@ -324,8 +324,7 @@ namespace WorldCreatorEngine.Generators
 
                     for (k = i == 0 ? 1 : 0; k < _uiGeneral.Settings.Masks[i].Filters.Count; k++)
                     {
-                        var unsortedFilter = _uiGeneral.Settings.Masks[i].Filters[k];
-                        var filter = unsortedFilter;
+                        var filter = _uiGeneral.Settings.Masks[i].Filters[k];
                         if (!filter.IsEnabled || filter.Levels[x - 1].AsFloat() <= float.Epsilon)
                             continue;
 
@@ -526,7 +525,7 @@ namespace WorldCreatorEngine.Generators
         {
             if (WindowMain.SelectedTerrain != null)
             {
-                (WindowMain.SelectedTerrain.GetComponent<Terrain>()).enabled = true;
+                WindowMain.SelectedTerrain.GetComponent<Terrain>().enabled = true;
             }
 
             WorldCreator.UnityTerrainWidth = (32f / _uiGeneral.Settings.HeightmapResolution) * WorldCreator.Window.UIGeneral.Settings.TerrainRealWidth;

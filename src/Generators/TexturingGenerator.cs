@@ -16,7 +16,7 @@ namespace WorldCreatorEngine.Generators
 	{
 		private MaterialType lastMaterialType;
 		private float[,,] Splats;
-		private HeatmapGenerator HeatGen = new HeatmapGenerator();
+		private HeatmapGenerator heatmapGenerator = new HeatmapGenerator();
 		private float[] colorAvg = new float[32];
 
 		private static bool patchMat = true;
@@ -59,9 +59,9 @@ namespace WorldCreatorEngine.Generators
 				if (texturing.Settings.TextureDescriptions[i].IsEnabled)
 				{
 					TextureDescription textureDescription = texturing.Settings.TextureDescriptions[i];
-					HeatmapDescription heatmapDescription = HeatGen.CreateDescription(textureDescription);
+					HeatmapDescription heatmapDescription = heatmapGenerator.CreateDescription(textureDescription);
 
-					HeatGen.Generate(heatmapDescription, WorldCreator.Window.UIGenerate.Description.HeatmapRenderTexture, true);
+					heatmapGenerator.Generate(heatmapDescription, WorldCreator.Window.UIGenerate.Description.HeatmapRenderTexture, true);
 
 					RenderTexture.active = WorldCreator.Window.UIGenerate.Description.HeatmapRenderTexture;
 					readTexture.ReadPixels(new Rect(0, 0, readTexture.width, readTexture.height), 0, 0);

@@ -85,7 +85,7 @@ namespace WorldCreatorEngine.Processors
 				if (isMultiThreaded)
 				{
 					int bucketSize = (int)Mathf.Clamp(Mathf.Ceil(linesToDo / (float)this.threadCount), 32f, int.MaxValue);
-					desc.WorkerCount = Mathf.Clamp(Mathf.CeilToInt(linesToDo / (float)bucketSize), 1, this.threadCount); ;
+					desc.WorkerCount = Mathf.Clamp(Mathf.CeilToInt(linesToDo / (float)bucketSize), 1, this.threadCount);
 
 					this.BeginProcessing(desc);
 
@@ -320,7 +320,7 @@ namespace WorldCreatorEngine.Processors
 			this.utilShader.SetFloat("minHeight", minHeight);
 			this.utilShader.SetFloat("maxHeight", maxHeight);
 			this.utilShader.SetFloat("heightSmooth", smoothHeight);
-			this.utilShader.SetFloat("rad2Deg", (float)(57.2957795131));
+			this.utilShader.SetFloat("rad2Deg", Mathf.Rad2Deg);
 
 			this.utilShader.SetFloat("resDiv", resDiv);
 

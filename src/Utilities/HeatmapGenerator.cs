@@ -313,18 +313,18 @@ namespace WorldCreatorEngine.Utilities
         /// <summary>
         /// Creates the heatmap description for a mesh prototype description
         /// </summary>
-        /// <param name="detailDesc">The mesh prototype description</param>
-        public Settings.HeatmapDescription CreateDescription(Settings.MeshDescription detailDesc)
+        /// <param name="meshDesc">The mesh prototype description</param>
+        public Settings.HeatmapDescription CreateDescription(Settings.MeshDescription meshDesc)
         {
             var desc = new Settings.HeatmapDescription();
             desc.HeightMap = WindowMain.Generator.Heightmap;
             desc.MeanSeaLevel = WorldCreator.Window.UIGeneral.Settings.MeanSeaLevel;
 
-            desc.CavityStepSize = detailDesc.CavityStepSize;
-            desc.CavitySteps = detailDesc.CavitySteps;
-            desc.CavityStrength = detailDesc.CavityStrength;
+            desc.CavityStepSize = meshDesc.CavityStepSize;
+            desc.CavitySteps = meshDesc.CavitySteps;
+            desc.CavityStrength = meshDesc.CavityStrength;
 
-            switch (detailDesc.CavityType)
+            switch (meshDesc.CavityType)
             {
                 case Enumerations.CavityType.None:
                     desc.CavityType = 0;
@@ -339,11 +339,11 @@ namespace WorldCreatorEngine.Utilities
 
             if (WorldCreator.Window.UIGeneral.Settings.Sun != null)
             {
-                desc.FollowSun = detailDesc.FollowSun;
+                desc.FollowSun = meshDesc.FollowSun;
                 desc.SunDirection =
                     WorldCreator.Window.UIGeneral.Settings.Sun.transform.forward;
 
-                desc.FollowSunSmoothness = detailDesc.FollowSunThreshold;
+                desc.FollowSunSmoothness = meshDesc.FollowSunThreshold;
             }
             else
             {
@@ -352,19 +352,19 @@ namespace WorldCreatorEngine.Utilities
 
             desc.HeightNoise = null;
             desc.HeightNoiseFactor = 0;
-            desc.InvertMask = detailDesc.InvertMask;
-            desc.InvertSunDirection = detailDesc.InvertSunDirection;
-            desc.Mask = detailDesc.Mask;
-            desc.MaskThreshold = detailDesc.MaskThreshold;
-            desc.MeanSeaLevelType = detailDesc.MeanSeaLevelType;
+            desc.InvertMask = meshDesc.InvertMask;
+            desc.InvertSunDirection = meshDesc.InvertSunDirection;
+            desc.Mask = meshDesc.Mask;
+            desc.MaskThreshold = meshDesc.MaskThreshold;
+            desc.MeanSeaLevelType = meshDesc.MeanSeaLevelType;
 
-            desc.TerrainHeight = detailDesc.TerrainHeight;
-            desc.TerrainHeightSmoothness = detailDesc.TerrainHeightSmoothness;
-            desc.TerrainSlope = detailDesc.TerrainSlope;
-            desc.TerrainSlopeSmoothness = detailDesc.TerrainSlopeSmoothness;
+            desc.TerrainHeight = meshDesc.TerrainHeight;
+            desc.TerrainHeightSmoothness = meshDesc.TerrainHeightSmoothness;
+            desc.TerrainSlope = meshDesc.TerrainSlope;
+            desc.TerrainSlopeSmoothness = meshDesc.TerrainSlopeSmoothness;
             desc.WeightMultiplicator = 1f;
-            desc.DistributionTextureEnabled = detailDesc.EnableTextureDistribution;
-            desc.DistributionTextureIndex = detailDesc.SelectedTextureDistributionIndex;
+            desc.DistributionTextureEnabled = meshDesc.EnableTextureDistribution;
+            desc.DistributionTextureIndex = meshDesc.SelectedTextureDistributionIndex;
 
             return desc;
         }
