@@ -148,7 +148,7 @@ namespace WorldCreatorEngine.Generators
                                     (byte)(255f * MathHelper.ClampF(uiObjects.SettingTrees.Trees[t].Color.r + rndColor, 0f, 1f)),
                                     (byte)(255f * MathHelper.ClampF(uiObjects.SettingTrees.Trees[t].Color.g + rndColor, 0f, 1f)),
                                     (byte)(255f * MathHelper.ClampF(uiObjects.SettingTrees.Trees[t].Color.b + rndColor, 0f, 1f)),
-                                    (byte)(255)
+                                    255
                                 );
                                 instance.lightmapColor = new Color32(255, 255, 255, 255);
                                 instance.position = tPosition;
@@ -295,38 +295,38 @@ namespace WorldCreatorEngine.Generators
                 }
             }
 
-            int d2 = uiObjects.SettingDetails.Details.Count;
+            int prototypeIndex = uiObjects.SettingDetails.Details.Count;
             DetailMeshDescription currentDetailMesh;
-            while (d2 < uiObjects.SettingDetails.Details.Count + uiObjects.SettingDetailMeshes.DetailMeshes.Count)
+            while (prototypeIndex < uiObjects.SettingDetails.Details.Count + uiObjects.SettingDetailMeshes.DetailMeshes.Count)
             {
-                currentDetailMesh = uiObjects.SettingDetailMeshes.DetailMeshes[d2 - uiObjects.SettingDetails.Details.Count];
+                currentDetailMesh = uiObjects.SettingDetailMeshes.DetailMeshes[prototypeIndex - uiObjects.SettingDetails.Details.Count];
 
-                prototypes[d2] = new DetailPrototype();
-                prototypes[d2].minHeight = currentDetailMesh.HeightScale.MinValue;
-                prototypes[d2].maxHeight = currentDetailMesh.HeightScale.MaxValue;
-                prototypes[d2].minWidth = currentDetailMesh.WidthScale.MinValue;
-                prototypes[d2].maxWidth = currentDetailMesh.WidthScale.MaxValue;
-                prototypes[d2].dryColor = currentDetailMesh.ColorDry;
-                prototypes[d2].healthyColor = currentDetailMesh.ColorHealthy;
-                prototypes[d2].noiseSpread = currentDetailMesh.NoiseSpread;
-                prototypes[d2].usePrototypeMesh = true;
-                prototypes[d2].renderMode = DetailRenderMode.VertexLit;
-                prototypes[d2].prototype = currentDetailMesh.Prefab;
+                prototypes[prototypeIndex] = new DetailPrototype();
+                prototypes[prototypeIndex].minHeight = currentDetailMesh.HeightScale.MinValue;
+                prototypes[prototypeIndex].maxHeight = currentDetailMesh.HeightScale.MaxValue;
+                prototypes[prototypeIndex].minWidth = currentDetailMesh.WidthScale.MinValue;
+                prototypes[prototypeIndex].maxWidth = currentDetailMesh.WidthScale.MaxValue;
+                prototypes[prototypeIndex].dryColor = currentDetailMesh.ColorDry;
+                prototypes[prototypeIndex].healthyColor = currentDetailMesh.ColorHealthy;
+                prototypes[prototypeIndex].noiseSpread = currentDetailMesh.NoiseSpread;
+                prototypes[prototypeIndex].usePrototypeMesh = true;
+                prototypes[prototypeIndex].renderMode = DetailRenderMode.VertexLit;
+                prototypes[prototypeIndex].prototype = currentDetailMesh.Prefab;
 
-                d2++;
+                prototypeIndex++;
             }
 
             terrain.terrainData.detailPrototypes = prototypes;
 
             // Terrain prototypes are generated
 
-            int totalSteps = (((int)uiObjects.SettingDetailMeshes.DetailMeshes.Count) + ((int)uiObjects.SettingDetails.Details.Count)) * terrain.terrainData.detailHeight;
+            int totalSteps = (uiObjects.SettingDetailMeshes.DetailMeshes.Count + uiObjects.SettingDetails.Details.Count) * terrain.terrainData.detailHeight;
 
             Texture2D dest;
-            for (int d3 = uiObjects.SettingDetails.Details.Count; d3 < uiObjects.SettingDetails.Details.Count + uiObjects.SettingDetailMeshes.DetailMeshes.Count; d3++)
+            for (int layerIndex = uiObjects.SettingDetails.Details.Count; layerIndex < uiObjects.SettingDetails.Details.Count + uiObjects.SettingDetailMeshes.DetailMeshes.Count; layerIndex++)
             {
-                int[,] detailmap = terrain.terrainData.GetDetailLayer(0, 0, terrain.terrainData.detailWidth, terrain.terrainData.detailHeight, d3);
-                DetailMeshDescription detail = uiObjects.SettingDetailMeshes.DetailMeshes[d3 - uiObjects.SettingDetails.Details.Count];
+                int[,] detailmap = terrain.terrainData.GetDetailLayer(0, 0, terrain.terrainData.detailWidth, terrain.terrainData.detailHeight, layerIndex);
+                DetailMeshDescription detail = uiObjects.SettingDetailMeshes.DetailMeshes[layerIndex - uiObjects.SettingDetails.Details.Count];
                 if (!detail.IsEnabled) continue;
                 _heatmapGenerator.Generate(_heatmapGenerator.CreateDescription(detail), WorldCreator.Window.UIGenerate.Description.HeatmapRenderTexture, true);
 
@@ -337,7 +337,7 @@ namespace WorldCreatorEngine.Generators
                 Color[] cols = dest.GetPixels();
                 for (int zDensity = 0; zDensity < terrain.terrainData.detailHeight; zDensity++)
                 {
-                    EditorUtility.DisplayProgressBar(WorldCreator.Localization.ObjectsGenerator.VegetationTreesProgressTitle, WorldCreator.Localization.ObjectsGenerator.VegetationMeshesProgressDesc, (float)(d3 * (terrain.terrainData.detailHeight) + zDensity) / (float)(totalSteps));
+                    EditorUtility.DisplayProgressBar(WorldCreator.Localization.ObjectsGenerator.VegetationTreesProgressTitle, WorldCreator.Localization.ObjectsGenerator.VegetationMeshesProgressDesc, (float)(layerIndex * (terrain.terrainData.detailHeight) + zDensity) / (float)(totalSteps));
                     int zHeatmap = (int)Mathf.Floor((float)zDensity / (float)terrain.terrainData.detailHeight * dest.height);
                     for (int xDensity = 0; xDensity < terrain.terrainData.detailWidth; xDensity++)
                     {
@@ -350,7 +350,7 @@ namespace WorldCreatorEngine.Generators
                 }//z
 
 
-                terrain.terrainData.SetDetailLayer(0, 0, d3, detailmap);
+                terrain.terrainData.SetDetailLayer(0, 0, layerIndex, detailmap);
             }//d
         }
 
@@ -393,7 +393,7 @@ namespace WorldCreatorEngine.Generators
             GameObject containerMesh;
             GameObject mesh;
             float yHeightmap;
-            float density;
+            float scale;
             float yScale;
             float xyScale;
             int totalSteps = uiObjects.SettingMeshes.Meshes.Count * 256;
@@ -459,8 +459,8 @@ namespace WorldCreatorEngine.Generators
                                     }
                                     else
                                     {
-                                        density = UnityEngine.Random.Range(currentMesh.WidthScale.MinValue, currentMesh.WidthScale.MaxValue);
-                                        sub.transform.localScale = new Vector3(density, density, density);
+                                        scale = UnityEngine.Random.Range(currentMesh.WidthScale.MinValue, currentMesh.WidthScale.MaxValue);
+                                        sub.transform.localScale = new Vector3(scale, scale, scale);
                                     }
                                     sub.transform.rotation = Quaternion.Euler(0, UnityEngine.Random.Range(0, 360), 0);
                                     sub.isStatic = true;
@@ -517,17 +517,17 @@ namespace WorldCreatorEngine.Generators
 
                     float yHeightmap = terrain.terrainData.GetHeight(Mathf.RoundToInt(Mathf.Floor(pos.x * terrain.terrainData.heightmapHeight)), Mathf.RoundToInt(Mathf.Floor(pos.z * terrain.terrainData.heightmapWidth)));
 
-                    float density;
+                    float widthScale;
                     float yScale;
                     Vector3 world = new Vector3(terrain.gameObject.transform.position.x + pos.x * terrain.terrainData.size.x, terrain.gameObject.transform.position.y + yHeightmap + currentSubMesh.HeightOffset, terrain.gameObject.transform.position.z + pos.z * terrain.terrainData.size.z);
                     subMeshParent.transform.position = new Vector3(x * terrain.terrainData.size.x, y, z * terrain.terrainData.size.z);
                     GameObject sub = (GameObject)UnityEngine.Object.Instantiate(currentSubMesh.Prefab, Vector3.zero, Quaternion.identity);
-                    sub.transform.transform.position = world;
+                    sub.transform.position = world;
                     if (!currentSubMesh.LockHeightScaleToWidthScale)
                     {
-                        density = UnityEngine.Random.Range(currentSubMesh.WidthScale.MinValue, currentSubMesh.WidthScale.MaxValue);
+                        widthScale = UnityEngine.Random.Range(currentSubMesh.WidthScale.MinValue, currentSubMesh.WidthScale.MaxValue);
                         yScale = UnityEngine.Random.Range(currentSubMesh.HeightScale.MinValue, currentSubMesh.HeightScale.MaxValue);
-                        sub.transform.localScale = new Vector3(density, yScale, density);
+                        sub.transform.localScale = new Vector3(widthScale, yScale, widthScale);
                     }
                     else
                     {
