@@ -13,7 +13,7 @@ namespace WorldCreatorEngine.UI
 {
 	public sealed partial class UIObjects 
     {
-        private void ShowObjects()
+        private void GUIMeshes()
         {
             EditorGUILayout.Separator();
 

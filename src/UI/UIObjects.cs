@@ -122,15 +122,15 @@ namespace WorldCreatorEngine.UI
 			switch (description.SelectedToolbarItemIndex)
 			{
 				case 0: //Trees
-					Trees();
+					GUITrees();
 					break;
 
 				case 1: //Details
-					Generate();
+					GUIDetails();
 					break;
 
 				case 2: //Meshes
-					ShowObjects();
+					GUIMeshes();
 					break;
 
 				case 3: //Detail meshes

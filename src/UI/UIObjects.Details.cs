@@ -14,7 +14,7 @@ namespace WorldCreatorEngine.UI
     {
         #region Private Methods
 
-        private void Generate()
+        private void GUIDetails()
         {
             GUIStyle styleBold = new GUIStyle(PlatformHelper.EditorGUI.StyleLabelFoldout);
             styleBold.fontStyle = FontStyle.Bold;

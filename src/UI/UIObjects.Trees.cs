@@ -14,7 +14,7 @@ namespace WorldCreatorEngine.UI
     {
         #region Trees
 
-        private void Trees()
+        private void GUITrees()
         {
             EditorGUILayout.Separator();
 
