@@ -200,11 +200,11 @@ namespace WorldCreatorEngine.UI
 
             // Heightmap resolution
             EditorGUILayout.BeginHorizontal();
-            var prev = settings.HeightmapResolution;
+            var previousResolution = settings.HeightmapResolution;
             GUILayout.Label("Heightmap Resolution", GUILayout.MaxWidth(UIHelper.UILabelWidth));
             settings.HeightmapResolution = (int)Math.Pow(2, 6 + EditorGUILayout.Popup((int)Math.Log(Convert.ToDouble(settings.HeightmapResolution), 2) - 6,
                 Enum.GetNames(typeof(HeightmapResolutionTypeProfessional))));
-            if (prev != settings.HeightmapResolution && WorldCreator.Window.UIGenerate.Settings.IsGenerateTerrain == false)
+            if (previousResolution != settings.HeightmapResolution && WorldCreator.Window.UIGenerate.Settings.IsGenerateTerrain == false)
             {
                 if (EditorUtility.DisplayDialog("Warning", "You need to regenerate terrain, because it's required to apply heightmap resolution, are you OK with this?", "OK"))
                 {
@@ -238,23 +238,23 @@ namespace WorldCreatorEngine.UI
             // Terrain size X
             EditorGUILayout.BeginHorizontal();
             GUILayout.Label("Terrain Size X", GUILayout.MaxWidth(UIHelper.UILabelWidth));
-            var tempX = EditorGUILayout.IntField(settings.TerrainRealWidth);
-            if (settings.FixedSizeRatio == true && tempX != settings.TerrainRealWidth)
+            var terrainWidth = EditorGUILayout.IntField(settings.TerrainRealWidth);
+            if (settings.FixedSizeRatio == true && terrainWidth != settings.TerrainRealWidth)
             {
-                settings.TerrainRealHeight = (Mathf.RoundToInt(tempX * settings.CurrentSizeRatio));
+                settings.TerrainRealHeight = (Mathf.RoundToInt(terrainWidth * settings.CurrentSizeRatio));
             }
-            settings.TerrainRealWidth = tempX;
+            settings.TerrainRealWidth = terrainWidth;
             EditorGUILayout.EndHorizontal();
 
             // Terrain size Y
             EditorGUILayout.BeginHorizontal();
             GUILayout.Label("Terrain Size Y", GUILayout.MaxWidth(UIHelper.UILabelWidth));
-            var tempY = EditorGUILayout.IntField(settings.TerrainRealHeight);
-            if (settings.FixedSizeRatio == true && tempY != settings.TerrainRealHeight)
+            var terrainHeight = EditorGUILayout.IntField(settings.TerrainRealHeight);
+            if (settings.FixedSizeRatio == true && terrainHeight != settings.TerrainRealHeight)
             {
-                settings.TerrainRealWidth = (Mathf.RoundToInt(tempY / settings.CurrentSizeRatio));
+                settings.TerrainRealWidth = (Mathf.RoundToInt(terrainHeight / settings.CurrentSizeRatio));
             }
-            settings.TerrainRealHeight = tempY;
+            settings.TerrainRealHeight = terrainHeight;
             EditorGUILayout.EndHorizontal();
 
             if (settings.PixelError < 1)
@@ -504,8 +504,8 @@ namespace WorldCreatorEngine.UI
             }
             if (GUILayout.Button("New Mask", GUILayout.Width(130)))
             {
-                var m = new Mask("New Mask " + settings.Masks.Count);
-                settings.Masks.Add(m);
+                var newMask = new Mask("New Mask " + settings.Masks.Count);
+                settings.Masks.Add(newMask);
                 description.SelectedMaskIndex = settings.Masks.Count - 1;
             }
 

@@ -42,14 +42,14 @@ namespace WorldCreatorEngine.UI
 
 			/// Add Single Detail Mesh
 			GUILayout.BeginHorizontal ();
-			GameObject detailMesh_tmp = null;
+			GameObject detailMesh = null;
 			GUILayout.Label (Labels.LABEL_ADD_DETAIL_MESH, GUILayout.MaxWidth (UIHelper.UILabelWidth));
 			GUI.SetNextControlName (ControlNames.CONTROL_NAME_DETAIL_MESH_SELECTED);
-			detailMesh_tmp = (GameObject)EditorGUILayout.ObjectField (detailMesh_tmp, typeof(GameObject), false);
-			if (detailMesh_tmp != null) {
+			detailMesh = (GameObject)EditorGUILayout.ObjectField (detailMesh, typeof(GameObject), false);
+			if (detailMesh != null) {
 				settingDetailMeshes.DetailMeshes.Add (new DetailMeshDescription ());
 				descriptionDetailMeshes.SelectedIndex = settingDetailMeshes.DetailMeshes.Count - 1;
-				settingDetailMeshes.DetailMeshes [descriptionDetailMeshes.SelectedIndex].Prefab = detailMesh_tmp;
+				settingDetailMeshes.DetailMeshes [descriptionDetailMeshes.SelectedIndex].Prefab = detailMesh;
 			}
 			GUILayout.EndHorizontal ();
 

@@ -42,17 +42,17 @@ namespace WorldCreatorEngine.UI
             GUILayout.BeginHorizontal();
             {
                 //Add new tree prefab
-                GameObject _prefab = null;
+                GameObject prefab = null;
                 
                 GUILayout.Label(WindowMain.MainStrings.UIObjectsAdd, GUILayout.MaxWidth(UIHelper.UILabelWidth));
                 GUI.SetNextControlName(WindowMain.MainStrings.UIObjectsAdd);
-                _prefab = (GameObject)EditorGUILayout.ObjectField(_prefab, typeof(GameObject), false);
+                prefab = (GameObject)EditorGUILayout.ObjectField(prefab, typeof(GameObject), false);
                 
-                if (_prefab != null)
+                if (prefab != null)
                 {
                     settingTrees.Trees.Add(new TreeDescription());
                     descriptionTrees.SelectedIndex = settingTrees.Trees.Count - 1;
-                    settingTrees.Trees[descriptionTrees.SelectedIndex].Prefab = _prefab;
+                    settingTrees.Trees[descriptionTrees.SelectedIndex].Prefab = prefab;
                 }
             }
             GUILayout.EndHorizontal();
@@ -90,7 +90,7 @@ namespace WorldCreatorEngine.UI
                         settingTrees.Trees.Add(descriptionTrees.SelectedTree.Duplicate());
                     }
                     //Removes the selected tree.
-                    if (GUILayout.Button(WindowMain.MainStrings.UIObjects6, GUILayout.Width(70)))
+                    if (GUILayout.Button(WindowMain.MainStrings.UIObjectsRemove, GUILayout.Width(70)))
                     {
                         settingTrees.Trees.Remove(descriptionTrees.SelectedTree);
                         descriptionTrees.SelectedIndex--;
@@ -101,7 +101,7 @@ namespace WorldCreatorEngine.UI
                         descriptionTrees.TexturePreviews = settingTrees.Trees.Count == 0 ? null : new Texture[settingTrees.Trees.Count];
                     }
                     //Removes all trees.
-                    if (GUILayout.Button(WindowMain.MainStrings.UIObjects5) && EditorUtility.DisplayDialog(WindowMain.MainStrings.UIObjects5, WindowMain.MainStrings.UIObjectsRemoveConfirm, WindowMain.MainStrings.UIDialogYes, WindowMain.MainStrings.UIDialogNo))
+                    if (GUILayout.Button(WindowMain.MainStrings.UIObjectsRemoveAll) && EditorUtility.DisplayDialog(WindowMain.MainStrings.UIObjectsRemoveAll, WindowMain.MainStrings.UIObjectsRemoveConfirm, WindowMain.MainStrings.UIDialogYes, WindowMain.MainStrings.UIDialogNo))
                     {
                         settingTrees.Trees.Clear();
                     }
@@ -116,7 +116,7 @@ namespace WorldCreatorEngine.UI
                 GUILayout.EndHorizontal();
                 if (!descriptionTrees.SelectedTree.IsEnabled)
                     return;
-                UIHelper.MessageGUI(WindowMain.MainStrings.UIObjectsMessage1, MessageType.Info, true, false);
+                UIHelper.MessageGUI(WindowMain.MainStrings.UIObjectsSettingsMessage, MessageType.Info, true, false);
                 GUILayout.BeginVertical(WindowMain.StyleBlock);
                 {
                     GUILayout.Label(WindowMain.MainStrings.UIObjectsSettings, WindowMain.StyleLabeldBold, GUILayout.Width(UIHelper.UILabelWidth));
@@ -127,7 +127,7 @@ namespace WorldCreatorEngine.UI
                     }
                 }
                 GUILayout.EndVertical();
-                UIHelper.MessageGUI(WindowMain.MainStrings.UIObjectsMessage2, MessageType.Info, true, false);
+                UIHelper.MessageGUI(WindowMain.MainStrings.UIObjectsPositioningMessage, MessageType.Info, true, false);
                 GUILayout.BeginVertical(WindowMain.StyleBlock);
                 {
                     GUILayout.Label(WindowMain.MainStrings.UIObjectsColorMapFilter, WindowMain.StyleLabeldBold, GUILayout.Width(UIHelper.UILabelWidth));
@@ -341,7 +341,7 @@ namespace WorldCreatorEngine.UI
                 {
                     if (descriptionTrees.SelectedTree.FollowSun && WorldCreator.Window.UIGeneral.Settings.Sun == null)
                     {
-                        UIHelper.MessageGUI(WindowMain.MainStrings.UIObjectsMessage4, MessageType.Warning, true, false);
+                        UIHelper.MessageGUI(WindowMain.MainStrings.UIObjectsSunMissingMessage, MessageType.Warning, true, false);
                     }
                     GUILayout.BeginHorizontal();
                     GUILayout.Label(WindowMain.MainStrings.UIObjectsUseSunDirection, GUILayout.Width(UIHelper.UILabelWidth));
@@ -445,7 +445,7 @@ namespace WorldCreatorEngine.UI
                 }
                 GUILayout.EndVertical();
 
-                UIHelper.MessageGUI(WindowMain.MainStrings.UIObjectsMessage3, MessageType.Info, true, false);
+                UIHelper.MessageGUI(WindowMain.MainStrings.UIObjectsSubTreesMessage, MessageType.Info, true, false);
                 if (descriptionTrees.SelectedTree.SubMeshes.Count > 0)
                     UIHelper.MessageGUI(WindowMain.MainStrings.UIObjectsWarning, MessageType.Warning, true, false);
                 GUILayout.BeginVertical(WindowMain.StyleBlock);
@@ -456,16 +456,16 @@ namespace WorldCreatorEngine.UI
                     GUILayout.BeginHorizontal();
                     {
                         //Add new tree prefab
-                        GameObject _prefab = null;
+                        GameObject prefab = null;
                         GUILayout.Label(WindowMain.MainStrings.UIObjectsAdd, GUILayout.MaxWidth(UIHelper.UILabelWidth));
                         GUI.SetNextControlName(WindowMain.MainStrings.UIObjectsAdd);
-                        _prefab = (GameObject)EditorGUILayout.ObjectField(_prefab, typeof(GameObject), false);
+                        prefab = (GameObject)EditorGUILayout.ObjectField(prefab, typeof(GameObject), false);
 
-                        if (_prefab != null)
+                        if (prefab != null)
                         {
                             descriptionTrees.SelectedTree.SubMeshes.Add(new SubMeshDescription());
                             descriptionTrees.SelectedSubMeshIndex = descriptionTrees.SelectedTree.SubMeshes.Count - 1;
-                            descriptionTrees.SelectedTree.SubMeshes[descriptionTrees.SelectedSubMeshIndex].Prefab = _prefab;
+                            descriptionTrees.SelectedTree.SubMeshes[descriptionTrees.SelectedSubMeshIndex].Prefab = prefab;
                         }
                     }
                     GUILayout.EndHorizontal();
@@ -504,7 +504,7 @@ namespace WorldCreatorEngine.UI
                             GUILayout.FlexibleSpace();
 
                             //Removes the selected tree.
-                            if (GUILayout.Button(WindowMain.MainStrings.UIObjects6, GUILayout.Width(70)))
+                            if (GUILayout.Button(WindowMain.MainStrings.UIObjectsRemove, GUILayout.Width(70)))
                             {
                                 descriptionTrees.SelectedTree.SubMeshes.Remove(descriptionTrees.SelectedSubMesh);
                                 descriptionTrees.SelectedSubMeshIndex--;
@@ -515,7 +515,7 @@ namespace WorldCreatorEngine.UI
                                 descriptionTrees.TexturePreviewsSubMesh = descriptionTrees.SelectedTree.SubMeshes.Count == 0 ? null : new Texture[descriptionTrees.SelectedTree.SubMeshes.Count];
                             }
                             //Removes all trees.
-                            if (GUILayout.Button(WindowMain.MainStrings.UIObjects5) && EditorUtility.DisplayDialog(WindowMain.MainStrings.UIObjects5, WindowMain.MainStrings.UIObjectsRemoveSubTreesConfirm, WindowMain.MainStrings.UIDialogYes, WindowMain.MainStrings.UIDialogNo))
+                            if (GUILayout.Button(WindowMain.MainStrings.UIObjectsRemoveAll) && EditorUtility.DisplayDialog(WindowMain.MainStrings.UIObjectsRemoveAll, WindowMain.MainStrings.UIObjectsRemoveSubTreesConfirm, WindowMain.MainStrings.UIDialogYes, WindowMain.MainStrings.UIDialogNo))
                             {
                                 descriptionTrees.SelectedTree.SubMeshes.Clear();
                             }

@@ -564,11 +564,9 @@ namespace WorldCreatorEngine.UI
                 GUILayout.Label("Height", GUILayout.Width(WorldCreatorEngine.Utilities.UIHelper.UILabelWidth));
                 float maxHeightValue = this.description.SelectedTexture.TerrainHeight.MaxValue;
                 float minHeightValue = this.description.SelectedTexture.TerrainHeight.MinValue;
-                float slampHeightMin = minHeightValue;
-                minHeightValue = EditorGUILayout.FloatField(slampHeightMin, GUILayout.MaxWidth(44));
+                minHeightValue = EditorGUILayout.FloatField(minHeightValue, GUILayout.MaxWidth(44));
                 EditorGUILayout.MinMaxSlider(ref minHeightValue, ref maxHeightValue, this.description.SelectedTexture.TerrainHeight.Min, this.description.SelectedTexture.TerrainHeight.Max);
-                float slampHeight = maxHeightValue;
-                maxHeightValue = EditorGUILayout.FloatField(slampHeight, GUILayout.MaxWidth(44));
+                maxHeightValue = EditorGUILayout.FloatField(maxHeightValue, GUILayout.MaxWidth(44));
                 this.description.SelectedTexture.TerrainHeight.SetMaxValue(maxHeightValue);
                 this.description.SelectedTexture.TerrainHeight.SetMinValue(minHeightValue);
                 GUILayout.EndHorizontal();
@@ -706,11 +704,9 @@ namespace WorldCreatorEngine.UI
                     GUILayout.Label("Slope", GUILayout.Width(WorldCreatorEngine.Utilities.UIHelper.UILabelWidth));
                     float maxSlopeValue = this.description.SelectedTexture.TerrainSlope.MaxValue;
                     float minSlopeValue = this.description.SelectedTexture.TerrainSlope.MinValue;
-                    float slampMinSlopeValue = minSlopeValue;
-                    minSlopeValue = EditorGUILayout.FloatField(slampMinSlopeValue, GUILayout.MaxWidth(44));
+                    minSlopeValue = EditorGUILayout.FloatField(minSlopeValue, GUILayout.MaxWidth(44));
                     EditorGUILayout.MinMaxSlider(ref minSlopeValue, ref maxSlopeValue, this.description.SelectedTexture.TerrainSlope.Min, this.description.SelectedTexture.TerrainSlope.Max);
-                    float slampMaxSlopeValue = maxSlopeValue;
-                    maxSlopeValue = EditorGUILayout.FloatField(slampMaxSlopeValue, GUILayout.MaxWidth(44));
+                    maxSlopeValue = EditorGUILayout.FloatField(maxSlopeValue, GUILayout.MaxWidth(44));
                     this.description.SelectedTexture.TerrainSlope.SetMaxValue(maxSlopeValue);
                     this.description.SelectedTexture.TerrainSlope.SetMinValue(minSlopeValue);
                     GUILayout.EndHorizontal();
@@ -907,26 +903,26 @@ namespace WorldCreatorEngine.UI
                 textureColors[t] = averageColor;
             }
 
-            Texture2D tex2 = new Texture2D(terrainData.alphamapWidth, terrainData.alphamapHeight, TextureFormat.RGB24, false, true);
+            Texture2D previewTexture = new Texture2D(terrainData.alphamapWidth, terrainData.alphamapHeight, TextureFormat.RGB24, false, true);
 
             float[,,] alphaMaps = terrainData.GetAlphamaps(0, 0, terrainData.alphamapWidth, terrainData.alphamapHeight);
-            for (int ai = 0; ai < terrainData.alphamapHeight; ai++)
+            for (int y = 0; y < terrainData.alphamapHeight; y++)
             {
-                EditorUtility.DisplayProgressBar("Processing", "Compiling alphamap preview", (float)ai / (float)terrainData.alphamapHeight);
-                for (int ji = 0; ji < terrainData.alphamapWidth; ji++)
+                EditorUtility.DisplayProgressBar("Processing", "Compiling alphamap preview", (float)y / (float)terrainData.alphamapHeight);
+                for (int x = 0; x < terrainData.alphamapWidth; x++)
                 {
-                    Vector3 tempColorVec3 = Vector3.zero;
-                    for (int ki = 0; ki < textureColors.Length; ki++)
+                    Vector3 color = Vector3.zero;
+                    for (int layer = 0; layer < textureColors.Length; layer++)
                     {
-                        tempColorVec3 += textureColors[ki] * alphaMaps[ai, ji, ki];
+                        color += textureColors[layer] * alphaMaps[y, x, layer];
                     }
 
-                    tex2.SetPixel(ji, ai, new Color(tempColorVec3.x, tempColorVec3.y, tempColorVec3.z));
+                    previewTexture.SetPixel(x, y, new Color(color.x, color.y, color.z));
                 }
             }
 
-            byte[] bytes = tex2.EncodeToPNG();
-            UnityEngine.Object.DestroyImmediate(tex2);
+            byte[] bytes = previewTexture.EncodeToPNG();
+            UnityEngine.Object.DestroyImmediate(previewTexture);
             FileStream stream = File.Create(path);
             EditorUtility.DisplayProgressBar("Processing", "Compiling alphamap preview", 0f);
             stream.Write(bytes, 0, bytes.Length);

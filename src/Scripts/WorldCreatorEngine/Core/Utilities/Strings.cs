@@ -13,14 +13,14 @@ namespace WorldCreatorEngine.Utilities
 		public const string UIObjectsSeed = "Seed";
 		public const string UIObjectsAdd = "Add Tree";
 		public const string UIObjectsDuplicate = "Duplicate";
-		public const string UIObjects5 = "Remove All";
-		public const string UIObjects6 = "Remove";
+		public const string UIObjectsRemoveAll = "Remove All";
+		public const string UIObjectsRemove = "Remove";
 		public const string UIObjectsRemoveConfirm = "Removing all?";
 		public const string UIObjectsRemoveSubTreesConfirm = "Removing all sub trees?";
 		public const string UIObjectsIsEnabled = "Enabled";
-		public const string UIObjectsMessage1 = "Settings";
+		public const string UIObjectsSettingsMessage = "Settings";
 		public const string UIObjectsSettings = "Settings";
-		public const string UIObjectsMessage2 = "Positioning";
+		public const string UIObjectsPositioningMessage = "Positioning";
 		public const string UIObjectsColorMapFilter = "Positioning";
 		public const string UIObjectsEnableTextureDistribution = "Texture Distribution";
 		public const string UIObjectsMaskType = "Mask Type";
@@ -37,7 +37,7 @@ namespace WorldCreatorEngine.Utilities
 		public const string UIObjectsFilterMeanSeaLevelOffset = "Mean Sea Level Offset";
 		public const string UIObjectsFilterTerrainHeight = "Terrain Height";
 		public const string UIObjectsFilterTerrainSmoothness = "Terrain Height Smoothness";
-		public const string UIObjectsMessage4 = "You need to set a sun transform when sun follow is enabled otherwise this will be ignored.";
+		public const string UIObjectsSunMissingMessage = "You need to set a sun transform when sun follow is enabled otherwise this will be ignored.";
 		public const string UIObjectsUseSunDirection = "Follow Sun";
 		public const string UIObjectsFilterInvertSunDirection = "Invert Sun";
 		public const string UIObjectsThreshold = "Threshold";
@@ -49,7 +49,7 @@ namespace WorldCreatorEngine.Utilities
 		public const string UIObjectsCavityFilterCavityStrength = "Cavity Strength";
 		public const string UIObjectsChance = "Occurence";
 		public const string UIObjectsDensity = "Density";
-		public const string UIObjectsMessage3 = "Sub Trees";
+		public const string UIObjectsSubTreesMessage = "Sub Trees";
 		public const string UIObjectsWarning = "Sub trees are placed around each tree of this kind and may overlap other objects.";
 		public const string UIObjectsSubTrees = "Sub Trees";
 		public const string UIObjectsSubTreesPrefab = "Prefab";
