@@ -41,14 +41,14 @@ namespace WorldCreatorEngine.Editor
         private int ImageType = 0;
 
         /// <summary>
-        /// The values for smoothing count
+        /// The values for the faces
         /// </summary>
-        private string[] SmoothingValues = { "Triangles", "Quads" };
+        private string[] FaceValues = { "Triangles", "Quads" };
 
         /// <summary>
-        /// The smoothing count
+        /// The faces (selected index)
         /// </summary>
-        private int SmoothingCount = 0;
+        private int FaceIndex = 0;
 
         /// <summary>
         /// The values for mesh complexity
@@ -61,14 +61,14 @@ namespace WorldCreatorEngine.Editor
         private int MeshComplexity = 0;
 
         /// <summary>
-        /// The bit dings
+        /// The byte orders
         /// </summary>
-        private string[] BitDinges = { "Little Endian", "Big Endian" };
+        private string[] ByteOrders = { "Little Endian", "Big Endian" };
 
         /// <summary>
-        /// The bit dings (selected index)
+        /// The byte order (selected index)
         /// </summary>
-        private int BitDingsCount = 0;
+        private int ByteOrderIndex = 0;
 
         /// <summary>
         /// The extensions
@@ -84,7 +84,7 @@ namespace WorldCreatorEngine.Editor
             // Drop if no terrain.
             if (WindowMain.SelectedTerrain == null)
             {
-                UIHelper.MessageGUI(p.cu(-390124780), MessageType.Warning, true, false, string.Empty);
+                UIHelper.MessageGUI("Select a World Creator terrain to export.", MessageType.Warning, true, false, string.Empty);
                 return;
             }
 
@@ -94,7 +94,7 @@ namespace WorldCreatorEngine.Editor
             // Still drop when no selected terrain
             if (SelectedTerrain == null)
             {
-                UIHelper.MessageGUI(p.cu(-390124780), MessageType.Warning, true, false, string.Empty);
+                UIHelper.MessageGUI("Select a World Creator terrain to export.", MessageType.Warning, true, false, string.Empty);
                 return;
             }
 
@@ -118,14 +118,14 @@ namespace WorldCreatorEngine.Editor
             {
 
                 // Show the data
-                EditorGUILayout.LabelField(string.Format(p.cu(-390124802), heights.GetLength(1), VerticalCount, verticalStreamingWidth));
-                EditorGUILayout.LabelField(string.Format(p.cu(-390124848), heights.GetLength(0), HorizontalCount, horizontalStreamingWidth));
+                EditorGUILayout.LabelField(string.Format("Width: {0} in {1} files of {2}", heights.GetLength(1), VerticalCount, verticalStreamingWidth));
+                EditorGUILayout.LabelField(string.Format("Height: {0} in {1} files of {2}", heights.GetLength(0), HorizontalCount, horizontalStreamingWidth));
             }
             else
             {
                 // Show normal data
-                EditorGUILayout.LabelField(p.cu(-390124878) + heights.GetLength(1));
-                EditorGUILayout.LabelField(p.cu(-390124923) + heights.GetLength(0));
+                EditorGUILayout.LabelField("Width: " + heights.GetLength(1));
+                EditorGUILayout.LabelField("Height: " + heights.GetLength(0));
             }
 
             // Separate
@@ -135,7 +135,7 @@ namespace WorldCreatorEngine.Editor
             EditorGUILayout.BeginVertical(GUILayout.Height(30));
 
             // Label
-            GUILayout.Label(p.cu(-390124908));
+            GUILayout.Label("Type");
 
             // Type popup
             ImageType = EditorGUILayout.Popup(ImageType, Types);
@@ -143,7 +143,7 @@ namespace WorldCreatorEngine.Editor
             // Bit dings
             if (ImageType == 3)
             {
-                BitDingsCount = EditorGUILayout.Popup(BitDingsCount, BitDinges);
+                ByteOrderIndex = EditorGUILayout.Popup(ByteOrderIndex, ByteOrders);
             }
 
             // End vertical layout
@@ -156,10 +156,10 @@ namespace WorldCreatorEngine.Editor
             if (ImageType < 4)
             {
                 // Slider for horizontal streaming
-                HorizontalCount = Mathf.Clamp(EditorGUILayout.IntField(p.cu(-390124950), HorizontalCount), 1, 32);
+                HorizontalCount = Mathf.Clamp(EditorGUILayout.IntField("Horizontal Files", HorizontalCount), 1, 32);
 
                 // Slider for vertical streaming
-                VerticalCount = Mathf.Clamp(EditorGUILayout.IntField(p.cu(-390124989), VerticalCount), 1, 32);
+                VerticalCount = Mathf.Clamp(EditorGUILayout.IntField("Vertical Files", VerticalCount), 1, 32);
             }
 
             // Is it obj
@@ -167,7 +167,7 @@ namespace WorldCreatorEngine.Editor
             {
 
                 // Label
-                GUILayout.Label(p.cu(-390124968));
+                GUILayout.Label("Mesh Complexity");
 
                 // Complexity values
                 MeshComplexity = EditorGUILayout.Popup(MeshComplexity, ComplexityValues);
@@ -176,25 +176,25 @@ namespace WorldCreatorEngine.Editor
                 EditorGUILayout.Separator();
 
                 // Label
-                GUILayout.Label(p.cu(-390125000));
+                GUILayout.Label("Faces");
 
-                // Smoothing values
-                SmoothingCount = EditorGUILayout.Popup(SmoothingCount, SmoothingValues);
+                // Faces
+                FaceIndex = EditorGUILayout.Popup(FaceIndex, FaceValues);
             }
 
             // Flexible layout
             GUILayout.FlexibleSpace();
 
             // Button style
-            GUIStyle buttonStyle = new GUIStyle(p.cu(-390125028));
+            GUIStyle buttonStyle = new GUIStyle("Button");
             buttonStyle.fontSize = 10;
 
             // Is export requested
-            if (GUILayout.Button(p.cu(-390125087), buttonStyle, GUILayout.Height(20)))
+            if (GUILayout.Button("Export", buttonStyle, GUILayout.Height(20)))
             {
 
                 // Called when user wants to save the image.
-                string path = EditorUtility.SaveFilePanel(p.cu(-390125070), string.Empty, p.cu(-390125107) + Extensions[ImageType], Extensions[ImageType]);
+                string path = EditorUtility.SaveFilePanel("Export Heightmap", string.Empty, "Heightmap." + Extensions[ImageType], Extensions[ImageType]);
 
                 // Path is not empty
                 if (!string.IsNullOrEmpty(path))
@@ -213,7 +213,7 @@ namespace WorldCreatorEngine.Editor
                     {
 
                         // Export mesh
-                        Export(path, SmoothingCount == 0);
+                        Export(path, FaceIndex == 0);
                     }
 
                     // Import assets
@@ -260,7 +260,7 @@ namespace WorldCreatorEngine.Editor
                     {
 
                         // Adjust with index
-                        fullPath = string.Format(p.cu(-390125094), directory, filename, HorizontalCount - ver - 1, hor, extension);
+                        fullPath = string.Format("{0}/{1}_{2}_{3}{4}", directory, filename, HorizontalCount - ver - 1, hor, extension);
                     }
 
                     // Determine start X and Y
@@ -292,7 +292,7 @@ namespace WorldCreatorEngine.Editor
                         case 3:
 
                             // Export the heightmap
-                            HeightmapExporter.ExportRawUShort(fullPath, heights, BitDingsCount == 1, tileWidth, tileHeight, startY, startX);
+                            HeightmapExporter.ExportRawUShort(fullPath, heights, ByteOrderIndex == 1, tileWidth, tileHeight, startY, startX);
                             break;
                     }
                 }
@@ -307,7 +307,7 @@ namespace WorldCreatorEngine.Editor
         private void Export(string fullPath, bool useTriFill)
         {
             // Show the progress bar
-            EditorUtility.DisplayProgressBar(p.cu(-390125136), p.cu(-390125164), 0);
+            EditorUtility.DisplayProgressBar("Exporting Mesh", "Building the mesh...", 0);
 
             // Init collections
             Vector2[] uvs;
@@ -419,7 +419,7 @@ namespace WorldCreatorEngine.Editor
                 // Loop over vertices and write them away
                 for (int ver = 0; ver < vertices.Length; ver++)
                 {
-                    StringBuilder builder = new StringBuilder(p.cu(-390125219), 20);
+                    StringBuilder builder = new StringBuilder("v ", 20);
                     builder.Append(vertices[ver].x.ToString()).Append(' ').Append(vertices[ver].y.ToString()).Append(' ').Append(vertices[ver].z.ToString());
                     writer.WriteLine(builder);
                 }
@@ -431,7 +431,7 @@ namespace WorldCreatorEngine.Editor
                     // Refresh remainder
                     Progress();
 
-                    StringBuilder builder = new StringBuilder(p.cu(-390125278), 22);
+                    StringBuilder builder = new StringBuilder("vt ", 22);
                     builder.Append(uvs[uv].x.ToString()).Append(' ').Append(uvs[uv].y.ToString());
                     writer.WriteLine(builder);
                 }
@@ -447,7 +447,7 @@ namespace WorldCreatorEngine.Editor
                         // Refresh remainder
                         Progress();
 
-                        StringBuilder builder = new StringBuilder(p.cu(-390125272), 43);
+                        StringBuilder builder = new StringBuilder("f ", 43);
                         builder.Append(faces[f] + 1).Append('/').Append(faces[f] + 1).Append(' ').Append(faces[f + 1] + 1).Append('/').Append(faces[f + 1] + 1).Append(' ').Append(faces[f + 2] + 1).Append('/').Append(faces[f + 2] + 1);
                         writer.WriteLine(builder);
                     }
@@ -462,7 +462,7 @@ namespace WorldCreatorEngine.Editor
                         // Refresh remainder
                         Progress();
 
-                        StringBuilder builder = new StringBuilder(p.cu(-390125272), 57);
+                        StringBuilder builder = new StringBuilder("f ", 57);
                         builder.Append(faces[f] + 1).Append('/').Append(faces[f] + 1).Append(' ').Append(faces[f + 1] + 1).Append('/').Append(faces[f + 1] + 1).Append(' ').Append(faces[f + 2] + 1).Append('/').Append(faces[f + 2] + 1).Append(' ').Append(faces[f + 3] + 1).Append('/').Append(faces[f + 3] + 1);
                         writer.WriteLine(builder);
                     }
@@ -471,7 +471,7 @@ namespace WorldCreatorEngine.Editor
             catch (System.Exception ex)
             {
                 // Log error
-                Debug.Log(p.cu(-390125263) + ex.Message);
+                Debug.Log("Mesh export failed: " + ex.Message);
             }
 
             // Close writer
@@ -479,7 +479,7 @@ namespace WorldCreatorEngine.Editor
             Thread.CurrentThread.CurrentCulture = culture;
 
             // Empty progress
-            EditorUtility.DisplayProgressBar(p.cu(-390125289), p.cu(-390125334), 1f);
+            EditorUtility.DisplayProgressBar("Exporting Mesh", "Done", 1f);
 
             // Kill it
             EditorUtility.ClearProgressBar();
@@ -499,7 +499,7 @@ namespace WorldCreatorEngine.Editor
                 ProgressIndex = 0;
 
                 // Draw the bar
-                EditorUtility.DisplayProgressBar(p.cu(-390125365), string.Empty, Mathf.InverseLerp(0, ProgressMax, ++ProgressUpdater));
+                EditorUtility.DisplayProgressBar("Exporting Mesh", string.Empty, Mathf.InverseLerp(0, ProgressMax, ++ProgressUpdater));
             }
         }
 
