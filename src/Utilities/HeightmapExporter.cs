@@ -85,11 +85,11 @@ namespace WorldCreatorEngine.Utilities
                     {
                         ushort value = (ushort) (heights[z + offY, x + offX] * 65535);
                         
-                        byte part1 = (byte) (value >> 8);
-                        byte part0 = (byte)  value;
+                        byte highByte = (byte) (value >> 8);
+                        byte lowByte = (byte) value;
 
-                        writer.Write(part1);
-                        writer.Write(part0);
+                        writer.Write(highByte);
+                        writer.Write(lowByte);
                     }
                 }
             }

@@ -15,9 +15,7 @@ namespace WorldCreatorEngine.Utilities
 
         private static int GetNextPowerOfTwo(int x)
         {
-            double two = 2;
-
-            return (int) Math.Pow(two, Math.Floor(Math.Log(x, 2)) + 1);
+            return (int) Math.Pow(2, Math.Floor(Math.Log(x, 2)) + 1);
         }
 
         private static float[,] CreateHeightmapEntry(int width, int height)
@@ -113,7 +111,7 @@ namespace WorldCreatorEngine.Utilities
             {
                 for (int x = 0; x < res; x++)
                 {
-                    results[z, x] = (float) bytes[z * res + x] / 255f;
+                    results[z, x] = bytes[z * res + x] / 255f;
                 }
             }
 
@@ -136,12 +134,12 @@ namespace WorldCreatorEngine.Utilities
                 {
                     for (int x = 0; x < res; x++)
                     {
-                        byte part0 = bytes[z * res * 2 + x * 2 + 1];
-                        byte part1 = bytes[z * res * 2 + x * 2 + 0];
+                        byte lowByte = bytes[z * res * 2 + x * 2 + 1];
+                        byte highByte = bytes[z * res * 2 + x * 2 + 0];
 
-                        ushort value = (ushort)((part1 << 8) | part0);
+                        ushort value = (ushort)((highByte << 8) | lowByte);
 
-                        results[z, x] = (float)value / 65535f;
+                        results[z, x] = value / 65535f;
                     }
                 }
             }
@@ -151,12 +149,12 @@ namespace WorldCreatorEngine.Utilities
                 {
                     for (int x = 0; x < res; x++)
                     {
-                        byte part0 = bytes[z * res * 2 + x * 2 + 0];
-                        byte part1 = bytes[z * res * 2 + x * 2 + 1];
+                        byte lowByte = bytes[z * res * 2 + x * 2 + 0];
+                        byte highByte = bytes[z * res * 2 + x * 2 + 1];
 
-                        ushort value = (ushort)((part1 << 8) | part0);
+                        ushort value = (ushort)((highByte << 8) | lowByte);
 
-                        results[z, x] = (float)value / 65535f;
+                        results[z, x] = value / 65535f;
                     }
                 }
             }
