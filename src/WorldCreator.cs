@@ -43,8 +43,8 @@ namespace WorldCreatorEngine
 				public const string VegetationTreesProgressTitle = "World Creator - Objects";
 				public const string VegetationTreesProgressDesc = "Placing trees...";
 				public const string VegetationDetailsProgressDesc = "Placing details...";
-				public const string VegetationMeshesProgressDesc = "Placing detail meshes...";
-				public const string VegetationMeshesProgressDesc2 = "Placing meshes...";
+				public const string VegetationDetailMeshesProgressDesc = "Placing detail meshes...";
+				public const string VegetationMeshesProgressDesc = "Placing meshes...";
 				public const string VegetationSubMeshesProgressDesc = "Placing sub trees...";
 			}
 		}

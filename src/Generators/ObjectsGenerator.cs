@@ -337,7 +337,7 @@ namespace WorldCreatorEngine.Generators
                 Color[] cols = dest.GetPixels();
                 for (int zDensity = 0; zDensity < terrain.terrainData.detailHeight; zDensity++)
                 {
-                    EditorUtility.DisplayProgressBar(WorldCreator.Localization.ObjectsGenerator.VegetationTreesProgressTitle, WorldCreator.Localization.ObjectsGenerator.VegetationMeshesProgressDesc, (float)(layerIndex * (terrain.terrainData.detailHeight) + zDensity) / (float)(totalSteps));
+                    EditorUtility.DisplayProgressBar(WorldCreator.Localization.ObjectsGenerator.VegetationTreesProgressTitle, WorldCreator.Localization.ObjectsGenerator.VegetationDetailMeshesProgressDesc, (float)(layerIndex * (terrain.terrainData.detailHeight) + zDensity) / (float)(totalSteps));
                     int zHeatmap = (int)Mathf.Floor((float)zDensity / (float)terrain.terrainData.detailHeight * dest.height);
                     for (int xDensity = 0; xDensity < terrain.terrainData.detailWidth; xDensity++)
                     {
@@ -421,7 +421,7 @@ namespace WorldCreatorEngine.Generators
 
                     for (z = 0; z < 256; z++)
                     {
-                        EditorUtility.DisplayProgressBar(WorldCreator.Localization.ObjectsGenerator.VegetationTreesProgressTitle, WorldCreator.Localization.ObjectsGenerator.VegetationMeshesProgressDesc2, (float)(z + s * 256) / (float)totalSteps);
+                        EditorUtility.DisplayProgressBar(WorldCreator.Localization.ObjectsGenerator.VegetationTreesProgressTitle, WorldCreator.Localization.ObjectsGenerator.VegetationMeshesProgressDesc, (float)(z + s * 256) / (float)totalSteps);
                         for (x = 0; x < 256; x++)
                         {
                             float rndOccurence = Random.Range(0, 100);
