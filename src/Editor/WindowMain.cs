@@ -36,7 +36,7 @@ namespace WorldCreatorEngine.Editor
 
         public static GUIStyle StyleBlock { get { return new GUIStyle("box"); } }
         public static GUIStyle StyleImage { get { return new GUIStyle("button"); } }
-        public static GUIStyle StyleLabeldBold { get { return new GUIStyle("label") { fontStyle = FontStyle.Bold }; } }
+        public static GUIStyle StyleLabelBold { get { return new GUIStyle("label") { fontStyle = FontStyle.Bold }; } }
 
         #endregion
 

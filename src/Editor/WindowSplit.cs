@@ -128,8 +128,8 @@ namespace WorldCreatorEngine.Editor
                     // set heights
                     // the engine may raise the resolution: each source height then fills a block of destinationScale heights per axis
                     float[,] destinationHeights = new float[terrainDest.terrainData.heightmapResolution, terrainDest.terrainData.heightmapResolution];
-                    int destinationHightMapResolution = terrainSource.terrainData.heightmapResolution / dividerSquared;
-                    int destinationScale = (terrainDest.terrainData.heightmapResolution - 1) / destinationHightMapResolution;
+                    int destinationHeightMapResolution = terrainSource.terrainData.heightmapResolution / dividerSquared;
+                    int destinationScale = (terrainDest.terrainData.heightmapResolution - 1) / destinationHeightMapResolution;
 
                     for (int i = 0; i < terrainDest.terrainData.heightmapResolution; i++)
                     {
@@ -137,7 +137,7 @@ namespace WorldCreatorEngine.Editor
 
                         for (int j = 0; j < terrainDest.terrainData.heightmapResolution; j++)
                         {
-                            destinationHeights[i, j] = heightsSource[dividerZ * destinationHightMapResolution + i / destinationScale, dividerX * destinationHightMapResolution + j / destinationScale];
+                            destinationHeights[i, j] = heightsSource[dividerZ * destinationHeightMapResolution + i / destinationScale, dividerX * destinationHeightMapResolution + j / destinationScale];
                         }
                     }
                     EditorUtility.ClearProgressBar();

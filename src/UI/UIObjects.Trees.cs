@@ -119,7 +119,7 @@ namespace WorldCreatorEngine.UI
                 UIHelper.MessageGUI(WindowMain.MainStrings.UIObjectsSettingsMessage, MessageType.Info, true, false);
                 GUILayout.BeginVertical(WindowMain.StyleBlock);
                 {
-                    GUILayout.Label(WindowMain.MainStrings.UIObjectsSettings, WindowMain.StyleLabeldBold, GUILayout.Width(UIHelper.UILabelWidth));
+                    GUILayout.Label(WindowMain.MainStrings.UIObjectsSettings, WindowMain.StyleLabelBold, GUILayout.Width(UIHelper.UILabelWidth));
                     if (!TreesSetting())
                     {
                         GUILayout.EndVertical();
@@ -130,7 +130,7 @@ namespace WorldCreatorEngine.UI
                 UIHelper.MessageGUI(WindowMain.MainStrings.UIObjectsPositioningMessage, MessageType.Info, true, false);
                 GUILayout.BeginVertical(WindowMain.StyleBlock);
                 {
-                    GUILayout.Label(WindowMain.MainStrings.UIObjectsColorMapFilter, WindowMain.StyleLabeldBold, GUILayout.Width(UIHelper.UILabelWidth));
+                    GUILayout.Label(WindowMain.MainStrings.UIObjectsColorMapFilter, WindowMain.StyleLabelBold, GUILayout.Width(UIHelper.UILabelWidth));
                     if (WorldCreator.Window.UITexturing.Settings.TextureDescriptions.Count != 0)
                     {
                         GUILayout.BeginVertical(WindowMain.StyleBlock);
@@ -450,7 +450,7 @@ namespace WorldCreatorEngine.UI
                     UIHelper.MessageGUI(WindowMain.MainStrings.UIObjectsWarning, MessageType.Warning, true, false);
                 GUILayout.BeginVertical(WindowMain.StyleBlock);
                 {
-                    GUILayout.Label(WindowMain.MainStrings.UIObjectsSubTrees, WindowMain.StyleLabeldBold, GUILayout.Width(UIHelper.UILabelWidth));
+                    GUILayout.Label(WindowMain.MainStrings.UIObjectsSubTrees, WindowMain.StyleLabelBold, GUILayout.Width(UIHelper.UILabelWidth));
                     EditorGUILayout.Separator();
 
                     GUILayout.BeginHorizontal();
