@@ -21,14 +21,14 @@ namespace WorldCreatorEngine.Editor
         private int fileType;
 
         /// <summary>
-        /// Represents a list of recource font types.
+        /// Represents a list of byte orders.
         /// </summary>
-        private string[] resourceFontTypes = { "Little Endian", "Big Endian" };
+        private string[] byteOrders = { "Little Endian", "Big Endian" };
 
         /// <summary>
-        /// Represents the index of the selected recource font type.
+        /// Represents the index of the selected byte order.
         /// </summary>
-        private int resourceFontType;
+        private int byteOrder;
         #endregion
 
         /// <summary>
@@ -42,7 +42,7 @@ namespace WorldCreatorEngine.Editor
 
             if (this.fileType == 2)
             {
-                this.resourceFontType = EditorGUILayout.Popup(this.resourceFontType, this.resourceFontTypes);
+                this.byteOrder = EditorGUILayout.Popup(this.byteOrder, this.byteOrders);
             }
 
             EditorGUILayout.EndVertical();
@@ -59,7 +59,7 @@ namespace WorldCreatorEngine.Editor
                     {
                         case 0: heightMap = HeightmapImporter.ImportImage(filePath); break;
                         case 1: heightMap = HeightmapImporter.ImportRawByte(filePath); break;
-                        case 2: heightMap = HeightmapImporter.ImportRawUShort(filePath, this.resourceFontType == 1); break;
+                        case 2: heightMap = HeightmapImporter.ImportRawUShort(filePath, this.byteOrder == 1); break;
                         default: break;
                     }
                     var go = new GameObject("WorldCreatorTerrain");
